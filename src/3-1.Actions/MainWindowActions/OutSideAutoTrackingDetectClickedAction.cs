@@ -1,0 +1,25 @@
+using Redux;
+
+namespace MultiCameraController.Actions
+{
+    /// <summary>
+    /// 検出枠外クリック時のアクション
+    /// </summary>
+    public class OutSideAutoTrackingDetectClickedAction : IAction
+    {
+        /// <summary>
+        /// MACアドレス
+        /// </summary>
+        public string MacAddress { get; set; } = string.Empty;
+
+        /// <summary>
+        /// x座標
+        /// </summary>
+        public int XPosition { get; set; }
+
+        /// <summary>
+        /// y座標
+        /// </summary>
+        public int YPosition { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using Redux;
+
+namespace MultiCameraController.Actions
+{
+    public class AssignButtonClickedAction : IAction
+    {
+        public int Number { get; set; }
+    }
+}

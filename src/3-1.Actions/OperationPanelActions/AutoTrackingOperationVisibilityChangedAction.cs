@@ -1,0 +1,9 @@
+using Redux;
+
+namespace MultiCameraController.Actions
+{
+    public class AutoTrackingOperationVisibilityChangedAction : ICameraOperationVisibilityChangedAction
+    {
+        public bool IsVisible { get; set; }
+    }
+}

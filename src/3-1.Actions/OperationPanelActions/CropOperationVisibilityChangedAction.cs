@@ -1,0 +1,9 @@
+using Redux;
+
+namespace MultiCameraController.Actions
+{
+    public class CropOperationVisibilityChangedAction : ICameraOperationVisibilityChangedAction
+    {
+        public bool IsVisible { get; set; }
+    }
+}

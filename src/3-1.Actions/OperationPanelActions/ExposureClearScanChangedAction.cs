@@ -1,0 +1,9 @@
+using Redux;
+
+namespace MultiCameraController.Actions
+{
+    public class ExposureClearScanChangedAction : IAction
+    {
+        public double ClearScanValue { get; set; } = 0.0;
+    }
+}

@@ -1,0 +1,9 @@
+using Redux;
+
+namespace MultiCameraController.Actions
+{
+    public class ExposureNdFilterChangedAction : IAction
+    {
+        public int NdFilter { get; set; } = 1;
+    }
+}

@@ -1,0 +1,7 @@
+namespace MultiCameraController.Actions
+{
+    public class ExposureOperationVisibilityChangedAction : ICameraOperationVisibilityChangedAction
+    {
+        public bool IsVisible { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using MultiCameraController.Models.States.Exposure;
+using Redux;
+
+namespace MultiCameraController.Actions
+{
+    public class ExposureShutterSpeedModeChangedAction : IAction
+    {
+        public ShutterSpeedMode Mode { get; set; } = ShutterSpeedMode.Up_50;
+    }
+}

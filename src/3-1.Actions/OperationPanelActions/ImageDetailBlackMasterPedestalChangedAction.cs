@@ -1,0 +1,9 @@
+using Redux;
+
+namespace MultiCameraController.Actions
+{
+    public class ImageDetailBlackMasterPedestalChangedAction : IAction
+    {
+        public int BlackMasterPedestalValue { get; set; } = 0;
+    }
+}

@@ -1,0 +1,9 @@
+using Redux;
+
+namespace MultiCameraController.Actions
+{
+    public class StartLoopButtonClickedAction : IAction
+    {
+        public int Number { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using Redux;
+
+namespace MultiCameraController.Actions
+{
+    public class WhiteBalanceOperationVisibilityChangedAction : ICameraOperationVisibilityChangedAction
+    {
+        public bool IsVisible { get; set; }
+    }
+}

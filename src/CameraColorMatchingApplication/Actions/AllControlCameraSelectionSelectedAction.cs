@@ -1,0 +1,6 @@
+using Redux;
+
+namespace MultiCameraController.Actions
+{
+    public class AllControlCameraSelectionSelectedAction : IAllControlCameraSelectionSelectedAction, IAction { }
+}

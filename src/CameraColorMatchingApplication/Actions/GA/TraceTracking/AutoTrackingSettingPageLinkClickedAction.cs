@@ -1,0 +1,9 @@
+using Redux;
+
+namespace MultiCameraController.Actions
+{
+    public class AutoTrackingSettingPageLinkClickedAction : IAction
+    {
+        public string MacAddress { get; set; }
+    }
+}

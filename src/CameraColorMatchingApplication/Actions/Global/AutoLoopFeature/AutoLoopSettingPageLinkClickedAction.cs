@@ -1,0 +1,9 @@
+using Redux;
+
+namespace MultiCameraController.Actions
+{
+    public class AutoLoopSettingPageLinkClickedAction : IAction
+    {
+        public string MacAddress { get; set; }
+    }
+}

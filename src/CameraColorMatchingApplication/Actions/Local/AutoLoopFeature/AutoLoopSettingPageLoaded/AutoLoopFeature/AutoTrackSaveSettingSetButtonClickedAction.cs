@@ -1,0 +1,8 @@
+using Redux;
+
+namespace MultiCameraController.Actions
+{
+    public class AutoTrackSaveSettingSetButtonClickedAction : IAction
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace MultiCameraController.Assets
+{
+    /// <summary>
+    /// ApplicationIcon.xaml の相互作用ロジック
+    /// </summary>
+    public partial class ApplicationIcon : UserControl
+    {
+        public ApplicationIcon()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace MultiCameraController.Assets
+{
+    /// <summary>
+    /// AssignButtonIcon.xaml の相互作用ロジック
+    /// </summary>
+    public partial class AssignButtonIcon : UserControl
+    {
+        public AssignButtonIcon()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace MultiCameraController.Assets
+{
+    /// <summary>
+    /// AutoIcon.xaml の相互作用ロジック
+    /// </summary>
+    public partial class AutoIcon : UserControl
+    {
+        public AutoIcon()
+        {
+            InitializeComponent();
+        }
+    }
+}

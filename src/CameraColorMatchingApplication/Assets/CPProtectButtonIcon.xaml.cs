@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace MultiCameraController.Assets
+{
+    /// <summary>
+    /// CPProtectButtonIcon.xaml の相互作用ロジック
+    /// </summary>
+    public partial class CPProtectButtonIcon : UserControl
+    {
+        public CPProtectButtonIcon()
+        {
+            InitializeComponent();
+        }
+    }
+}

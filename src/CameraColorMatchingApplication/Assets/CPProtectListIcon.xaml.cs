@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace MultiCameraController.Assets
+{
+    /// <summary>
+    /// CPProtectListIcon.xaml の相互作用ロジック
+    /// </summary>
+    public partial class CPProtectListIcon : UserControl
+    {
+        public CPProtectListIcon()
+        {
+            InitializeComponent();
+        }
+    }
+}

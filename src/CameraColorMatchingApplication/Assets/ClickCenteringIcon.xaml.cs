@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace MultiCameraController.Assets
+{
+    /// <summary>
+    /// ClickCenteringIcon.xaml の相互作用ロジック
+    /// </summary>
+    public partial class ClickCenteringIcon : UserControl
+    {
+        public ClickCenteringIcon()
+        {
+            InitializeComponent();
+        }
+    }
+}

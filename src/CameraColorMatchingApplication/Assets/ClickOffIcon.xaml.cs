@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace MultiCameraController.Assets
+{
+    /// <summary>
+    /// ClickOffIcon.xaml の相互作用ロジック
+    /// </summary>
+    public partial class ClickOffIcon : UserControl
+    {
+        public ClickOffIcon()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace MultiCameraController.Assets
+{
+    /// <summary>
+    /// ComboboxMark.xaml の相互作用ロジック
+    /// </summary>
+    public partial class ComboboxMark : UserControl
+    {
+        public ComboboxMark()
+        {
+            InitializeComponent();
+        }
+    }
+}

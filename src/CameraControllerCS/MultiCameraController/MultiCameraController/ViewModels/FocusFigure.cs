@@ -1,0 +1,58 @@
+using Prism.Mvvm;
+
+namespace MultiCameraController.ViewModels
+{
+    public class FocusFigure : BindableBase
+    {
+        private int _width;
+        private int _height;
+        private int _left;
+        private int _top;
+
+
+        public FocusFigure(int left, int top, int width, int height)
+        {
+            Width = width;
+            Height = height;
+            Left = left;
+            Top = top;
+        }
+
+
+        public int Width
+        {
+            get { return _width; }
+            set
+            {
+                SetProperty(ref _width, value);
+            }
+        }
+
+        public int Height
+        {
+            get { return _height; }
+            set
+            {
+                SetProperty(ref _height, value);
+            }
+        }
+
+        public int Left
+        {
+            get { return _left; }
+            set
+            {
+                SetProperty(ref _left, value);
+            }
+        }
+
+        public int Top
+        {
+            get { return _top; }
+            set
+            {
+                SetProperty(ref _top, value);
+            }
+        }
+    }
+}

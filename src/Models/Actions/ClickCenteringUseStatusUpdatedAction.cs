@@ -1,0 +1,9 @@
+using Redux;
+
+namespace MultiCameraController.Actions
+{
+    public class ClickCenteringUseStatusUpdatedAction : IAction
+    {
+        public string MacAddress { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MultiCameraController.Models.States;
+
+public class RectanglesCount
+{
+    public int PrevCount { get; set; }
+    public int AllCount { get; set; }
+}

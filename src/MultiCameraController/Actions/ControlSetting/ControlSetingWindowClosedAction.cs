@@ -1,0 +1,10 @@
+using MultiCameraController.Models.States;
+using Redux;
+
+namespace MultiCameraController.Actions
+{
+    public class ControlSetingWindowClosedAction : IWindowClosingAction
+    {
+        public ControlSetingWindowClosedAction() { }
+    }
+}

@@ -1,0 +1,6 @@
+namespace MultiCameraController.ViewModels;
+
+public class StandardChartSelectorSource
+{
+  public string StandardChartName { get; set; }
+}

@@ -1,0 +1,12 @@
+using CameraDiscoveryCore.Information;
+using CameraDiscoveryCore.Information.Entitis;
+using Redux;
+using System.Reactive.Linq;
+
+namespace MultiCameraController.Models.Reducers
+{
+    public partial class InformationReducer
+    {
+        private InformationReducer() { }
+    }
+}
