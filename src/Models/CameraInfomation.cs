@@ -1,3 +1,4 @@
+using MultiCameraController.Models.Middlewares;
 using MultiCameraController.Models.States;
 
 namespace MultiCameraController.Models
@@ -27,7 +28,7 @@ namespace MultiCameraController.Models
 
         public bool IsGuest { get; set; } = false;
 
-        public CameraProtocol.ProtocolType Protocol { get; set; } = CameraProtocol.ProtocolType.DriverN;
+        public CameraProtocol.ProtocolType Protocol { get; set; } = CameraProtocol.ProtocolType.WEBVIEW;
 
         public string FirmVersion { get; set; }
 

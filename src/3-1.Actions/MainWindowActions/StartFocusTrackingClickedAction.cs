@@ -1,4 +1,3 @@
-using MultiCameraController.Helpers;
 using MultiCameraController.Models.States;
 using Redux;
 

@@ -1,10 +1,10 @@
-using MultiCameraController.Models.States.Exposure;
+using static MultiCameraController.Models.States.Exposure;
 using Redux;
 
 namespace MultiCameraController.Actions
 {
     public class ExposureGainModeChangedAction : IAction
     {
-        public GainMode Mode { get; set; } = GainMode.Medium;
+        public GainMode Mode { get; set; } = GainMode.Auto;
     }
 }

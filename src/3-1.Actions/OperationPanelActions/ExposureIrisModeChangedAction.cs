@@ -1,10 +1,10 @@
-using MultiCameraController.Models.States.Exposure;
+using static MultiCameraController.Models.States.Exposure;
 using Redux;
 
 namespace MultiCameraController.Actions
 {
     public class ExposureIrisModeChangedAction : IAction
     {
-        public IrisMode Mode { get; set; } = IrisMode.F116p9;
+        public IrisMode Mode { get; set; } = IrisMode.Auto;
     }
 }

@@ -1,10 +1,10 @@
-using MultiCameraController.Models.States.Exposure;
+using static MultiCameraController.Models.States.Exposure;
 using Redux;
 
 namespace MultiCameraController.Actions
 {
     public class ExposureShutterSpeedModeChangedAction : IAction
     {
-        public ShutterSpeedMode Mode { get; set; } = ShutterSpeedMode.Up_50;
+        public ShutterSpeedMode Mode { get; set; } = ShutterSpeedMode.Auto;
     }
 }

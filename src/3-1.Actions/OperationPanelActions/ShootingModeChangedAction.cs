@@ -1,10 +1,10 @@
-using MultiCameraController.Models.States.Exposure;
+using static MultiCameraController.Models.States.Exposure;
 using Redux;
 
 namespace MultiCameraController.Actions
 {
     public class ShootingModeChangedAction : IAction
     {
-        public ShootingMode Mode { get; set; } = ShootingMode.ShutterSpeedAE;
+        public ShootingMode Mode { get; set; } = ShootingMode.Tv;
     }
 }

@@ -16,7 +16,7 @@ namespace MultiCameraController.Actions
         /// <summary>
         /// 「追尾枠結果座標」
         /// </summary>
-        public MetaData.RectanglCoordinate TrackingRect { get; set; } = new();
+        public MetaData.RectanglCoordinate TrackingRect { get; set; } = new(0, 0, 0, 0);
 
     }
 }

@@ -1,5 +1,5 @@
 using MultiCameraController.Models.States;
-using MultiCameraController.Models.States.Exposure;
+using static MultiCameraController.Models.States.Exposure;
 using Redux;
 using System.Collections.Generic;
 

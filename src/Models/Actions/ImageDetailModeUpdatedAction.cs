@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using MultiCameraController.Models.States.ImageDetail;
+using static MultiCameraController.Models.States.ImageDetail;
 using Redux;
 
 namespace MultiCameraController.Actions

@@ -1,5 +1,5 @@
 using MultiCameraController.Models.States;
-using MultiCameraController.Models.States.OSD;
+using static MultiCameraController.Models.States.OSD;
 using Redux;
 using System.Collections.Generic;
 

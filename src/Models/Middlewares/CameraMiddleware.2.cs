@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Media.Imaging;
-using HttpCommunication;
+using static MultiCameraController.Models.Middlewares.HttpCommunication;
 using MultiCameraController.Models.States;
 
 namespace MultiCameraController.Models.Middlewares

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using MultiCameraController.Models.Actions;
+using MultiCameraController.Actions;
 using MultiCameraController.Models.States;
 
 namespace MultiCameraController.Models.Reducers

@@ -1,4 +1,4 @@
-using MultiCameraController.Models.MetaData;
+using static MultiCameraController.Models.States.MetaData;
 using System.Collections.Generic;
 
 namespace MultiCameraController.Models.States

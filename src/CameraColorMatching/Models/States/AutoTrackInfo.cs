@@ -1,5 +1,5 @@
 using MultiCameraController.ViewModels;
-using MultiCameraController.Models.MetaData;
+using static MultiCameraController.Models.States.MetaData;
 
 namespace MultiCameraController.Models.States
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using MultiCameraController.Models.MetaData;
+using static MultiCameraController.Models.States.MetaData;
 using MultiCameraController.ViewModels;
 
 namespace MultiCameraController.Models.States

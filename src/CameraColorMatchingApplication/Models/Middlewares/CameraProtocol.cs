@@ -1,7 +1,6 @@
 using MultiCameraController.Actions;
-using MultiCameraController.Controls.Models.CameraController;
 using MultiCameraController.Models.States;
-using MultiCameraController.Models.States.FocusTarget;
+using static MultiCameraController.Models.States.Exposure;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using CameraDiscoveryCore.Utils;
 using MultiCameraController.Actions;
 using MultiCameraController.Models.States;
 using Redux;

@@ -1,6 +1,6 @@
 #nullable enable
 
-using MultiCameraController.Models.States.Focus;
+using static MultiCameraController.Models.States.Focus;
 using Redux;
 
 namespace MultiCameraController.Actions

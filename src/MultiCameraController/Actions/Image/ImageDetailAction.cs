@@ -1,7 +1,7 @@
 #nullable enable
 
 using Redux;
-using MultiCameraController.Models.States.ImageDetail;
+using static MultiCameraController.Models.States.ImageDetail;
 
 namespace MultiCameraController.Actions
 {

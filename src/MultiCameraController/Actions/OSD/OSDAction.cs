@@ -1,7 +1,7 @@
 #nullable enable
 
 using MultiCameraController.Models.States;
-using MultiCameraController.Models.States.OSD;
+using static MultiCameraController.Models.States.OSD;
 using Redux;
 
 namespace MultiCameraController.Actions

@@ -1,5 +1,5 @@
-using MultiCameraController.Actions.Interfaces;
 using MultiCameraController.Models.Middlewares;
+using MultiCameraController.Models;
 using MultiCameraController.Models.States;
 using System.Collections.Generic;
 

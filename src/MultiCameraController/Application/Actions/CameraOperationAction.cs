@@ -1,4 +1,3 @@
-using MultiCameraController.Actions.Interfaces;
 using MultiCameraController.Models.States;
 
 namespace MultiCameraController.Actions

@@ -1,4 +1,3 @@
-using MultiCameraController.Actions.Interfaces;
 
 namespace MultiCameraController.Actions
 {

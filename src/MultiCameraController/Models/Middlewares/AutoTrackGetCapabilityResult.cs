@@ -1,3 +1,4 @@
+using MultiCameraController.Models.APIs.v1;
 using System.Net;
 
 namespace MultiCameraController.Models.Middlewares

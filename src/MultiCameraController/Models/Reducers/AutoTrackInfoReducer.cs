@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using MultiCameraController.Actions;
 using MultiCameraController.Models.States;
-using MultiCameraController.Models.States.MetaData;
+using static MultiCameraController.Models.States.MetaData;
 using MultiCameraController.ViewModels;
 using Redux;
 

@@ -50,5 +50,7 @@ namespace MultiCameraController.Models.States
         public bool CanSetLensCorrect { get; set; }
 
         public string? ThumbnailId { get; set; }
+
+        public string ThumbnailUrl { get; set; } = string.Empty;
     }
 }

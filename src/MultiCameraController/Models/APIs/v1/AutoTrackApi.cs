@@ -1,3 +1,4 @@
+using MultiCameraController.Models.Middlewares;
 using System.Text.Json.Serialization;
 
 namespace MultiCameraController.Models.APIs.v1

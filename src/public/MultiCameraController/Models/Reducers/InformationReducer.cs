@@ -494,7 +494,7 @@ namespace MultiCameraController.Models.Reducers
             if (current.CameraInformationTable.ContainsKey(action.MacAddress))
             {
                 var cameraInformation = current.CameraInformationTable[action.MacAddress];
-                if (action.StandbyStatus != StandbyStatus.ON)
+                if (action.StandbyStatus != Standby.Status.Idle)
                 {
                     cameraInformation = InitializeCameraInformation(cameraInformation, true);
                 }

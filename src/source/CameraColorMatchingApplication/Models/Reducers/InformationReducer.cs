@@ -1,5 +1,3 @@
-using CameraDiscoveryCore.Information;
-using CameraDiscoveryCore.Information.Entitis;
 using Redux;
 using System.Reactive.Linq;
 

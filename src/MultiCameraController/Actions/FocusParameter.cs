@@ -1,0 +1,12 @@
+namespace MultiCameraController.Actions
+{
+    /// <summary>
+    /// フォーカスの操作
+    /// </summary>
+    public enum FocusParameter
+    {
+        Near,
+        Far,
+        Stop
+    }
+}

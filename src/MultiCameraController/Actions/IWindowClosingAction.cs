@@ -1,0 +1,11 @@
+using Redux;
+
+namespace MultiCameraController.Actions
+{
+    /// <summary>
+    /// ウィンドウを閉じるアクション
+    /// </summary>
+    public interface IWindowClosingAction : IAction
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace MultiCameraController.Actions
+{
+    /// <summary>
+    /// パンの操作
+    /// </summary>
+    public enum PanParameter
+    {
+        None,
+        Left,
+        Right,
+        Stop
+    }
+}

@@ -1,0 +1,32 @@
+using System.Windows;
+using MultiCameraController.Models.States;
+using MultiCameraController.Views;
+using Prism.DryIoc;
+using Prism.Ioc;
+using Redux;
+
+namespace MultiCameraController
+{
+    /// <summary>
+    /// アプリケーションの起動
+    /// </summary>
+    public partial class App : PrismApplication
+    {
+        /// <summary>
+        /// シェルとなるウィンドウを作成する
+        /// </summary>
+        protected override Window CreateShell()
+        {
+            return Container.Resolve<MainWindow>();
+        }
+
+        /// <summary>
+        /// 型を登録する
+        /// </summary>
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<StoreFactory>();
+            containerRegistry.RegisterSingleton<IStore<State>>(c => c.Resolve<StoreFactory>().CreateStore());
+        }
+    }
+}

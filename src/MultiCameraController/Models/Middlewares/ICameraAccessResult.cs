@@ -1,0 +1,10 @@
+namespace MultiCameraController.Models.Middlewares
+{
+    /// <summary>
+    /// カメラへのアクセス結果
+    /// </summary>
+    public interface ICameraAccessResult
+    {
+        bool IsSuccess { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace MultiCameraController.Models.States
+{
+    /// <summary>
+    /// カメラ操作エリアのタブ
+    /// </summary>
+    public enum CameraOperationTab
+    {
+        PTZF
+    }
+}

@@ -1,0 +1,12 @@
+namespace MultiCameraController.Models.States
+{
+    /// <summary>
+    /// カメラのシリーズ
+    /// </summary>
+    public enum CameraSeries
+    {
+        IpStreaming,
+        CinemaEOS,
+        XSeries
+    }
+}

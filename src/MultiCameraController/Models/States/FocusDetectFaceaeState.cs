@@ -1,0 +1,11 @@
+namespace MultiCameraController.Models.States
+{
+    /// <summary>
+    /// FocusDetectFaceaeState のオン/オフ
+    /// </summary>
+    public enum FocusDetectFaceaeState
+    {
+        Off,
+        On
+    }
+}

@@ -1,0 +1,16 @@
+namespace MultiCameraController.Models.States
+{
+    /// <summary>
+    /// フォーカスの検出モード
+    /// </summary>
+    public enum FocusDetectState
+    {
+        Off,
+        FaceCatch,
+        FaceOnly,
+        PeopleCatch,
+        PeopleOnly,
+        AnimalsCatch,
+        AnimalsOnly
+    }
+}

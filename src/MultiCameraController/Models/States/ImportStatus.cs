@@ -1,0 +1,12 @@
+namespace MultiCameraController.Models.States
+{
+    /// <summary>
+    /// インポートの状態
+    /// </summary>
+    public enum ImportStatus
+    {
+        Ready,
+        Loaded,
+        Done
+    }
+}

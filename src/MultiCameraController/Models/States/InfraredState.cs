@@ -1,0 +1,11 @@
+namespace MultiCameraController.Models.States
+{
+    /// <summary>
+    /// InfraredState のオン/オフ
+    /// </summary>
+    public enum InfraredState
+    {
+        Off,
+        On
+    }
+}

@@ -1,0 +1,9 @@
+namespace MultiCameraController.Models.States
+{
+    /// <summary>
+    /// ジョイスティックのボタンに割り当てる操作
+    /// </summary>
+    public enum JoystickControllerFunction
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace MultiCameraController.Models.States
+{
+    /// <summary>
+    /// レンズのアイリススイッチ
+    /// </summary>
+    public enum LensIrisSwitch
+    {
+        None,
+        Auto,
+        Manual
+    }
+}

@@ -1,0 +1,12 @@
+namespace MultiCameraController.Models.States
+{
+    /// <summary>
+    /// レンズのズームスイッチ
+    /// </summary>
+    public enum LensZoomSwitch
+    {
+        None,
+        Servo,
+        Manual
+    }
+}

@@ -1,0 +1,11 @@
+namespace MultiCameraController.Models.States
+{
+    /// <summary>
+    /// チャンク記録
+    /// </summary>
+    public enum MediaRecordingFunctionChunk
+    {
+        Off,
+        On
+    }
+}

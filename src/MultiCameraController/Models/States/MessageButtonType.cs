@@ -1,0 +1,10 @@
+namespace MultiCameraController.Models.States
+{
+    /// <summary>
+    /// メッセージのボタン
+    /// </summary>
+    public enum MessageButtonType
+    {
+        YesNo
+    }
+}

@@ -1,0 +1,12 @@
+namespace MultiCameraController.Models.States
+{
+    /// <summary>
+    /// 保存の結果
+    /// </summary>
+    public enum ResultSave
+    {
+        None,
+        Success,
+        Failure
+    }
+}

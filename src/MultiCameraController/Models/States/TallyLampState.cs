@@ -1,0 +1,13 @@
+namespace MultiCameraController.Models.States
+{
+    /// <summary>
+    /// タリーランプの状態
+    /// </summary>
+    public enum TallyLampState
+    {
+        Off,
+        Preview,
+        Program,
+        PreviewProgram
+    }
+}

@@ -1,0 +1,14 @@
+namespace MultiCameraController.Models.States
+{
+    /// <summary>
+    /// トレースの状態
+    /// </summary>
+    public enum TraceState
+    {
+        Idle,
+        Preparing,
+        Prepared,
+        Recording,
+        Playing
+    }
+}
