@@ -7,7 +7,7 @@ namespace MultiCameraController.Models.Middlewares
     /// </summary>
     public class TargetInfo
     {
-        [JsonPropertyName("id")]
+        [JsonPropertyName("tracking_id")]
         public string Id { get; set; }
 
         [JsonPropertyName("pos")]
