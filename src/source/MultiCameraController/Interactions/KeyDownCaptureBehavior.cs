@@ -17,7 +17,7 @@ public class KeyDownCaptureBehavior : Behavior<TextBox>
         DependencyProperty.Register(nameof(Modifier), typeof(ModifierKeys), typeof(KeyDownCaptureBehavior),
         new FrameworkPropertyMetadata(ModifierKeys.None, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
-    readonly Key[] _ignoreKeys;
+    readonly Key[] _ignoreKeys = { Key.Tab, Key.LeftCtrl, Key.RightCtrl, Key.LeftShift, Key.RightShift, Key.LeftAlt, Key.RightAlt, Key.System };
 
     public Key Key
     {
