@@ -1,12 +1,7 @@
-using MultiCameraController.Models.Middlewares.CameraMessageProtocols;
-using MultiCameraController.Models.Middlewares.VideoStreams;
-using MultiCameraController.Models.Middlewares.VideoStreams.ReceivedFrameAdjuster;
 using MultiCameraController.Models.States;
-using MultiCameraController.Models.States.Frame;
-using MultiCameraController.Models.States.Lens;
-using MultiCameraController.Models.States.OSD;
-using MultiCameraController.Models.States.Standby;
-using MultiCameraController.Models.States.WhiteBalance;
+using static MultiCameraController.Models.States.OSD;
+using static MultiCameraController.Models.States.Standby;
+using static MultiCameraController.Models.States.WhiteBalance;
 using Prism.Events;
 using Prism.Ioc;
 using System;
@@ -24,7 +19,7 @@ namespace MultiCameraController.Models.Middlewares
 {
     public partial class Webview : CameraProtocol
     {
-        private async Task<OpenResult> OpenSessionWithoutSavingSession(bool isVideoless)
+        private async Task<OpenResult> OpenSessionWithoutSavingSession(bool isVideoless = false)
         {
             OpenResult currentResult = new OpenResult();
 
@@ -39,7 +34,7 @@ namespace MultiCameraController.Models.Middlewares
             }
             if (fr.IsSuccess)
             {
-                string[] headers = fr.GetHeaders("Livescope-Status");
+                var headers = fr.GetHeaders("Livescope-Status");
                 if (headers.All(s => s == "0"))
                 {
                     string[] lines = SplitLine(await fr.GetString());

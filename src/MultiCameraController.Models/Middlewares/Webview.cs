@@ -5,11 +5,11 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using HttpCommunication;
+using static MultiCameraController.Models.Middlewares.HttpCommunication;
 using ImTools;
 using MultiCameraController.Actions;
 using MultiCameraController.Models.States;
-using MultiCameraController.Models.States.WhiteBalance;
+using static MultiCameraController.Models.States.WhiteBalance;
 
 namespace MultiCameraController.Models.Middlewares;
 
@@ -562,6 +562,149 @@ public partial class Webview : CameraProtocol
         };
     }
     
+    public override Query CreateChangeSharpnessLevelQuery(int sharpnessLevel)
+    {
+        return new Query
+        {
+            Command = "control",
+            Parameters = new Dictionary<string, string>
+            {
+                ["ac"] = $"{sharpnessLevel}",
+                ["s"] = _session!,
+            }
+        };
+    }
+
+    public override Query CreateChangeSharpnessLimitQuery(int sharpnessLimit)
+    {
+        return new Query
+        {
+            Command = "control",
+            Parameters = new Dictionary<string, string>
+            {
+                ["ac.limit"] = $"{sharpnessLimit}",
+                ["s"] = _session!,
+            }
+        };
+    }
+
+    public override Query CreateChangeBlackMasterPedestalQuery(int blackMasterPedestal)
+    {
+        return new Query
+        {
+            Command = "control",
+            Parameters = new Dictionary<string, string>
+            {
+                ["blacklevel"] = $"{blackMasterPedestal}",
+                ["s"] = _session!,
+            }
+        };
+    }
+
+    public override Query CreateChangeBlackMasterBlackRedQuery(int blackMasterBlackRed)
+    {
+        return new Query
+        {
+            Command = "control",
+            Parameters = new Dictionary<string, string>
+            {
+                ["blacklevel.red"] = $"{blackMasterBlackRed}",
+                ["s"] = _session!,
+            }
+        };
+    }
+
+    public override Query CreateChangeBlackMasterBlackBlueQuery(int blackMasterBlackBlue)
+    {
+        return new Query
+        {
+            Command = "control",
+            Parameters = new Dictionary<string, string>
+            {
+                ["blacklevel.blue"] = $"{blackMasterBlackBlue}",
+                ["s"] = _session!,
+            }
+        };
+    }
+
+    public override Query CreateChangeBlackGammaLebelQuery(int blackGammaLebel)
+    {
+        return new Query
+        {
+            Command = "control",
+            Parameters = new Dictionary<string, string>
+            {
+                ["blackgamma"] = $"{blackGammaLebel}",
+                ["s"] = _session!,
+            }
+        };
+    }
+
+    public override Query CreateChangeBlackGammaRangeQuery(int blackGammaRange)
+    {
+        return new Query
+        {
+            Command = "control",
+            Parameters = new Dictionary<string, string>
+            {
+                ["blackgamma.range"] = $"{blackGammaRange}",
+                ["s"] = _session!,
+            }
+        };
+    }
+
+    public override Query CreateChangeBlackGammaPointQuery(int blackGammaPoint)
+    {
+        return new Query
+        {
+            Command = "control",
+            Parameters = new Dictionary<string, string>
+            {
+                ["blackgamma.point"] = $"{blackGammaPoint}",
+                ["s"] = _session!,
+            }
+        };
+    }
+
+    public override Query CreateChangeKneeSlopeQuery(int kneeSlope)
+    {
+        return new Query
+        {
+            Command = "control",
+            Parameters = new Dictionary<string, string>
+            {
+                ["knee.slope"] = $"{kneeSlope}",
+                ["s"] = _session!,
+            }
+        };
+    }
+
+    public override Query CreateChangeKneePointQuery(int kneePoint)
+    {
+        return new Query
+        {
+            Command = "control",
+            Parameters = new Dictionary<string, string>
+            {
+                ["knee.point"] = $"{kneePoint}",
+                ["s"] = _session!,
+            }
+        };
+    }
+
+    public override Query CreateChangeKneeSaturationQuery(int kneeSaturation)
+    {
+        return new Query
+        {
+            Command = "control",
+            Parameters = new Dictionary<string, string>
+            {
+                ["knee.saturation"] = $"{kneeSaturation}",
+                ["s"] = _session!,
+            }
+        };
+    }
+
     public override Query CreateChangeWhiteBalanceRGainQuery(int whiteBalanceRGain)
     {
         return new Query

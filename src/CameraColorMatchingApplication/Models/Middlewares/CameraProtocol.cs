@@ -1335,7 +1335,7 @@ namespace MultiCameraController.Models.Middlewares
 
         public abstract bool ContainsFocusFrameCenterKey(Dictionary<string, string> infoValues);
 
-        public abstract (int, int) ExtractFocusFrameCenter(IReadOnlyDictionary<string, string> infoValues);
+        public abstract (int x, int y) ExtractFocusFrameCenter(IReadOnlyDictionary<string, string> infoValues);
 
         public abstract bool ContainsFocusFrameSizeKey(Dictionary<string, string> infoValues);
 

@@ -1,10 +1,102 @@
 using ImTools;
-using MultiCameraController.Models.States.ImageDetail;
+using static MultiCameraController.Models.States.ImageDetail;
 
 namespace MultiCameraController.Models.Middlewares;
 
 public partial class Webview : CameraProtocol
 {
+    public override bool ContainsSharpnessLevelKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == SharpnessLevelKey);
+
+    public override int ExtractSharpnessLevel(Dictionary<string, string> infoValues) => int.Parse(infoValues.Single(i => i.Key == SharpnessLevelKey).Value);
+
+    public override bool ContainsSharpnessLevelMaxKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == SharpnessLevelMaxKey);
+
+    public override int ExtractSharpnessLevelMax(Dictionary<string, string> infoValues) => int.Parse(infoValues.SingleOrDefault(i => i.Key == SharpnessLevelMaxKey).Value);
+
+    public override bool ContainsSharpnessLevelMinKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == SharpnessLevelMinKey);
+
+    public override int ExtractSharpnessLevelMin(Dictionary<string, string> infoValues) => int.Parse(infoValues.SingleOrDefault(i => i.Key == SharpnessLevelMinKey).Value);
+
+    public override bool ContainsSharpnessLimitKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == SharpnessLimitKey);
+
+    public override int ExtractSharpnessLimit(Dictionary<string, string> infoValues) => int.Parse(infoValues.Single(i => i.Key == SharpnessLimitKey).Value);
+
+    public override bool ContainsSharpnessLimitMaxKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == SharpnessLimitMaxKey);
+
+    public override int ExtractSharpnessLimitMax(Dictionary<string, string> infoValues) => int.Parse(infoValues.SingleOrDefault(i => i.Key == SharpnessLimitMaxKey).Value);
+
+    public override bool ContainsSharpnessLimitMinKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == SharpnessLimitMinKey);
+
+    public override int ExtractSharpnessLimitMin(Dictionary<string, string> infoValues) => int.Parse(infoValues.SingleOrDefault(i => i.Key == SharpnessLimitMinKey).Value);
+
+    public override bool ContainsBlackMasterPedestalKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackMasterPedestalKey);
+
+    public override int ExtractBlackMasterPedestal(Dictionary<string, string> infoValues) => int.Parse(infoValues.Single(i => i.Key == BlackMasterPedestalKey).Value);
+
+    public override bool ContainsBlackMasterPedestalMaxKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackMasterPedestalMaxKey);
+
+    public override int ExtractBlackMasterPedestalMax(Dictionary<string, string> infoValues) => int.Parse(infoValues.SingleOrDefault(i => i.Key == BlackMasterPedestalMaxKey).Value);
+
+    public override bool ContainsBlackMasterPedestalMinKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackMasterPedestalMinKey);
+
+    public override int ExtractBlackMasterPedestalMin(Dictionary<string, string> infoValues) => int.Parse(infoValues.SingleOrDefault(i => i.Key == BlackMasterPedestalMinKey).Value);
+
+    public override bool ContainsBlackMasterBlackRedKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackMasterBlackRedKey);
+
+    public override int ExtractBlackMasterBlackRed(Dictionary<string, string> infoValues) => int.Parse(infoValues.Single(i => i.Key == BlackMasterBlackRedKey).Value);
+
+    public override bool ContainsBlackMasterBlackRedMaxKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackMasterBlackRedMaxKey);
+
+    public override int ExtractBlackMasterBlackRedMax(Dictionary<string, string> infoValues) => int.Parse(infoValues.SingleOrDefault(i => i.Key == BlackMasterBlackRedMaxKey).Value);
+
+    public override bool ContainsBlackMasterBlackRedMinKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackMasterBlackRedMinKey);
+
+    public override int ExtractBlackMasterBlackRedMin(Dictionary<string, string> infoValues) => int.Parse(infoValues.SingleOrDefault(i => i.Key == BlackMasterBlackRedMinKey).Value);
+
+    public override bool ContainsBlackMasterBlackBlueKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackMasterBlackBlueKey);
+
+    public override int ExtractBlackMasterBlackBlue(Dictionary<string, string> infoValues) => int.Parse(infoValues.Single(i => i.Key == BlackMasterBlackBlueKey).Value);
+
+    public override bool ContainsBlackMasterBlackBlueMaxKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackMasterBlackBlueMaxKey);
+
+    public override int ExtractBlackMasterBlackBlueMax(Dictionary<string, string> infoValues) => int.Parse(infoValues.SingleOrDefault(i => i.Key == BlackMasterBlackBlueMaxKey).Value);
+
+    public override bool ContainsBlackMasterBlackBlueMinKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackMasterBlackBlueMinKey);
+
+    public override int ExtractBlackMasterBlackBlueMin(Dictionary<string, string> infoValues) => int.Parse(infoValues.SingleOrDefault(i => i.Key == BlackMasterBlackBlueMinKey).Value);
+
+    public override bool ContainsBlackGammaLebelKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackGammaLebelKey);
+
+    public override int ExtractBlackGammaLebel(Dictionary<string, string> infoValues) => int.Parse(infoValues.Single(i => i.Key == BlackGammaLebelKey).Value);
+
+    public override bool ContainsBlackGammaLebelMaxKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackGammaLebelMaxKey);
+
+    public override int ExtractBlackGammaLebelMax(Dictionary<string, string> infoValues) => int.Parse(infoValues.SingleOrDefault(i => i.Key == BlackGammaLebelMaxKey).Value);
+
+    public override bool ContainsBlackGammaLebelMinKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackGammaLebelMinKey);
+
+    public override int ExtractBlackGammaLebelMin(Dictionary<string, string> infoValues) => int.Parse(infoValues.SingleOrDefault(i => i.Key == BlackGammaLebelMinKey).Value);
+
+    public override bool ContainsBlackGammaRangeKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackGammaRangeKey);
+
+    public override int ExtractBlackGammaRange(Dictionary<string, string> infoValues) => int.Parse(infoValues.Single(i => i.Key == BlackGammaRangeKey).Value);
+
+    public override bool ContainsBlackGammaRangeMaxKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackGammaRangeMaxKey);
+
+    public override int ExtractBlackGammaRangeMax(Dictionary<string, string> infoValues) => int.Parse(infoValues.SingleOrDefault(i => i.Key == BlackGammaRangeMaxKey).Value);
+
+    public override bool ContainsBlackGammaRangeMinKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackGammaRangeMinKey);
+
+    public override int ExtractBlackGammaRangeMin(Dictionary<string, string> infoValues) => int.Parse(infoValues.SingleOrDefault(i => i.Key == BlackGammaRangeMinKey).Value);
+
+    public override bool ContainsBlackGammaPointKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackGammaPointKey);
+
+    public override int ExtractBlackGammaPoint(Dictionary<string, string> infoValues) => int.Parse(infoValues.Single(i => i.Key == BlackGammaPointKey).Value);
+
+    public override bool ContainsBlackGammaPointMaxKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackGammaPointMaxKey);
+
+    public override int ExtractBlackGammaPointMax(Dictionary<string, string> infoValues) => int.Parse(infoValues.SingleOrDefault(i => i.Key == BlackGammaPointMaxKey).Value);
+
     public override bool ContainsBlackGammaPointMinKey(Dictionary<string, string> infoValues) => infoValues.Any(i => i.Key == BlackGammaPointMinKey);
 
     public override int ExtractBlackGammaPointMin(Dictionary<string, string> infoValues) => int.Parse(infoValues.SingleOrDefault(i => i.Key == BlackGammaPointMinKey).Value);

@@ -1,4 +1,5 @@
 using MessagePack;
+using MultiCameraController.Models.APIs.v1;
 using NLog;
 using System;
 using System.Collections.Generic;
@@ -229,7 +230,7 @@ namespace MultiCameraController.Models.Middlewares
                 return new WebviewInformationResult(true, values);
             }
 
-            return new WebviewInformationResult(false);
+            return new WebviewInformationResult(false, null);
         }
 
         public override async Task<HttpCommunication.FetchResult> SpecifySessionFetchImage(string session)
@@ -268,7 +269,7 @@ namespace MultiCameraController.Models.Middlewares
                 return new WebviewInformationResult(true, values);
             }
 
-            return new WebviewInformationResult(false);
+            return new WebviewInformationResult(false, null);
         }
 
         public bool IsSupportFocusGuideOnOffMode()
@@ -298,11 +299,11 @@ namespace MultiCameraController.Models.Middlewares
                 {
                     while (!token.IsCancellationRequested)
                     {
-                        byte[] rawMessage = await streamReader.ReadAsync(token);
+                        var rawMessage = await streamReader.ReadAsync(token);
 
                         if (rawMessage == null) { break; }
 
-                        var message = MessagePackSerializer.Deserialize<MetaDataMessagePack>(rawMessage);
+                        var message = MessagePackSerializer.Deserialize<MetaDataMessagePack>(rawMessage.Value);
                         callback(message);
                     }
                 });
@@ -310,6 +311,29 @@ namespace MultiCameraController.Models.Middlewares
             catch (Exception e)
             {
                 LogManager.GetCurrentClassLogger().Info(e);
+            }
+        }
+
+        public async override Task<bool> FetchOnceMetaData(string macaddress, CancellationToken token)
+        {
+            var result = await Http.Fetch(ToUrlString(new Query
+            {
+                Command = "meta.cgi",
+            }, WvHttpProtocol), HttpCompletionOption.ResponseHeadersRead, token);
+
+            if (!result.IsSuccess || ContainErrorHeader(result)) { return false; }
+
+            try
+            {
+                using var stream = await result.GetStream();
+                var message = await MessagePackSerializer.DeserializeAsync<MetaDataMessagePack>(stream, cancellationToken: token);
+
+                return message?.FGuideObjects != null;
+            }
+            catch (Exception e)
+            {
+                LogManager.GetCurrentClassLogger().Info(e);
+                return false;
             }
         }
 
@@ -369,7 +393,7 @@ namespace MultiCameraController.Models.Middlewares
 
         public override async Task<HttpCommunication.FetchResult> GetThumbnail(ThumbnailType type, int no)
         {
-            string typeChar = type == ThumbnailType.PathPosition ? "p" : "t";
+            string typeChar = type == ThumbnailType.Preset ? "p" : "t";
             var url = ToUrlString(new Query()
             {
                 Command = "thumbnail",
@@ -402,7 +426,7 @@ namespace MultiCameraController.Models.Middlewares
                 catch (Exception e)
                 {
                     LogManager.GetCurrentClassLogger().Error(e);
-                    return new AutoTrackConfigResult(false, result.StatusCode);
+                    return new AutoTrackConfigResult(false, result.StatusCode, null);
                 }
             }
             else
@@ -413,7 +437,7 @@ namespace MultiCameraController.Models.Middlewares
                 }
                 else
                 {
-                    return new AutoTrackConfigResult(false, result.StatusCode);
+                    return new AutoTrackConfigResult(false, result.StatusCode, null);
                 }
             }
         }
@@ -437,12 +461,12 @@ namespace MultiCameraController.Models.Middlewares
                 catch (Exception e)
                 {
                     LogManager.GetCurrentClassLogger().Error(e);
-                    return new AutoTrackInfoResult(false, result.StatusCode);
+                    return new AutoTrackInfoResult(false, result.StatusCode, null);
                 }
             }
             else
             {
-                return new AutoTrackInfoResult(false, result.StatusCode);
+                return new AutoTrackInfoResult(false, result.StatusCode, null);
             }
         }
 
@@ -464,12 +488,12 @@ namespace MultiCameraController.Models.Middlewares
                 catch (Exception e)
                 {
                     LogManager.GetCurrentClassLogger().Error(e);
-                    return new AutoTrackValidateConfigResult(false, result.StatusCode);
+                    return new AutoTrackValidateConfigResult(false, result.StatusCode, null);
                 }
             }
             else
             {
-                return new AutoTrackValidateConfigResult(false, result.StatusCode);
+                return new AutoTrackValidateConfigResult(false, result.StatusCode, null);
             }
         }
 
@@ -491,12 +515,12 @@ namespace MultiCameraController.Models.Middlewares
                 catch (Exception e)
                 {
                     LogManager.GetCurrentClassLogger().Error(e);
-                    return new AutoTrackGetCapabilityResult(false, result.StatusCode);
+                    return new AutoTrackGetCapabilityResult(false, result.StatusCode, null);
                 }
             }
             else
             {
-                return new AutoTrackGetCapabilityResult(false, result.StatusCode);
+                return new AutoTrackGetCapabilityResult(false, result.StatusCode, null);
             }
         }
 
@@ -525,12 +549,12 @@ namespace MultiCameraController.Models.Middlewares
                 catch (Exception e)
                 {
                     LogManager.GetCurrentClassLogger().Error(e);
-                    return new AutoTrackSettingSetResult(false, result.StatusCode);
+                    return new AutoTrackSettingSetResult(false, result.StatusCode, null);
                 }
             }
             else
             {
-                return new AutoTrackSettingSetResult(false, result.StatusCode);
+                return new AutoTrackSettingSetResult(false, result.StatusCode, null);
             }
         }
 
@@ -552,7 +576,7 @@ namespace MultiCameraController.Models.Middlewares
                 catch (Exception e)
                 {
                     LogManager.GetCurrentClassLogger().Error(e);
-                    return new AutoTrackLimitationResult(false, result.StatusCode);
+                    return new AutoTrackLimitationResult(false, result.StatusCode, null);
                 }
             }
             else
@@ -563,7 +587,7 @@ namespace MultiCameraController.Models.Middlewares
                 }
                 else
                 {
-                    return new AutoTrackLimitationResult(false, result.StatusCode);
+                    return new AutoTrackLimitationResult(false, result.StatusCode, null);
                 }
             }
         }
@@ -593,12 +617,12 @@ namespace MultiCameraController.Models.Middlewares
                 catch (Exception e)
                 {
                     LogManager.GetCurrentClassLogger().Error(e);
-                    return new AutoLoopConfigResult(false, result.StatusCode);
+                    return new AutoLoopConfigResult(false, result.StatusCode, null);
                 }
             }
             else
             {
-                return new AutoLoopConfigResult(false, result.StatusCode);
+                return new AutoLoopConfigResult(false, result.StatusCode, null);
             }
         }
 
@@ -620,12 +644,12 @@ namespace MultiCameraController.Models.Middlewares
                 catch (Exception e)
                 {
                     LogManager.GetCurrentClassLogger().Error(e);
-                    return new AutoLoopInfoResult(false, result.StatusCode);
+                    return new AutoLoopInfoResult(false, result.StatusCode, null);
                 }
             }
             else
             {
-                return new AutoLoopInfoResult(false, result.StatusCode);
+                return new AutoLoopInfoResult(false, result.StatusCode, null);
             }
         }
 

@@ -1,9 +1,6 @@
-using CameraProtocol;
 using Microsoft.ML.OnnxRuntime;
 using Microsoft.ML.OnnxRuntime.Tensors;
 using MultiCameraController.Models.States;
-using OpenCvSharp;
-using OpenCvSharp.WpfExtensions;
 using Prism.Events;
 using System.Collections.Generic;
 using System.Drawing;

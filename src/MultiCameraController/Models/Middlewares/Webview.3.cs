@@ -4,8 +4,8 @@ using System.Threading.Tasks;
 using System.Windows;
 using MultiCameraController.Actions;
 using MultiCameraController.Models.States;
-using MultiCameraController.Models.States.OSD;
-using HttpCommunication;
+using static MultiCameraController.Models.States.OSD;
+using static MultiCameraController.Models.Middlewares.HttpCommunication;
 
 namespace MultiCameraController.Models.Middlewares
 {
@@ -865,6 +865,42 @@ namespace MultiCameraController.Models.Middlewares
                     ["output"] = $"output{outputNumber}",
                     ["s"] = _session
                 }
+            };
+        }
+
+        /// <summary>
+        /// ニーの有効/無効を切り替える操作クエリ情報を作成します。
+        /// </summary>
+        /// <param name="value">ニーの有効/無効を指定します</param>
+        /// <returns>ニーの有効/無効を切り替える操作のクエリ情報を返します。</returns>
+        public override Query CreateChangeImageDetailKneeActiveQuery(ImageDetail.KneeActive value)
+        {
+            return new Query
+            {
+                Command = "control",
+                Parameters = new Dictionary<string, string>
+                {
+                    [_kneeActiveKey] = _kneeActive[value],
+                    ["s"] = _session
+                },
+            };
+        }
+
+        /// <summary>
+        /// オートニーの有効/無効を切り替える操作クエリ情報を作成します。
+        /// </summary>
+        /// <param name="value">オートニーの有効/無効を指定します</param>
+        /// <returns>オートニーの有効/無効を切り替える操作のクエリ情報を返します。</returns>
+        public override Query CreateChangeImageDetailKneeAutomaticQuery(ImageDetail.KneeAutomatic value)
+        {
+            return new Query
+            {
+                Command = "control",
+                Parameters = new Dictionary<string, string>
+                {
+                    [_kneeAutomaticKey] = _kneeAutomatic[value],
+                    ["s"] = _session
+                },
             };
         }
 

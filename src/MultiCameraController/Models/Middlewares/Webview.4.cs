@@ -1,6 +1,6 @@
 using ImTools;
 using MultiCameraController.Models.States;
-using MultiCameraController.Models.States.Exposure;
+using static MultiCameraController.Models.States.Exposure;
 
 using System.Collections.Generic;
 using System.Linq;
@@ -28,7 +28,7 @@ namespace MultiCameraController.Models.Middlewares
 
             if (infoValues.TryGetValue(_isoModeListKey, out var stringModeList))
             {
-                IEnumerable<string> modeStringArray = stringModeList.Split(',');
+                string[] modeStringArray = stringModeList.Split(',');
                 List<IsoMode> values = new List<IsoMode>();
 
                 modeStringArray.ForEach(m =>
@@ -67,7 +67,7 @@ namespace MultiCameraController.Models.Middlewares
 
             if (infoValues.TryGetValue(_isoListKey, out var stringList))
             {
-                IEnumerable<string> intStringArray = stringList.Split(',');
+                string[] intStringArray = stringList.Split(',');
                 List<int> values = new List<int>();
 
                 intStringArray.ForEach(m =>
@@ -101,7 +101,7 @@ namespace MultiCameraController.Models.Middlewares
 
             if (infoValues.TryGetValue(_ndFilterModeListKey, out var stringModeList))
             {
-                IEnumerable<string> modeStringArray = stringModeList.Split(',');
+                string[] modeStringArray = stringModeList.Split(',');
                 List<NdFilterMode> values = new List<NdFilterMode>();
 
                 modeStringArray.ForEach(m =>
@@ -133,7 +133,7 @@ namespace MultiCameraController.Models.Middlewares
 
             if (infoValues.TryGetValue(_ndFilterListKey, out var stringList))
             {
-                IEnumerable<string> intStringArray = stringList.Split(',');
+                string[] intStringArray = stringList.Split(',');
                 List<int> values = new List<int>();
 
                 intStringArray.ForEach(m =>
@@ -183,7 +183,7 @@ namespace MultiCameraController.Models.Middlewares
 
             if (infoValues.TryGetValue(_shutterSpeedModeListKey, out var stringModeList))
             {
-                IEnumerable<string> modeStringArray = stringModeList.Split(',');
+                string[] modeStringArray = stringModeList.Split(',');
                 List<ShutterSpeedMode> values = new List<ShutterSpeedMode>();
 
                 modeStringArray.ForEach(m =>
@@ -223,7 +223,7 @@ namespace MultiCameraController.Models.Middlewares
 
             if (infoValues.TryGetValue(_shutterSpeedListKey, out var shutterSpeedListString))
             {
-                IEnumerable<string> shutterStringArray = shutterSpeedListString.Split(',');
+                string[] shutterStringArray = shutterSpeedListString.Split(',');
                 List<int> values = new List<int>();
 
                 shutterStringArray.ForEach(m =>
@@ -246,7 +246,7 @@ namespace MultiCameraController.Models.Middlewares
 
             if (infoValues.TryGetValue(_angleListKey, out var angleListString))
             {
-                IEnumerable<string> pulseStringArray = angleListString.Split(',');
+                string[] pulseStringArray = angleListString.Split(',');
                 List<double> values = new List<double>();
 
                 pulseStringArray.ForEach(m =>
@@ -662,7 +662,7 @@ namespace MultiCameraController.Models.Middlewares
 
             if (infoValues.TryGetValue(listKey, out var stringList))
             {
-                IEnumerable<string> intStringArray = stringList.Split(',');
+                string[] intStringArray = stringList.Split(',');
                 List<double> values = new List<double>();
 
                 intStringArray.ForEach(m =>
@@ -873,6 +873,21 @@ namespace MultiCameraController.Models.Middlewares
                 "assist" => NdFilterMode.Auto,
                 "manual" => NdFilterMode.Manual,
                 "fixed" => NdFilterMode.Off,
+                _ => null,
+            };
+        }
+
+        private ShutterSpeedMode? ConvertStringToShutterSpeed(string? input)
+        {
+            return input?.ToLower() switch
+            {
+                "auto" => ShutterSpeedMode.Auto,
+                "speed" => ShutterSpeedMode.Speed,
+                "slow" => ShutterSpeedMode.Slow,
+                "speedslow" => ShutterSpeedMode.SpeedAndSlow,
+                "clearscan" => ShutterSpeedMode.ClearScan,
+                "angle" => ShutterSpeedMode.Angle,
+                "off" => ShutterSpeedMode.Off,
                 _ => null,
             };
         }

@@ -1,6 +1,5 @@
 using ImTools;
 using MultiCameraController.Actions;
-using MultiCameraController.Constants;
 using MultiCameraController.Models.States;
 using System;
 using System.Collections.Generic;
@@ -27,12 +26,12 @@ namespace MultiCameraController.Models.Middlewares
 
         private string _session;
 
-        public override string IrisOptionsKey => IrisOptionsKeyExt;
-        public override string ShutterSpeedKey => ShutterSpeedKeyExt;
-        public override string ShutterSpeedOptionsKey => ShutterSpeedOptionsKeyExt;
-        public override string GainKey => GainKeyExt;
-        public override string MinimumGainKey => MinimumGainKeyExt;
-        public override string MaximumGainKey => MaximumGainKeyExt;
+        public override string IrisOptionsKey => _irisListKey;
+        public override string ShutterSpeedKey => _shutterSpeedKey;
+        public override string ShutterSpeedOptionsKey => _shutterSpeedListKey;
+        public override string GainKey => _gainKey;
+        public override string MinimumGainKey => _gainMinKey;
+        public override string MaximumGainKey => _gainMaxKey;
 
 
         private bool _isSupportFocusGuideOnOffMode = false;
@@ -88,12 +87,12 @@ namespace MultiCameraController.Models.Middlewares
                     else if (!isInfoSuccess)
                     {
                         //　接続に成功したが、カメラ情報を取得できなかったら
-                        return new ConnectResult(false, null, ConnectError.NetworkError);
+                        return new ConnectResult(false, null, ConnectError.NetworkError, false);
                     }
                     else
                     {
                         // カメラ情報を取得に成功したがそのカメラはcameracontrollerと異なるカメラだった
-                        return new ConnectResult(false, null, ConnectError.NotTargetCamera);
+                        return new ConnectResult(false, null, ConnectError.NotTargetCamera, false);
                     }
 
                 }
@@ -102,15 +101,15 @@ namespace MultiCameraController.Models.Middlewares
             // 認証にゲストユーザー、セッションがゲストユーザー未対応
             if (!sessionResult.FetchResult.IsSuccess && sessionResult.FetchResult.StatusCode == System.Net.HttpStatusCode.Unauthorized && isGuest)
             {
-                return new ConnectResult(false, null, ConnectError.DoNotConnectGuestUser);
+                return new ConnectResult(false, null, ConnectError.DoNotConnectGuestUser, false);
             }
             else if (!sessionResult.FetchResult.IsSuccess && sessionResult.FetchResult.StatusCode == System.Net.HttpStatusCode.Unauthorized && !isGuest)
             {
-                return new ConnectResult(false, null, ConnectError.AuthenticationError);
+                return new ConnectResult(false, null, ConnectError.AuthenticationError, false);
             }
             else
             {
-                return new ConnectResult(false, null, ConnectError.NetworkError);
+                return new ConnectResult(false, null, ConnectError.NetworkError, false);
             }
         }
 

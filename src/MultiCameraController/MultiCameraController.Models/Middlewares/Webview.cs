@@ -4,11 +4,8 @@ namespace MultiCameraController.Models.Middlewares;
 
 using System.Collections.Generic;
 using System.Threading;
-using MultiCameraController.Models.Abstractions;
-using MultiCameraController.Models.Functions;
-using MultiCameraController.Models.Payloads;
 using MultiCameraController.Models.States;
-using MultiCameraController.Models.States.ImageDetail;
+using static MultiCameraController.Models.States.ImageDetail;
 using Prism.Ioc;
 
 public partial class Webview : CameraProtocol

@@ -1,14 +1,13 @@
-using HttpCommunication;
+using static MultiCameraController.Models.Middlewares.HttpCommunication;
 using ImTools;
 using MultiCameraController.Models.States;
-using MultiCameraController.Models.States.Common;
-using MultiCameraController.Models.States.OSD;
-using MultiCameraController.Models.States.Standby;
+using static MultiCameraController.Models.States.OSD;
+using static MultiCameraController.Models.States.Standby;
 using System.Text.RegularExpressions;
 
 namespace MultiCameraController.Models.Middlewares;
 
-public class Webview : CameraProtocol
+public partial class Webview : CameraProtocol
 {
     public override bool ContainsTallyLampModeKey(Dictionary<string, string> infoValues)
     {
