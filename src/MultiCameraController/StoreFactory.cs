@@ -1,3 +1,4 @@
+using MultiCameraController.Models.Middlewares;
 using MultiCameraController.Models.Reducers;
 using MultiCameraController.Models.States;
 using Redux;
@@ -10,13 +11,24 @@ namespace MultiCameraController
     /// </summary>
     public class StoreFactory
     {
+        private readonly ICameraProtocolFactory _cameraProtocolFactory;
+        private readonly IExecuteProcess _executeProcess;
+
+        public StoreFactory(ICameraProtocolFactory cameraProtocolFactory, IExecuteProcess executeProcess)
+        {
+            _cameraProtocolFactory = cameraProtocolFactory;
+            _executeProcess = executeProcess;
+        }
+
         /// <summary>
         /// アプリケーションのストアを作成する
         /// </summary>
         /// <returns>ストア</returns>
         public IStore<State> CreateStore()
         {
-            return new Store<State>(RootReducer.Instance.ReduceState, new State());
+            return new Store<State>(RootReducer.Instance.ReduceState, new State(),
+                new InformationMiddleware(_cameraProtocolFactory).FetchInformation,
+                new GeneralMiddleware(_executeProcess).OpenSettingPageLinkMiddleware);
         }
     }
 }

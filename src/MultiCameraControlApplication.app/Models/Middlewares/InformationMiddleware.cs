@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using MultiCameraController.Actions;
 using MultiCameraController.Models.States;
+using static MultiCameraController.Models.States.Exposure;
 using Redux;
 using NLog;
 using static System.Console;
