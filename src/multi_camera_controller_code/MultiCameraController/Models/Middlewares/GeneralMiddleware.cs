@@ -30,7 +30,7 @@ public class GeneralMiddleware
                     {
                         var cameraInfo = store.GetState().ApplicationState.CameraList.Entity.Single(l => l.MacAddress == trackCommand.MacAddress);
                         var prefix     = cameraInfo.IsSsl ? "https://" : "http://";
-                        var address    = prefix + cameraInfo.HostName + "/addon/Auto_Tracking_RA-AT001";
+                        var address    = prefix + cameraInfo.HostName + ":" + cameraInfo.PortNo + "/addon/Auto_Tracking_RA-AT001";
                         _executeProcess.StartProcess(address);
                     }
                     if (action is AutoLoopSettingPageLinkClickedAction alsp)
