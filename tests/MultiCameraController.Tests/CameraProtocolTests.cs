@@ -89,6 +89,7 @@ namespace MultiCameraController.Tests
             Assert.Equal(WhiteBalanceMode.Auto, Info().WhiteBalance.Entity.WhiteBalanceMode);
             Assert.Equal(2.8, Info().Exposure.Entity.IrisValue);
             Assert.Equal(Exposure.ShootingMode.Auto, Info().Exposure.Entity.CurrentShootingMode);
+            Assert.Equal(2.8, Info().Exposure.Entity.DiaphragmToFnoNdCombinationList[280].Fno);
             Assert.Equal(7, Info().ImageDetail.Entity.SharpnessLevel.Value);
             Assert.Equal((-1, 1), (Info().ImageDetail.Entity.BlackGammaPoint.Value, Info().ImageDetail.Entity.BlackGammaPoint.Max));
             Assert.Equal(["Home", "Stage", "Podium"], Info().PresetList.Entity.Preset.Where(p => p.DoesRegistered).Select(p => p.PresetName));
