@@ -26,7 +26,12 @@ namespace MultiCameraController
         /// <returns>ストア</returns>
         public IStore<State> CreateStore()
         {
+            var cameraMiddleware = new CameraMiddleware(_cameraProtocolFactory);
+
             return new Store<State>(RootReducer.Instance.ReduceState, new State(),
+                cameraMiddleware.Middleware,
+                cameraMiddleware.ManageConnect,
+                cameraMiddleware.ExecuteCommand,
                 new InformationMiddleware(_cameraProtocolFactory).FetchInformation,
                 new GeneralMiddleware(_executeProcess).OpenSettingPageLinkMiddleware);
         }

@@ -1,6 +1,4 @@
 using MultiCameraController.Actions;
-using MultiCameraController.Internal;
-using MultiCameraController.Models.Redux;
 using MultiCameraController.Models.States;
 using NLog;
 using Prism.Commands;
@@ -8,11 +6,6 @@ using Redux;
 using System.IO.Ports;
 using System.Windows;
 using System.Windows.Input;
-using CameraDiscoveryCore;
-using CameraDiscoveryCore.MSDK;
-using Quartet;
-using SpecialProperties = MultiCameraController.Models.States.SpecialProperties;
-using DoubleTutorial = MultiCameraController.Models.States.DoubleTutorial;
 using System;
 using System.Reactive.Linq;
 using System.Timers;
@@ -22,10 +15,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Prism.Events;
 using Prism.Ioc;
-using MultiCameraController.Events;
-using MultiCameraController.Windows;
-using static MultiCameraController.Models.Redux.Reducers;
-using MultiCameraController.Windows.FunctionWindows;
 
 namespace MultiCameraController.Models.Middlewares
 {

@@ -1,6 +1,5 @@
 using MultiCameraController.Actions;
 using MultiCameraController.Dependency;
-using MultiCameraController.Models.Cameras;
 using MultiCameraController.Models.States;
 using MultiCameraController.Service;
 using NLog;

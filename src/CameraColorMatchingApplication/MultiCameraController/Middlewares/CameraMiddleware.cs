@@ -109,7 +109,7 @@ namespace MultiCameraController.Models.Middlewares
                             if (controlCameraSelectionChangedAction.IsSingleSelectionChanged == true)
                             {
                                 var releaseMacAddresses = groupCameraList.Where(c => c.Order != -1).Where(c => c.DoesControl).Select(c => c.MacAddress);
-                                SendPtzStopRequest(state.ApplicationState.PtzControlStatus.Entity, releaseMacAddresses, isReleaseAll: false, next);
+                                SendPtzStopRequest(state.ApplicationState.PtzControlStatus.Entity, releaseMacAddresses, isClearAllSelection: false, next);
                             }
                             // 操作カメラを除外カメラへ変更する場合
                             else if (controlCameraSelectionChangedAction.IsSingleSelectionChanged == false && doesControlFlg.Value)
@@ -391,7 +391,7 @@ namespace MultiCameraController.Models.Middlewares
         private void ExecuteIrisIncrementCommand(CameraProtocol p, CameraInformation info)
         {
             int n = 1;
-            if (info.Exposure.Entity.CurrentIrisFTMode == IrisFTMode.IrisMode)
+            if (info.Exposure.Entity.CurrentIrisFTMode == Exposure.IrisFTMode.FValue)
             {
                 n = info.Exposure.Entity.CanUseIrisShift ? -1 : 1;
             }
@@ -406,7 +406,7 @@ namespace MultiCameraController.Models.Middlewares
         private void ExecuteIrisDecrementCommand(CameraProtocol p, CameraInformation info)
         {
             int n = -1;
-            if (info.Exposure.Entity.CurrentIrisFTMode == IrisFTMode.IrisMode)
+            if (info.Exposure.Entity.CurrentIrisFTMode == Exposure.IrisFTMode.FValue)
             {
                 n = info.Exposure.Entity.CanUseIrisShift ? 1 : -1;
             }
@@ -420,7 +420,7 @@ namespace MultiCameraController.Models.Middlewares
 
         private void ExecuteIrisCommand(CameraProtocol p, CameraInformation info, int n)
         {
-            if (info.Exposure.Entity.CurrentIrisFTMode == IrisFTMode.IrisMode)
+            if (info.Exposure.Entity.CurrentIrisFTMode == Exposure.IrisFTMode.FValue)
             {
                 if (info.Exposure.Entity.CanUseIrisShift)
                 {

@@ -1,7 +1,5 @@
-using CameraProtocolModel.Parameters;
-using HttpCommunication;
+using static MultiCameraController.Models.Middlewares.HttpCommunication;
 using MultiCameraController.Actions;
-using MultiCameraController.Commands;
 using MultiCameraController.Dependency;
 using MultiCameraController.Models.States;
 using NLog;
@@ -83,5 +81,4 @@ public partial class CameraMiddleware
                };
     }
 
-    private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 }

@@ -1,10 +1,6 @@
 using MultiCameraController.Actions;
-using MultiCameraController.Commons;
-using MultiCameraController.Models.AudioLevelMeter;
-using MultiCameraController.Models.Protocol.Common;
 using MultiCameraController.Models.States;
 using NLog;
-using OpenCvSharp;
 using Prism.Ioc;
 using Redux;
 using System;
@@ -13,7 +9,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
-using static MultiCameraController.Models.Protocol.Common.CameraControlConstants;
+using Middleware = Redux.Middleware<MultiCameraController.Models.States.State>;
 
 namespace MultiCameraController.Models.Middlewares
 {
@@ -26,6 +22,7 @@ namespace MultiCameraController.Models.Middlewares
         public Middleware Middleware =>
             (store) => (next) => (action) =>
             {
+                HoldAction(store, action);
                 switch (action)
                 {
                     case PtSliderValueChangedAction ptSliderValueChangedAction:
@@ -41,7 +38,7 @@ namespace MultiCameraController.Models.Middlewares
 
                             _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(protocol =>
                             {
-                                _cameraControlMiddlewareService.ExecutePanTiltControl(protocol, ptParameters, ptSliderValueChangedAction.PtSliderValue);
+                                _cameraControlMiddlewareService.ExecutePanTiltControl(protocol, ptParameters, (int)ptSliderValueChangedAction.Ticks);
                             });
                         }
 
@@ -104,7 +101,7 @@ namespace MultiCameraController.Models.Middlewares
                         // ãºã¼ã ã®ãã©ã¡ã¼ã¿ãçæ
                         ZoomParameter param = _cameraControlMiddlewareService.AssetsActionButton(
                             zoomButtonUpDownAction,
-                            store.GetState().ApplicationState.IsButtonZoomDirectionForward.Entity);
+                            true);
                         List<CameraProtocol> protocols1 = _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store));
                         protocols1.ForEach(protocol =>
                         {
@@ -185,21 +182,21 @@ namespace MultiCameraController.Models.Middlewares
                         State state4 = store.GetState();
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractSelectedMacAddresses(store)).ForEach(protocol =>
                         {
-                            _cameraControlMiddlewareService.ExecutePowerOn(protocol, state4.ApplicationState.DeviceStatus.Entity.ConnectionType);
+                            _cameraControlMiddlewareService.ExecutePowerOn(protocol);
                         });
                         return action;
                     case AllStandbyClickedAction allStandbyClickedAction:
                         State state5 = store.GetState();
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractSelectedMacAddresses(store)).ForEach(protocol =>
                         {
-                            _cameraControlMiddlewareService.ExecuteStandByAndThreadExecuteCancel(protocol, state5.ApplicationState.DeviceStatus.Entity.ConnectionType);
+                            _cameraControlMiddlewareService.ExecuteStandByAndThreadExecuteCancel(protocol);
                         });
                         return action;
                     case StartRecordAllAction startRecordAllAction:
                         State state6 = store.GetState();
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractSelectedMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteRecStart(protocol, state6.ApplicationState.DeviceStatus.Entity.ConnectionType).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteRecStart(protocol).ConfigureAwait(false);
                         });
                         return action;
                     case StopRecordAllAction stopRecordAllAction:
@@ -207,7 +204,7 @@ namespace MultiCameraController.Models.Middlewares
 
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractSelectedMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteRecStop(protocol, state7.ApplicationState.DeviceStatus.Entity.ConnectionType).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteRecStop(protocol).ConfigureAwait(false);
                         });
                         return action;
                     case StartRecordAction startRecordAction:
@@ -215,20 +212,20 @@ namespace MultiCameraController.Models.Middlewares
 
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteRecStart(protocol, state8.ApplicationState.DeviceStatus.Entity.ConnectionType).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteRecStart(protocol).ConfigureAwait(false);
                         });
                         return action;
                     case StopRecordAction stopRecordAction:
                         State state9 = store.GetState();
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteRecStop(protocol, state9.ApplicationState.DeviceStatus.Entity.ConnectionType).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteRecStop(protocol).ConfigureAwait(false);
                         });
                         return action;
                     case RecordingCommandChangedAction recordingCommandChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteRecCommandChangedAction(protocol, recordingCommandChangedAction.Command).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteRecCommandChangedAction(protocol, recordingCommandChangedAction.Mode).ConfigureAwait(false);
                         });
 
                         return action;
@@ -253,7 +250,7 @@ namespace MultiCameraController.Models.Middlewares
                     case WhiteBalanceRBGainChangedAction whiteBalanceRBGainChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteWhiteBalanceRBGainChange(protocol, whiteBalanceRBGainChangedAction.Type, whiteBalanceRBGainChangedAction.Gain).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteWhiteBalanceRBGainChange(protocol, whiteBalanceRBGainChangedAction.RGainValue, whiteBalanceRBGainChangedAction.BGainValue).ConfigureAwait(false);
                         });
                         return action;
                     case WhiteBalanceCCChangedAction whiteBalanceCCChangedAction:
@@ -265,7 +262,7 @@ namespace MultiCameraController.Models.Middlewares
                     case AWBLockChangedAction awbLockChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteAWBLockChange(protocol, awbLockChangedAction.Flag).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteAWBLockChange(protocol, awbLockChangedAction.Value).ConfigureAwait(false);
                         });
                         return action;
                     case OneshotAutoFocusButtonClickedAction oneshotAutoFocusButtonClickedAction:
@@ -384,14 +381,14 @@ namespace MultiCameraController.Models.Middlewares
                     case ExposureCompensationChangedAction exposureCompensationChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteExposureCompensationValue(protocol, exposureCompensationChangedAction.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteExposureCompensationValue(protocol, exposureCompensationChangedAction.ExposureCompensationValue).ConfigureAwait(false);
                         });
 
                         return action;
                     case ExposureGainChangedAction exposureGainChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteExposureGainValue(protocol, exposureGainChangedAction.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteExposureGainValue(protocol, exposureGainChangedAction.GainValue).ConfigureAwait(false);
                         });
                         return action;
                     case ExposureGainIncrementAction:
@@ -415,7 +412,7 @@ namespace MultiCameraController.Models.Middlewares
                     case ExposureIsoChangedAction exposureIsoChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteExposureisoValue(protocol, exposureIsoChangedAction.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteExposureisoValue(protocol, exposureIsoChangedAction.IsoValue).ConfigureAwait(false);
                         });
                         return action;
                     case ExposureIsoIncrementAction:
@@ -439,13 +436,13 @@ namespace MultiCameraController.Models.Middlewares
                     case ExposureBaseIsoChangedAction exposureBaseIsoChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteExposureBaseisoValue(protocol, exposureBaseIsoChangedAction.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteExposureBaseisoValue(protocol, exposureBaseIsoChangedAction.BaseIsoValue).ConfigureAwait(false);
                         });
                         return action;
                     case ExposureIrisChangedAction exposureIrisChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteExposureIrisValue(protocol, exposureIrisChangedAction.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteExposureIrisValue(protocol, exposureIrisChangedAction.IrisValue).ConfigureAwait(false);
                         });
                         return action;
                     case ExposureIrisIncrementAction:
@@ -469,7 +466,7 @@ namespace MultiCameraController.Models.Middlewares
                     case ExposureNdFilterChangedAction exposureNdFilterChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteExposureNdFilter(protocol, exposureNdFilterChangedAction.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteExposureNdFilter(protocol, exposureNdFilterChangedAction.NdFilter).ConfigureAwait(false);
                         });
                         return action;
                     case ExposureNdFilterModeChangedAction exposureNdFilterModeChangedAction:
@@ -487,7 +484,7 @@ namespace MultiCameraController.Models.Middlewares
                     case ExposureShutterSpeedChangedAction exposureShutterSpeedChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteExposureShutterSpeed(protocol, exposureShutterSpeedChangedAction.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteExposureShutterSpeed(protocol, exposureShutterSpeedChangedAction.ShutterSpeedValue).ConfigureAwait(false);
                         });
                         return action;
                     case ExposureShutterSpeedIncrementAction:
@@ -505,7 +502,7 @@ namespace MultiCameraController.Models.Middlewares
                     case ExposureAngleChangedAction exposureAngleChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteExposureAngle(protocol, exposureAngleChangedAction.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteExposureAngle(protocol, exposureAngleChangedAction.AngleValue).ConfigureAwait(false);
                         });
                         return action;
                     case ExposureAngleIncrementAction:
@@ -523,7 +520,7 @@ namespace MultiCameraController.Models.Middlewares
                     case ExposureClearScanChangedAction exposureClearScanChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteExposureClearScan(protocol, exposureClearScanChangedAction.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteExposureClearScan(protocol, exposureClearScanChangedAction.ClearScanValue).ConfigureAwait(false);
                         });
                         return action;
                     case ExposureClearScanIncrementAction:
@@ -566,7 +563,7 @@ namespace MultiCameraController.Models.Middlewares
                     case StartTraceRecordClickedAction startTraceRecordClickedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteStartTrace(protocol, startTraceRecordClickedAction.SelectedTargetTrace).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteStartTrace(protocol, startTraceRecordClickedAction.Number).ConfigureAwait(false);
                         });
 
                         return action;
@@ -580,7 +577,7 @@ namespace MultiCameraController.Models.Middlewares
                     case SinglePlayTraceClickedAction singlePlayTraceClickedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecutePlayTrace(protocol, singlePlayTraceClickedAction.TraceNumber).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecutePlayTrace(protocol, singlePlayTraceClickedAction.Number).ConfigureAwait(false);
                         });
                         return action;
                     case CancelTracePlayClickedAction cancelTracePlayClickedAction:
@@ -600,13 +597,13 @@ namespace MultiCameraController.Models.Middlewares
                     case DeleteTraceAction deleteTraceAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteDeleteTrace(protocol, deleteTraceAction.Numbers).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteDeleteTrace(protocol, deleteTraceAction.Number).ConfigureAwait(false);
                         });
                         return action;
                     case ChangeTraceNameClickedAction changeTraceNameClickedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteChangeTraceName(protocol, changeTraceNameClickedAction.TraceNumber, changeTraceNameClickedAction.TraceName).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteChangeTraceName(protocol, changeTraceNameClickedAction.Number, changeTraceNameClickedAction.Name).ConfigureAwait(false);
                         });
                         return action;
                     case StopFocusTrackingClickedAction stopFocusTrackingClickedAction:
@@ -706,97 +703,97 @@ namespace MultiCameraController.Models.Middlewares
                     case ImageDetailSharpnessLevelChangedAction changeSharpnessLevel:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteSharpnessLevelChange(protocol, changeSharpnessLevel.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteSharpnessLevelChange(protocol, changeSharpnessLevel.SharpnessLevelValue).ConfigureAwait(false);
                         });
                         return action;
                     case ImageDetailSharpnessLimitChangedAction changeSharpnessLimit:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteSharpnessLimitChange(protocol, changeSharpnessLimit.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteSharpnessLimitChange(protocol, changeSharpnessLimit.SharpnessLimitValue).ConfigureAwait(false);
                         });
                         return action;
                     case ImageDetailBlackMasterPedestalChangedAction changeImageDetailBlackMasterPedestal:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteImageDetailBlackMasterPedestalChange(protocol, changeImageDetailBlackMasterPedestal.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteImageDetailBlackMasterPedestalChange(protocol, changeImageDetailBlackMasterPedestal.BlackMasterPedestalValue).ConfigureAwait(false);
                         });
                         return action;
                     case ImageDetailBlackMasterBlackRedChangedAction changeImageDetailBlackMasterBlackRed:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteImageDetailBlackMasterBlackRedChange(protocol, changeImageDetailBlackMasterBlackRed.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteImageDetailBlackMasterBlackRedChange(protocol, changeImageDetailBlackMasterBlackRed.BlackMasterBlackRedValue).ConfigureAwait(false);
                         });
                         return action;
                     case ImageDetailBlackMasterBlackBlueChangedAction changeImageDetailBlackMasterBlackBlue:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteImageDetailBlackMasterBlackBlueChange(protocol, changeImageDetailBlackMasterBlackBlue.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteImageDetailBlackMasterBlackBlueChange(protocol, changeImageDetailBlackMasterBlackBlue.BlackMasterBlackBlueValue).ConfigureAwait(false);
                         });
                         return action;
                     case ImageDetailBlackGammaLebelChangedAction changeImageDetailBlackGammaLebel:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteImageDetailBlackGammaLebelChange(protocol, changeImageDetailBlackGammaLebel.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteImageDetailBlackGammaLebelChange(protocol, changeImageDetailBlackGammaLebel.BlackGammaLebelValue).ConfigureAwait(false);
                         });
                         return action;
                     case ImageDetailBlackGammaRangeChangedAction changeImageDetailBlackGammaRange:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteImageDetailBlackGammaRangeChange(protocol, changeImageDetailBlackGammaRange.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteImageDetailBlackGammaRangeChange(protocol, changeImageDetailBlackGammaRange.BlackGammaRangeValue).ConfigureAwait(false);
                         });
                         return action;
                     case ImageDetailBlackGammaPointChangedAction changeImageDetailBlackGammaPoint:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteImageDetailBlackGammaPointChange(protocol, changeImageDetailBlackGammaPoint.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteImageDetailBlackGammaPointChange(protocol, changeImageDetailBlackGammaPoint.BlackGammaPointValue).ConfigureAwait(false);
                         });
                         return action;
                     case ImageDetailKneeSlopeChangedAction changeImageDetailKneeSlope:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteImageDetailKneeSlopeChange(protocol, changeImageDetailKneeSlope.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteImageDetailKneeSlopeChange(protocol, changeImageDetailKneeSlope.KneeSlopeValue).ConfigureAwait(false);
                         });
                         return action;
                     case ImageDetailKneePointChangedAction changeImageDetailKneePoint:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteImageDetailKneePointChange(protocol, changeImageDetailKneePoint.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteImageDetailKneePointChange(protocol, changeImageDetailKneePoint.KneePointValue).ConfigureAwait(false);
                         });
                         return action;
                     case ImageDetailKneeSaturationChangedAction changeImageDetailKneeSaturation:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteImageDetailKneeSaturationChange(protocol, changeImageDetailKneeSaturation.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteImageDetailKneeSaturationChange(protocol, changeImageDetailKneeSaturation.KneeSaturationValue).ConfigureAwait(false);
                         });
                         return action;
                     case WBColorMatrixWhiteBalanceRGainChangedAction changeWBColorMatrixWhiteBalanceRGain:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteWBColorMatrixWhiteBalanceRGainChange(protocol, changeWBColorMatrixWhiteBalanceRGain.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteWBColorMatrixWhiteBalanceRGainChange(protocol, changeWBColorMatrixWhiteBalanceRGain.WhiteBalanceRGainValue).ConfigureAwait(false);
                         });
                         return action;
                     case WBColorMatrixWhiteBalanceGGainChangedAction changeWBColorMatrixWhiteBalanceGGain:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteWBColorMatrixWhiteBalanceGGainChange(protocol, changeWBColorMatrixWhiteBalanceGGain.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteWBColorMatrixWhiteBalanceGGainChange(protocol, changeWBColorMatrixWhiteBalanceGGain.WhiteBalanceGGainValue).ConfigureAwait(false);
                         });
                         return action;
                     case WBColorMatrixWhiteBalanceBGainChangedAction changeWBColorMatrixWhiteBalanceBGain:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteWBColorMatrixWhiteBalanceBGainChange(protocol, changeWBColorMatrixWhiteBalanceBGain.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteWBColorMatrixWhiteBalanceBGainChange(protocol, changeWBColorMatrixWhiteBalanceBGain.WhiteBalanceBGainValue).ConfigureAwait(false);
                         });
                         return action;
                     case ImageDetailKneeActiveChangedAction changeImageDetailKneeActive:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteImageDetailKneeActiveChange(protocol, changeImageDetailKneeActive.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteImageDetailKneeActiveChange(protocol, changeImageDetailKneeActive.Active).ConfigureAwait(false);
                         });
                         return action;
                     case ImageDetailKneeAutomaticChangedAction changeImageDetailKneeAutomatic:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteImageDetailKneeAutomaticChange(protocol, changeImageDetailKneeAutomatic.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteImageDetailKneeAutomaticChange(protocol, changeImageDetailKneeAutomatic.Automatic).ConfigureAwait(false);
                         });
                         return action;
                     case OSDButtonClickedAction OSDButtonClickedAction:
@@ -808,13 +805,13 @@ namespace MultiCameraController.Models.Middlewares
                     case OSDTypeChangeAction osdTypeChangeAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteOSDTypeChange(protocol, osdTypeChangeAction.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteOSDTypeChange(protocol, osdTypeChangeAction.Type).ConfigureAwait(false);
                         });
                         return action;
                     case OnOSDVisibilityChangedAction onOSDVisibilityChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteOSDVisibilityChange(protocol, onOSDVisibilityChangedAction.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteOSDVisibilityChange(protocol, onOSDVisibilityChangedAction.Mode).ConfigureAwait(false);
                         });
                         return action;
                     case CustomPictureChangeAction customPictureChangeAction:
@@ -838,25 +835,25 @@ namespace MultiCameraController.Models.Middlewares
                     case FocusDetectFaceaeChangedAction focusDetectFaceaeChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteFocusDetectFaceae(protocol, focusDetectFaceaeChangedAction.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteFocusDetectFaceae(protocol, focusDetectFaceaeChangedAction.Mode).ConfigureAwait(false);
                         });
                         return action;
                     case FocusDetectEyeChangedAction focusDetectEyeChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteFocusDetectEye(protocol, focusDetectEyeChangedAction.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteFocusDetectEye(protocol, focusDetectEyeChangedAction.Mode).ConfigureAwait(false);
                         });
                         return action;
                     case FocusTargetButtonClickedAction focusTargetButtonClickedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteFocusTarget(protocol, focusTargetButtonClickedAction.XPosition, focusTargetButtonClickedAction.YPosition).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteFocusTarget(protocol, focusTargetButtonClickedAction.Value).ConfigureAwait(false);
                         });
                         return action;
                     case AutoFocusLockChangedAction autoFocusLockChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteAutoFocusLock(protocol, autoFocusLockChangedAction.Flag).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteAutoFocusLock(protocol, autoFocusLockChangedAction.Mode).ConfigureAwait(false);
                         });
                         return action;
                     case CropChangeAction cropChangeAction:
@@ -888,31 +885,31 @@ namespace MultiCameraController.Models.Middlewares
                     case AutoTrackDisplaySizeToggleChangedAction autoTrackDisplaySizeToggleChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteAutoTrackingDisplaySizeToggle(protocol, autoTrackDisplaySizeToggleChangedAction.Flag).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteAutoTrackingDisplaySizeToggle(protocol, autoTrackDisplaySizeToggleChangedAction.IsDispalySizeOn).ConfigureAwait(false);
                         });
                         return action;
                     case AutoTrackDisplaySizeChangedAction autoTrackDisplaySizeChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteAutoTrackingDisplaySizeChange(protocol, autoTrackDisplaySizeChangedAction.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteAutoTrackingDisplaySizeChange(protocol, autoTrackDisplaySizeChangedAction.DispalySize).ConfigureAwait(false);
                         });
                         return action;
                     case AutoTrackAutoZoomToggleChangedAction autoTrackAutoZoomToggleChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteAutoTrackingZoomToggle(protocol, autoTrackAutoZoomToggleChangedAction.Flag).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteAutoTrackingZoomToggle(protocol, autoTrackAutoZoomToggleChangedAction.IsAutoZoomOn).ConfigureAwait(false);
                         });
                         return action;
                     case AutoTrackSensitivityChangedAction autoTrackSensitivityChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteAutoTrackingSensitivityChange(protocol, autoTrackSensitivityChangedAction.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteAutoTrackingSensitivityChange(protocol, autoTrackSensitivityChangedAction.Sensitivity).ConfigureAwait(false);
                         });
                         return action;
                     case AutoTrackToggleChangedAction autoTrackToggleChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteAutoTrackingToggle(protocol, autoTrackToggleChangedAction.Flag).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteAutoTrackingToggle(protocol, autoTrackToggleChangedAction.IsAutoTrackingOn).ConfigureAwait(false);
                         });
                         return action;
                     case InsideAutoTrackingDetectClickedAction autoTrackingDetectClickedAction:
@@ -951,7 +948,7 @@ namespace MultiCameraController.Models.Middlewares
                     case SelectLoopNumberChangedAction selectLoopNumberChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteLoopSelect(protocol, selectLoopNumberChangedAction.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteLoopSelect(protocol, selectLoopNumberChangedAction.Number).ConfigureAwait(false);
                         });
                         return next(action);
                     case AudioLevelInfoChangeAction audioLevelInfoChangeAction:
@@ -964,7 +961,7 @@ namespace MultiCameraController.Models.Middlewares
                     case AutoTrackSettingSetNumberChangedAction autoTrackSettingSetNumberChangedAction:
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
-                            await _cameraControlMiddlewareService.ExecuteAutoTrackSettingRecall(protocol, autoTrackSettingSetNumberChangedAction.Value).ConfigureAwait(false);
+                            await _cameraControlMiddlewareService.ExecuteAutoTrackSettingRecall(protocol, autoTrackSettingSetNumberChangedAction.Num).ConfigureAwait(false);
                         });
                         return action;
                     case AutoTrackSaveSettingSetButtonClickedAction _:
