@@ -214,5 +214,67 @@ namespace MultiCameraController.Tests
                 File.Delete(settings);
             }
         }
+
+        [Fact]
+        public void IrisGoesThroughControlAndComesBackThroughPolling()
+        {
+            using var rig = new Rig("00:1E:8F:00:10:08");
+            rig.RegisterAndPoll();
+
+            rig.Store.Dispatch(new ShootingModeChangedAction { Mode = Exposure.ShootingMode.Manual });
+            rig.Store.Dispatch(new ExposureIrisModeChangedAction { Mode = Exposure.IrisMode.Manual });
+            WaitUntil(() => rig.Info.Exposure.Entity.CurrentShootingMode == Exposure.ShootingMode.Manual
+                            && rig.Info.Exposure.Entity.CurrentIrisMode == Exposure.IrisMode.Manual);
+
+            rig.Store.Dispatch(new ExposureIrisChangedAction { IrisValue = 5.6 });
+
+            WaitUntil(() => rig.Info.Exposure.Entity.IrisValue == 5.6);
+            Assert.Equal("560", rig.Server.Get("c.1.me.diaphragm"));
+        }
+
+        [Fact]
+        public void PresetCallMovesTheCamera()
+        {
+            using var rig = new Rig("00:1E:8F:00:10:09");
+            rig.RegisterAndPoll();
+            WaitUntil(() => rig.Info.PresetList.Entity.Preset.Any(p => p.PresetNumber == 1 && p.DoesRegistered));
+
+            rig.Store.Dispatch(new PresetClickedAction
+            {
+                Number = 1,
+                PresetInfo = new Dictionary<string, List<Preset>> { [rig.Mac] = rig.Info.PresetList.Entity.Preset },
+                ShotExecuteList = new Dictionary<string, PresetShotExecute>(),
+                PresetSpeedMode = PresetActive.Off,
+            });
+
+            WaitUntil(() => rig.Received("control?p=1&"));
+            WaitUntil(() => rig.Server.Get("c.1.zoom") == "7020");
+        }
+
+        [Fact]
+        public void AllStandbySendsTheConnectedCamerasToStandby()
+        {
+            using var rig = new Rig("00:1E:8F:00:10:0A");
+            rig.RegisterAndPoll();
+
+            rig.Store.Dispatch(new AllStandbyClickedAction());
+
+            WaitUntil(() => rig.Received("standby?cmd=standby"));
+        }
+
+        [Fact]
+        public void DependencyForbidsIrisWhileTheShootingModeIsAutomatic()
+        {
+            using var rig = new Rig("00:1E:8F:00:10:0B");
+            rig.RegisterAndPoll();
+            Assert.Equal(Exposure.ShootingMode.Auto, rig.Info.Exposure.Entity.CurrentShootingMode);
+
+            rig.Store.Dispatch(new ExposureIrisChangedAction { IrisValue = 5.6 });
+            rig.Store.Dispatch(new OSDButtonClickedAction { Value = OSDCommand.Enter });
+
+            WaitUntil(() => rig.Received("menu.cgi?cmd=enter"));
+            Assert.DoesNotContain(rig.Server.Requests, r => r.Contains("diaphragm"));
+            Assert.Equal("280", rig.Server.Get("c.1.me.diaphragm"));
+        }
     }
 }
