@@ -1,5 +1,7 @@
+using MultiCameraController.Models.Middlewares;
 using MultiCameraController.Models.Reducers;
 using MultiCameraController.Models.States;
+using Prism.Ioc;
 using Redux;
 
 namespace MultiCameraController
@@ -11,12 +13,43 @@ namespace MultiCameraController
     public class StoreFactory
     {
         /// <summary>
+        /// PrismのContainerRegistry
+        /// </summary>
+        private readonly IContainerRegistry _containerRegistry;
+
+        /// <summary>
+        /// ファイルIOサービス
+        /// </summary>
+        private readonly IFileIO _fileIO;
+
+        /// <summary>
+        /// カメラプロトコルファクトリ
+        /// </summary>
+        private readonly ICameraProtocolFactory _cameraProtocolFactory;
+
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        /// <param name="containerRegistry">PrismのContainerRegistry</param>
+        /// <param name="fileIO">ファイルIOサービス</param>
+        /// <param name="cameraProtocolFactory">カメラプロトコルファクトリ</param>
+        public StoreFactory(IContainerRegistry containerRegistry, IFileIO fileIO, ICameraProtocolFactory cameraProtocolFactory)
+        {
+            _containerRegistry = containerRegistry;
+            _fileIO = fileIO;
+            _cameraProtocolFactory = cameraProtocolFactory;
+        }
+
+        /// <summary>
         /// アプリケーションのストアを作成する
         /// </summary>
         /// <returns>ストア</returns>
         public IStore<State> CreateStore()
         {
-            return new Store<State>(RootReducer.Instance.ReduceState, new State());
+            return new Store<State>(
+                RootReducer.Instance.ReduceState,
+                new State(),
+                new FileMiddleware(_containerRegistry, _fileIO, _cameraProtocolFactory).FileIOMiddleware);
         }
     }
 }

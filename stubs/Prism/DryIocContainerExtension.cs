@@ -53,7 +53,6 @@ namespace Prism.DryIoc
         }
 
         public IContainerRegistry RegisterDialog<TView, TViewModel>(string name = null)
-            where TView : FrameworkElement
             where TViewModel : IDialogAware
         {
             lock (_dialogs)

@@ -1,5 +1,4 @@
 // Stand-in for the Prism library, written for MultiCameraController: holds only the members the program calls.
-using System.Windows;
 using Prism.Services.Dialogs;
 
 namespace Prism.Ioc
@@ -32,7 +31,6 @@ namespace Prism.Ioc
         /// with TViewModel as its DataContext.
         /// </summary>
         IContainerRegistry RegisterDialog<TView, TViewModel>(string name = null)
-            where TView : FrameworkElement
             where TViewModel : IDialogAware;
     }
 

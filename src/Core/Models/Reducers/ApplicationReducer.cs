@@ -72,6 +72,8 @@ namespace MultiCameraController.Models.Reducers
                 IsUserProfileRestored = ReduceUserProfileRestored(state.IsUserProfileRestored, action),
                 DisplayType = ReduceDisplayType(state.DisplayType, action),
                 IsFullScreen = ReduceIsFullScreen(state.IsFullScreen, action),
+                GroupId = ReduceGroupId(state.GroupId, action),
+                UserConfigId = ReduceUserConfigId(state.UserConfigId, action),
                 PresetPageNumber = ReducePresetPageNumber(state.PresetPageNumber, action),
                 Message = ReduceMessage(state.Message, action),
                 FunctionKeyAssignmentList = ReduceFunctionKeyAssignmentList(state.FunctionKeyAssignmentList, action),
@@ -1214,6 +1216,36 @@ namespace MultiCameraController.Models.Reducers
             {
                 FullScreenModeClickedAction la => state.Changed(la.IsFullScreen, ChangeType.ValueChanged),
                 ApplicationConfigRestoredAction ra => state.Changed(ra.IsFullScreen, ChangeType.ValueChanged),
+                _ => state.Unchanged(),
+            };
+        }
+
+        /// <summary>
+        /// グループの連番の復元
+        /// </summary>
+        /// <param name="state">現在の値</param>
+        /// <param name="action">アクション</param>
+        /// <returns>変更後の値</returns>
+        private DetectChanged<int> ReduceGroupId(DetectChanged<int> state, IAction action)
+        {
+            return action switch
+            {
+                ApplicationConfigRestoredAction ra => state.Changed(ra.GroupId, ChangeType.ValueChanged),
+                _ => state.Unchanged(),
+            };
+        }
+
+        /// <summary>
+        /// ユーザー設定の連番の復元
+        /// </summary>
+        /// <param name="state">現在の値</param>
+        /// <param name="action">アクション</param>
+        /// <returns>変更後の値</returns>
+        private DetectChanged<int> ReduceUserConfigId(DetectChanged<int> state, IAction action)
+        {
+            return action switch
+            {
+                ApplicationConfigRestoredAction ra => state.Changed(ra.UserConfigId, ChangeType.ValueChanged),
                 _ => state.Unchanged(),
             };
         }

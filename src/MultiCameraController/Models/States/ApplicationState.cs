@@ -99,6 +99,16 @@ namespace MultiCameraController.Models.States
         public DetectChanged<bool> IsFullScreen { get; set; } = new DetectChanged<bool>() { Entity = false };
 
         /// <summary>
+        /// グループの連番
+        /// </summary>
+        public DetectChanged<int> GroupId { get; set; } = new DetectChanged<int>() { Entity = 0 };
+
+        /// <summary>
+        /// ユーザー設定の連番
+        /// </summary>
+        public DetectChanged<int> UserConfigId { get; set; } = new DetectChanged<int>() { Entity = 0 };
+
+        /// <summary>
         /// プリセットのページ番号
         /// </summary>
         public DetectChanged<int> PresetPageNumber { get; set; } = new DetectChanged<int>() { Entity = 0 };
@@ -111,17 +121,17 @@ namespace MultiCameraController.Models.States
         /// <summary>
         /// キーアサインリスト
         /// </summary>
-        public DetectChanged<List<FunctionKeyAssignment>> FunctionKeyAssignmentList { get; set; } = new DetectChanged<List<FunctionKeyAssignment>>() { Entity = new List<FunctionKeyAssignment>() };
+        public DetectChanged<List<FunctionKeyAssignment>> FunctionKeyAssignmentList { get; set; } = new DetectChanged<List<FunctionKeyAssignment>>() { Entity = FunctionKeyAssignment.CreateInitialAssignments().ToList() };
 
         /// <summary>
         /// ジョイスティックのキーアサインリスト
         /// </summary>
-        public DetectChanged<List<FunctionJoystickKeyAssignment>> FunctionJoystickKeyAssignmentList { get; set; } = new DetectChanged<List<FunctionJoystickKeyAssignment>>() { Entity = new List<FunctionJoystickKeyAssignment>() };
+        public DetectChanged<List<FunctionJoystickKeyAssignment>> FunctionJoystickKeyAssignmentList { get; set; } = new DetectChanged<List<FunctionJoystickKeyAssignment>>() { Entity = FunctionJoystickKeyAssignment.CreateInitialAssignments().ToList() };
 
         /// <summary>
         /// ジョイスティックのカスタムキーアサインリスト
         /// </summary>
-        public DetectChanged<List<FunctionJoystickKeyAssignmentCustom>> FunctionJoystickKeyAssignmentCustomList { get; set; } = new DetectChanged<List<FunctionJoystickKeyAssignmentCustom>>() { Entity = new List<FunctionJoystickKeyAssignmentCustom>() };
+        public DetectChanged<List<FunctionJoystickKeyAssignmentCustom>> FunctionJoystickKeyAssignmentCustomList { get; set; } = new DetectChanged<List<FunctionJoystickKeyAssignmentCustom>>() { Entity = JoystickKeyAssignmentDeviceTypeSetting.CustomDeviceTypeList.Select(d => new FunctionJoystickKeyAssignmentCustom { DeviceType = d, JoystickKeyAssignmentList = FunctionJoystickKeyAssignment.CreateInitialAssignments().ToList() }).ToList() };
 
         /// <summary>
         /// カメラ操作パネルの表示状態

@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using MultiCameraController.Actions;
-using MultiCameraController.Json;
-using MultiCameraController.Json.Infomations;
 using MultiCameraController.Models.States;
 using MultiCameraController.Properties;
-using MultiCameraController.Services;
-using MultiCameraController.Utility;
 using NLog;
 using Prism.DryIoc;
 using Prism.Ioc;
@@ -68,8 +64,14 @@ namespace MultiCameraController.Models.Middlewares
             switch (action)
             {
                 case MainWindowLoadedAction _:
+                    LoadCameraList(next);
+                    LoadApplicationConfig(next);
+                    LoadUserConfig(next);
                     return next(action);
 				case IWindowClosingAction _:
+                    SaveCameraList(store);
+                    SaveApplicationConfig(store);
+                    SaveUserConfig(store);
                     return next(action);
 				case ExportButtonClickedAction exportAction:
                     ExportConfig(store, exportAction, next);
