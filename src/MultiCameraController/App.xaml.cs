@@ -28,6 +28,7 @@ namespace MultiCameraController
         {
             containerRegistry.RegisterInstance<ICameraProtocolFactory>(CameraProtocolFactory.Instance);
             containerRegistry.RegisterInstance<IExecuteProcess>(ExecuteProcess.Instance);
+            containerRegistry.RegisterInstance<IFileIO>(FileIO.Instance);
             containerRegistry.RegisterSingleton<StoreFactory>();
             containerRegistry.RegisterSingleton<IStore<State>>(c => c.Resolve<StoreFactory>().CreateStore());
         }

@@ -1,6 +1,7 @@
 using MultiCameraController.Models.Middlewares;
 using MultiCameraController.Models.Reducers;
 using MultiCameraController.Models.States;
+using Prism.Ioc;
 using Redux;
 
 namespace MultiCameraController
@@ -11,11 +12,37 @@ namespace MultiCameraController
     /// </summary>
     public class StoreFactory
     {
+        /// <summary>
+        /// PrismのContainerRegistry
+        /// </summary>
+        private readonly IContainerRegistry _containerRegistry;
+
+        /// <summary>
+        /// ファイルIOサービス
+        /// </summary>
+        private readonly IFileIO _fileIO;
+
+        /// <summary>
+        /// カメラプロトコルファクトリ
+        /// </summary>
         private readonly ICameraProtocolFactory _cameraProtocolFactory;
+
+        /// <summary>
+        /// 外部プロセスの起動
+        /// </summary>
         private readonly IExecuteProcess _executeProcess;
 
-        public StoreFactory(ICameraProtocolFactory cameraProtocolFactory, IExecuteProcess executeProcess)
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        /// <param name="containerRegistry">PrismのContainerRegistry</param>
+        /// <param name="fileIO">ファイルIOサービス</param>
+        /// <param name="cameraProtocolFactory">カメラプロトコルファクトリ</param>
+        /// <param name="executeProcess">外部プロセスの起動</param>
+        public StoreFactory(IContainerRegistry containerRegistry, IFileIO fileIO, ICameraProtocolFactory cameraProtocolFactory, IExecuteProcess executeProcess)
         {
+            _containerRegistry = containerRegistry;
+            _fileIO = fileIO;
             _cameraProtocolFactory = cameraProtocolFactory;
             _executeProcess = executeProcess;
         }
@@ -29,6 +56,7 @@ namespace MultiCameraController
             var cameraMiddleware = new CameraMiddleware(_cameraProtocolFactory);
 
             return new Store<State>(RootReducer.Instance.ReduceState, new State(),
+                new FileMiddleware(_containerRegistry, _fileIO, _cameraProtocolFactory).FileIOMiddleware,
                 cameraMiddleware.Middleware,
                 cameraMiddleware.ManageConnect,
                 cameraMiddleware.ExecuteCommand,

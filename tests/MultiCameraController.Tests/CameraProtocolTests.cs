@@ -69,7 +69,7 @@ namespace MultiCameraController.Tests
             // ミドルウェアは作られたスレッドの同期コンテキスト (アプリでは UI スレッド) へ結果を送る
             var previous = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(new UiThreadContext());
-            var store = new StoreFactory(CameraProtocolFactory.Instance, new RecordingProcess()).CreateStore();
+            var store = new StoreFactory(null, FileIO.Instance, CameraProtocolFactory.Instance, new RecordingProcess()).CreateStore();
             SynchronizationContext.SetSynchronizationContext(previous);
             store.Dispatch(new CameraAddedAction { MacAddress = mac });
             store.Dispatch(new ThumbnailUpdatedAction { MacAddress = mac });
@@ -161,7 +161,7 @@ namespace MultiCameraController.Tests
             const string mac = "00:1E:8F:00:03:02";
             using var server = StartCamera(mac);
             var process = new RecordingProcess();
-            var store = new StoreFactory(CameraProtocolFactory.Instance, process).CreateStore();
+            var store = new StoreFactory(null, FileIO.Instance, CameraProtocolFactory.Instance, process).CreateStore();
             store.Dispatch(new UserProfileRestoredAction
             {
                 CameraList = [new Camera { MacAddress = mac, HostName = "127.0.0.1", PortNo = (uint)server.Port, IsSsl = false }],

@@ -10,7 +10,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void LayoutChangedActionReachesApplicationStateThroughTheStore()
         {
-            var store = new StoreFactory(CameraProtocolFactory.Instance, ExecuteProcess.Instance).CreateStore();
+            var store = new StoreFactory(null, FileIO.Instance, CameraProtocolFactory.Instance, ExecuteProcess.Instance).CreateStore();
 
             store.Dispatch(new LayoutChangedAction { DisplayType = ImageDisplayType.D3x3 });
 
@@ -22,7 +22,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void RootReducerRoutesAnActionOnlyToTheSubStatesItsListsName()
         {
-            var store = new StoreFactory(CameraProtocolFactory.Instance, ExecuteProcess.Instance).CreateStore();
+            var store = new StoreFactory(null, FileIO.Instance, CameraProtocolFactory.Instance, ExecuteProcess.Instance).CreateStore();
             var before = store.GetState();
 
             store.Dispatch(new LayoutChangedAction { DisplayType = ImageDisplayType.D1x1 });
