@@ -27,6 +27,7 @@ namespace MultiCameraController
         {
             containerRegistry.RegisterSingleton<StoreFactory>();
             containerRegistry.RegisterSingleton<IStore<State>>(c => c.Resolve<StoreFactory>().CreateStore());
+            containerRegistry.RegisterSingleton<IStore<ColorMatchingState>>(c => c.Resolve<StoreFactory>().CreateColorMatchingStore(c.Resolve<IStore<State>>()));
         }
     }
 }

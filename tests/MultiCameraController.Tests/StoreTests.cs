@@ -9,7 +9,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void LayoutChangedActionReachesApplicationStateThroughTheStore()
         {
-            var store = new StoreFactory().CreateStore();
+            var store = new StoreFactory(null).CreateStore();
 
             store.Dispatch(new LayoutChangedAction { DisplayType = ImageDisplayType.D3x3 });
 
@@ -21,7 +21,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void RootReducerRoutesAnActionOnlyToTheSubStatesItsListsName()
         {
-            var store = new StoreFactory().CreateStore();
+            var store = new StoreFactory(null).CreateStore();
             var before = store.GetState();
 
             store.Dispatch(new LayoutChangedAction { DisplayType = ImageDisplayType.D1x1 });

@@ -67,10 +67,10 @@ namespace MultiCameraController.Views
             { BindsTwoWayByDefault = true });
 
         public static readonly DependencyProperty ImageWidthProperty =
-            DependencyProperty.Register("ImageWidth", typeof(double), typeof(RectangleMatrix), new PropertyMetadata(null));
+            DependencyProperty.Register("ImageWidth", typeof(double), typeof(RectangleMatrix), new PropertyMetadata(0d));
 
         public static readonly DependencyProperty ImageHeightProperty =
-            DependencyProperty.Register("ImageHeight", typeof(double), typeof(RectangleMatrix), new PropertyMetadata(null));
+            DependencyProperty.Register("ImageHeight", typeof(double), typeof(RectangleMatrix), new PropertyMetadata(0d));
 
         public static readonly DependencyProperty ImageSizeProperty =
             DependencyProperty.Register("ImageSize", typeof(ColorMatchingImageSize), typeof(RectangleMatrix), new FrameworkPropertyMetadata(null, OnValuePropertyChanged)

@@ -1548,6 +1548,7 @@ namespace MultiCameraController.ViewModels
 
                     //Shift JISでエンコードしてバイト配列に変換する
                     var writeStr = sb.ToString();
+                    Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
                     byte[] sendBytes = Encoding.GetEncoding("shift_jis").GetBytes(writeStr);
 
                     EncodeData(sendBytes, sendBytes.Length, 0, 5);

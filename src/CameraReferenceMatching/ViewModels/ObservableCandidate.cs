@@ -155,7 +155,7 @@ namespace MultiCameraController.ViewModels
         /// </summary>
         /// <value>カメラ再接続命令を取得/設定します</value>
         public DelegateCommand OnReconnectClicked => _onReconnectClicked ??=
-            new(() =>
+            new DelegateCommand(() =>
             {
                 Reconnect?.Invoke(MacAddress);
             }, () => _videoStatus == VideoStatus.Unconnected)

@@ -7,8 +7,6 @@ using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using MultiCameraController.Actions;
-using MultiCameraController.Helpers;
-using MultiCameraController.Models.Configurate;
 using MultiCameraController.Models.States;
 using MultiCameraController.Properties;
 using MultiCameraController.Views;

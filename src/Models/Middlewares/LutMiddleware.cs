@@ -2733,6 +2733,7 @@ namespace MultiCameraController.Models.Middlewares
             GridRGBData[] lutGrid = new GridRGBData[0];
 
 
+            System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
             using (StreamReader targets = new StreamReader(lutFileName, System.Text.Encoding.GetEncoding("Shift_JIS")))
             {
                 // 配列の先頭から指定した配列との格納場所を表す

@@ -20,7 +20,7 @@ namespace MultiCameraController.Views
         }
 
 
-        public static readonly DependencyProperty RectangleWidthProperty = DependencyProperty.Register("RectangleWidth", typeof(int), typeof(RectangleControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty RectangleWidthProperty = DependencyProperty.Register("RectangleWidth", typeof(int), typeof(RectangleControl), new PropertyMetadata(0));
         public int RectangleWidth
         {
             get { return (int)GetValue(RectangleWidthProperty); }
@@ -35,7 +35,7 @@ namespace MultiCameraController.Views
             }
         }
 
-        public static readonly DependencyProperty RectangleHeightProperty = DependencyProperty.Register("RectangleHeight", typeof(int), typeof(RectangleControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty RectangleHeightProperty = DependencyProperty.Register("RectangleHeight", typeof(int), typeof(RectangleControl), new PropertyMetadata(0));
         public int RectangleHeight
         {
             get { return (int)GetValue(RectangleHeightProperty); }
@@ -50,7 +50,7 @@ namespace MultiCameraController.Views
             }
         }
 
-        public static readonly DependencyProperty CenterPointProperty = DependencyProperty.Register("CenterPoint", typeof(System.Drawing.Point), typeof(RectangleControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty CenterPointProperty = DependencyProperty.Register("CenterPoint", typeof(System.Drawing.Point), typeof(RectangleControl), new PropertyMetadata(default(System.Drawing.Point)));
         public System.Drawing.Point CenterPoint
         {
             get { return (System.Drawing.Point)GetValue(CenterPointProperty); }
@@ -60,7 +60,7 @@ namespace MultiCameraController.Views
             }
         }
 
-        public static readonly DependencyProperty RowProperty = DependencyProperty.Register("Row", typeof(int), typeof(RectangleControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty RowProperty = DependencyProperty.Register("Row", typeof(int), typeof(RectangleControl), new PropertyMetadata(0));
         public int Row
         {
             get { return (int)GetValue(RowProperty); }
@@ -70,7 +70,7 @@ namespace MultiCameraController.Views
             }
         }
 
-        public static readonly DependencyProperty ColumnProperty = DependencyProperty.Register("Column", typeof(int), typeof(RectangleControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty ColumnProperty = DependencyProperty.Register("Column", typeof(int), typeof(RectangleControl), new PropertyMetadata(0));
         public int Column
         {
             get { return (int)GetValue(ColumnProperty); }

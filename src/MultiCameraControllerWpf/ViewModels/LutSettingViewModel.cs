@@ -6,7 +6,6 @@ using Microsoft.Win32;
 using NLog;
 using Prism;
 using Prism.Commands;
-using Prism.Common;
 using Prism.Mvvm;
 using Prism.Services.Dialogs;
 using Redux;

@@ -761,7 +761,7 @@ namespace MultiCameraController.Models.Middlewares
                 };
             }
 
-            var refICtCp = new HDRColorSpaces.ICtCpColorSpace[refRGBDiv.Length];
+            var refICtCp = new ICtCpColorSpace[refRGBDiv.Length];
             for (int refRGBIndex = 0; refRGBIndex < refICtCp.Length; refRGBIndex++)
             {
                 refICtCp[refRGBIndex] = CalcPrecision.RGBtoICtCp(refRGBDiv[refRGBIndex]);
@@ -831,7 +831,7 @@ namespace MultiCameraController.Models.Middlewares
         private DLSCalculationMatrix DLSSub(
             double dumpFactor,
             double[] weight,
-            HDRColorSpaces.ICtCpColorSpace[] referenceICtCp,
+            ICtCpColorSpace[] referenceICtCp,
             RGBColorSpace[] targetRGB)
         {
             var minYParam = this._rgbGradientMatrix.Clone();
@@ -886,7 +886,7 @@ namespace MultiCameraController.Models.Middlewares
             ref DLSCalculationMatrix dlsMatrix,
             double dumpFactor,
             double[] weight,
-            HDRColorSpaces.ICtCpColorSpace[] referenceICtCp,
+            ICtCpColorSpace[] referenceICtCp,
             RGBColorSpace[] targetRGB)
         {
             if (weight == null)
@@ -1049,7 +1049,7 @@ namespace MultiCameraController.Models.Middlewares
         /// <exception cref="ArgumentNullException">differentialMatrixがnullの場合発生。</exception>
         private DLSCalculationMatrix[] CalculateJacobianMatrix(
             DLSCalculationMatrix differentialMatrix,
-            HDRColorSpaces.ICtCpColorSpace[] referenceICtCp,
+            ICtCpColorSpace[] referenceICtCp,
             RGBColorSpace[] targetRGB,
             double[] beforeDEITP)
         {

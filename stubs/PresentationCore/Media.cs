@@ -1,0 +1,34 @@
+// Stand-in for WPF's PresentationCore (tests only, see PresentationCore.csproj): the colour and image types that
+// the program's colour-matching states hold, with only the members the program's tested paths call.
+namespace System.Windows.Media
+{
+    public struct Color
+    {
+        public byte A { get; set; }
+
+        public byte R { get; set; }
+
+        public byte G { get; set; }
+
+        public byte B { get; set; }
+
+        public static Color FromArgb(byte a, byte r, byte g, byte b) => new Color { A = a, R = r, G = g, B = b };
+
+        public static Color FromRgb(byte r, byte g, byte b) => FromArgb(255, r, g, b);
+    }
+
+    public abstract class ImageSource
+    {
+    }
+}
+
+namespace System.Windows.Media.Imaging
+{
+    public abstract class BitmapSource : System.Windows.Media.ImageSource
+    {
+    }
+
+    public sealed class BitmapImage : BitmapSource
+    {
+    }
+}
