@@ -1,3 +1,5 @@
+using System.IO;
+using MultiCameraController.Actions;
 using MultiCameraController.Models.Middlewares;
 using MultiCameraController.Models.Reducers;
 using MultiCameraController.Models.States;
@@ -62,6 +64,25 @@ namespace MultiCameraController
                 cameraMiddleware.ExecuteCommand,
                 new InformationMiddleware(_cameraProtocolFactory).FetchInformation,
                 new GeneralMiddleware(_executeProcess).OpenSettingPageLinkMiddleware);
+        }
+
+        /// <summary>
+        /// カラーマッチング画面のストアを作成する
+        /// </summary>
+        /// <param name="store">カメラ一覧を持つアプリケーションのストア</param>
+        /// <returns>ストア</returns>
+        public IStore<ColorMatchingState> CreateColorMatchingStore(IStore<State> store)
+        {
+            var colorMatchingStore = new Store<ColorMatchingState>(
+                ColorMatchingReducer.Reduce,
+                new ColorMatchingState(),
+                new ColorMatchingMiddleware(_cameraProtocolFactory, store).ExecuteCommand,
+                new LutMiddleware().ExecuteCommand);
+            colorMatchingStore.Dispatch(new LogDirectoryFetchedAction
+            {
+                LogDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MultiCameraController", "ColorMatching"),
+            });
+            return colorMatchingStore;
         }
     }
 }

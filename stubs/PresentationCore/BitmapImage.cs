@@ -5,7 +5,7 @@ using System.IO;
 
 namespace System.Windows.Media.Imaging
 {
-    public class BitmapImage
+    public class BitmapImage : BitmapSource
     {
         public Stream? StreamSource { get; set; }
     }
