@@ -70,6 +70,11 @@ namespace MultiCameraController.Models.Middlewares
 
                     return action;
                 }
+                else if (action is IStopInformationRequestAction stopInformationRequest)
+                {
+                    DeleteToken(stopInformationRequest.MacAddress);
+                    return next(action);
+                }
                 else
                 {
                     return next(action);
@@ -168,6 +173,7 @@ namespace MultiCameraController.Models.Middlewares
                         // EntityにAttachするとこの値が書き換えられてしまうため
                         if (CopyHelper.DeepCopy(store.GetState().ApplicationState.GroupList.Entity).Single(g => g.IsSelected).GroupCameraList.SingleOrDefault(c => c.MacAddress == macAddress)?.DoesControl == false)
                         {
+                            await Task.Delay(1000);
                             continue;
                         }
 

@@ -1,9 +1,8 @@
-using CameraDiscoveryCore;
 using MultiCameraController.Actions;
 using MultiCameraController.Models.States;
-using MultiCameraController.Models.States.Camera;
-using MultiCameraController.Models.States.MetaData;
-using MultiCameraController.States;
+using static MultiCameraController.Models.States.Camera;
+using static MultiCameraController.Models.States.MetaData;
+using MultiCameraController.Models.APIs.v1;
 using MultiCameraController.ViewModels;
 using NLog;
 using Redux;
@@ -43,6 +42,9 @@ public class AutoTrackMiddleware
 				case ThumbnailUpdatedAction a:
 					FetchAutoTrackAsync(store, next, a.MacAddress);
 					return action;
+				case IStopInformationRequestAction a:
+					DeleteToken(a.MacAddress);
+					return next(action);
 				default:
 					return next(action);
 			}
