@@ -1,3 +1,4 @@
+using MultiCameraController.Models.Middlewares;
 using MultiCameraController.Models.Reducers;
 using MultiCameraController.Models.States;
 using Redux;
@@ -10,13 +11,27 @@ namespace MultiCameraController
     /// </summary>
     public class StoreFactory
     {
+        private readonly ICameraProtocolFactory _cameraProtocolFactory;
+
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        /// <param name="cameraProtocolFactory">カメラごとのプロトコルを作成・保持するファクトリ</param>
+        public StoreFactory(ICameraProtocolFactory cameraProtocolFactory)
+        {
+            _cameraProtocolFactory = cameraProtocolFactory;
+        }
+
         /// <summary>
         /// アプリケーションのストアを作成する
         /// </summary>
         /// <returns>ストア</returns>
         public IStore<State> CreateStore()
         {
-            return new Store<State>(RootReducer.Instance.ReduceState, new State());
+            // AutoTrackMiddleware は ThumbnailUpdatedAction を次へ渡さないため、InformationMiddleware より後に置く
+            return new Store<State>(RootReducer.Instance.ReduceState, new State(),
+                new AutoTrackMiddleware(_cameraProtocolFactory).FetchAutoTrack,
+                new AutoLoopMiddleware(_cameraProtocolFactory).FetchAutoLoop);
         }
     }
 }

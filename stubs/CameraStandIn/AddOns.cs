@@ -34,7 +34,9 @@ internal sealed class AutoTracking(Camera camera)
                 case "get_config.cgi":
                     return Config(_config).ToJsonString();
                 case "validate_config.cgi":
-                    return new JsonObject { ["error_num"] = 0 }.ToJsonString();
+                    // Automatic zoom works through the zoom control: on without it, the config does not hold together.
+                    var errors = _config["autoZoomEnable"] == "1" && _config["zoomControlEnable"] == "0" ? 1 : 0;
+                    return new JsonObject { ["error_num"] = errors }.ToJsonString();
                 case "get_setting_set.cgi":
                     var list = new JsonArray();
                     for (var n = 1; n <= 5; n++)

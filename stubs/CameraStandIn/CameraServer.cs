@@ -262,10 +262,21 @@ public sealed class CameraServer : IDisposable
             {
                 return Unauthorized();
             }
-            var answer = path.StartsWith(TrackingPath, StringComparison.Ordinal)
+            var tracking = path.StartsWith(TrackingPath, StringComparison.Ordinal);
+            var answer = tracking
                 ? _tracking.Handle(path[TrackingPath.Length..], request)
                 : _loop.Handle(path[LoopPath.Length..], request);
-            return answer is null ? NotFound() : Ok(answer, "application/json");
+            if (answer is null)
+            {
+                return NotFound();
+            }
+            var response = Ok(answer, "application/json");
+            if (tracking && _camera.StandbyStatus != "0")
+            {
+                // Tracking works on the picture, which a camera in (or switching to or from) standby has not: 503, same body.
+                response.Status = 503;
+            }
+            return response;
         }
         return NotFound();
     }

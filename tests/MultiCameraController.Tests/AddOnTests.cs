@@ -1,0 +1,213 @@
+using System.Net.Http.Headers;
+using System.Text;
+using CameraStandIn;
+using MultiCameraController.Actions;
+using MultiCameraController.Models.Middlewares;
+using MultiCameraController.Models.States;
+using MultiCameraController.ViewModels;
+using Redux;
+using Xunit;
+
+namespace MultiCameraController.Tests
+{
+    /// <summary>
+    /// 自動追尾・オートループのアドオン: ストア(StoreFactory の組み立て)とカメラのスタンドインを通して
+    /// </summary>
+    public class AddOnTests
+    {
+        private const string Tracking = "/cgi-addon/Auto_Tracking_RA-AT001/app_ctrl/";
+        private const string Loop = "/cgi-addon/Auto_Loop_RA-AL001/app_ctrl/";
+
+        [Fact]
+        public async Task FirstFrameBringsTrackingConfigCapabilityLimitationSettingSetsAndDetectionsIntoTheStates()
+        {
+            using var camera = StartCamera("00:1E:8F:05:00:01");
+            var (store, mac) = await ConnectAsync(camera);
+
+            store.Dispatch(new ThumbnailUpdatedAction { MacAddress = mac });
+
+            await WaitUntil(() => Config(store, mac).LastUpdateTimeOfLimit.Entity != string.Empty
+                && Info(store, mac).TrackDetection.Entity?.DetectList.Count == 2);
+            var config = Config(store, mac);
+            Assert.True(config.IsExecuteAutoTrack.Entity);
+            Assert.Equal((5000, 3000), (config.TargetPosition.Entity.XPosition, config.TargetPosition.Entity.YPosition));
+            Assert.Equal(3, config.TargetSizeLevel.Entity);
+            Assert.Equal("Setting 2", config.SettingSetList.Entity[2]);
+            Assert.Equal(1, config.CurrentSettingSetNo.Entity);
+            Assert.True(config.IsGetCapabilitySupportCamera.Entity);
+            Assert.True(config.IsLimitSelectAutoTracking.Entity);
+            Assert.Equal(TrackStatus.Off, Info(store, mac).TrackingStatus.Entity);
+            Disconnect(store, mac);
+        }
+
+        [Fact]
+        public async Task ControlledCameraBringsLoopNamesLastUsedLoopAndRunnableLoopsIntoTheStates()
+        {
+            using var camera = StartCamera("00:1E:8F:05:00:11");
+            var (store, mac) = await ConnectAsync(camera);
+
+            store.Dispatch(new SelectedCameraControlChangedAction { MacAddress = mac });
+
+            await WaitUntil(() => LoopInfo(store, mac).Runnable.Entity.RunnableList.Count == 5);
+            var config = LoopConfig(store, mac);
+            Assert.True(config.IsExecuteAutoLoop.Entity);
+            Assert.Equal("Stage loop", config.LoopNameList.Entity[1]);
+            Assert.Equal(1, config.LastUsedLoopNo.Entity);
+            Assert.Equal(AutoLoopExecuteState.Idle, LoopInfo(store, mac).ExecuteStatus.Entity);
+            Assert.Equal([true, true, true, false, false], LoopInfo(store, mac).Runnable.Entity.RunnableList.Select(r => r.IsExecutable));
+            Disconnect(store, mac);
+        }
+
+        [Fact]
+        public async Task CameraWithoutTheAddOnsAnswering404IsPolledNoMore()
+        {
+            using var camera = StartCamera("00:1E:8F:05:00:21", addOns: false);
+            var (store, mac) = await ConnectAsync(camera);
+
+            store.Dispatch(new ThumbnailUpdatedAction { MacAddress = mac });
+            store.Dispatch(new SelectedCameraControlChangedAction { MacAddress = mac });
+
+            await WaitUntil(() => Count(camera, Tracking + "validate_config.cgi") == 1 && Count(camera, Loop + "get_config.cgi") == 1);
+            await AssertNoMoreRequests(camera, "/cgi-addon/");
+            Assert.False(Config(store, mac).IsExecuteAutoTrack.Entity);
+            Assert.False(LoopConfig(store, mac).IsExecuteAutoLoop.Entity);
+            Disconnect(store, mac);
+        }
+
+        [Fact]
+        public async Task TrackingConfigAnsweredWith503IsStillReadAndOtherErrorsStopThePoller()
+        {
+            using var standby = StartCamera("00:1E:8F:05:00:31");
+            standby.SetStandby(true);
+            var (store, mac) = await ConnectAsync(standby);
+
+            store.Dispatch(new ThumbnailUpdatedAction { MacAddress = mac });
+
+            await WaitUntil(() => Config(store, mac).IsExecuteAutoTrack.Entity && Config(store, mac).TargetSizeLevel.Entity == 3);
+            Disconnect(store, mac);
+
+            using var guest = StartCamera("00:1E:8F:05:00:32");
+            (store, mac) = await ConnectAsync(guest, isGuest: true);
+
+            store.Dispatch(new ThumbnailUpdatedAction { MacAddress = mac });
+
+            await WaitUntil(() => Count(guest, Tracking + "get_config.cgi") == 1);
+            await AssertNoMoreRequests(guest, Tracking + "get_config.cgi");
+            Assert.False(Config(store, mac).IsExecuteAutoTrack.Entity);
+            Disconnect(store, mac);
+        }
+
+        [Fact]
+        public async Task ValidateErrorsOfTheConfigAreCounted()
+        {
+            using var camera = StartCamera("00:1E:8F:05:00:41");
+            var (store, mac) = await ConnectAsync(camera);
+            store.Dispatch(new ThumbnailUpdatedAction { MacAddress = mac });
+            await WaitUntil(() => Config(store, mac).IsExecuteAutoTrack.Entity);
+
+            // アドオンの設定ページで、ズーム制御なしに自動ズームを入れる
+            await SetOnTheAddOnPageAsync(camera, "update_config.cgi?autoZoomEnable=1");
+
+            await WaitUntil(() => Config(store, mac).ValidateErrorCount.Entity == 1);
+            Disconnect(store, mac);
+        }
+
+        [Fact]
+        public async Task PollingStopsForACameraNoLongerControlledOrDeletedAndStartsAgainWhenItIsAddedAgain()
+        {
+            using var camera = StartCamera("00:1E:8F:05:00:51");
+            var (store, mac) = await ConnectAsync(camera);
+            store.Dispatch(new ThumbnailUpdatedAction { MacAddress = mac });
+            store.Dispatch(new SelectedCameraControlChangedAction { MacAddress = mac });
+            await WaitUntil(() => Count(camera, Loop + "get_info.cgi") > 0 && Count(camera, Tracking + "track_info.cgi") > 0);
+
+            store.Dispatch(new SelectedCameraControlChangedAction { MacAddress = mac });
+            await AssertNoMoreRequests(camera, Loop);
+
+            store.Dispatch(new DeleteCameraButtonClickedAction { MacAddress = mac });
+            await AssertNoMoreRequests(camera, "/cgi-addon/");
+
+            store.Dispatch(new CameraAddedAction { MacAddress = mac });
+            var before = Count(camera, Tracking + "get_config.cgi");
+            store.Dispatch(new ThumbnailUpdatedAction { MacAddress = mac });
+            await WaitUntil(() => Count(camera, Tracking + "get_config.cgi") > before);
+            Disconnect(store, mac);
+        }
+
+        private static CameraServer StartCamera(string mac, bool addOns = true)
+        {
+            var camera = new CameraServer(new CameraServerOptions
+            {
+                User = "admin",
+                Password = "admin",
+                AutoTracking = addOns,
+                AutoLoop = addOns,
+                MacAddress = mac,
+            });
+            camera.Start();
+            return camera;
+        }
+
+        /// <summary>
+        /// 起動時の既定のグループ(FileMiddleware)、CameraMiddleware と同じ接続、カメラ一覧の view model が送る CameraAddedAction
+        /// </summary>
+        private static async Task<(IStore<State> Store, string Mac)> ConnectAsync(CameraServer camera, bool isGuest = false)
+        {
+            var store = new StoreFactory(CameraProtocolFactory.Instance).CreateStore();
+            store.Dispatch(new UserProfileRestoredAction
+            {
+                CameraList = new List<Camera>(),
+                GroupList = new List<Group> { new Group { GroupId = 0, IsSelected = true } },
+            });
+            var result = await CameraProtocolFactory.Instance.CreateCameraProtocol("127.0.0.1", "admin", "admin", false, (uint)camera.Port, isGuest, false);
+            Assert.True(result.IsSuccess);
+            var mac = result.Protocol.MacAddress;
+            store.Dispatch(new CameraConnectedAction { MacAddress = mac, HostName = "127.0.0.1", PortNo = (uint)camera.Port, UserName = "admin", Password = "admin", IsGuest = isGuest });
+            store.Dispatch(new CameraAddedAction { MacAddress = mac });
+            return (store, mac);
+        }
+
+        private static void Disconnect(IStore<State> store, string mac)
+        {
+            store.Dispatch(new DeleteCameraButtonClickedAction { MacAddress = mac });
+            CameraProtocolFactory.Instance.RemoveCameraProtocol(mac);
+        }
+
+        /// <summary>アドオンの設定ページ(ブラウザ)からの変更</summary>
+        private static async Task SetOnTheAddOnPageAsync(CameraServer camera, string command)
+        {
+            using var client = new HttpClient();
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("admin:admin")));
+            (await client.GetAsync(camera.BaseUrl + Tracking + command)).EnsureSuccessStatusCode();
+        }
+
+        private static AutoTrackConfig Config(IStore<State> store, string mac) => store.GetState().AutoTrackConfigState.AutoTrackConfigTable[mac];
+
+        private static AutoTrackInfo Info(IStore<State> store, string mac) => store.GetState().AutoTrackInfoState.AutoTrackInfoTable[mac];
+
+        private static AutoLoopConfig LoopConfig(IStore<State> store, string mac) => store.GetState().AutoLoopConfigState.AutoLoopConfigTable[mac];
+
+        private static AutoLoopInfo LoopInfo(IStore<State> store, string mac) => store.GetState().AutoLoopInfoState.AutoLoopInfoTable[mac];
+
+        private static int Count(CameraServer camera, string path) => camera.Requests.Count(r => r.StartsWith(path, StringComparison.Ordinal));
+
+        private static async Task WaitUntil(Func<bool> condition)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(5);
+            while (!condition() && DateTime.UtcNow < deadline)
+            {
+                await Task.Delay(50);
+            }
+            Assert.True(condition());
+        }
+
+        /// <summary>要求中のものが済むのを待ち、ポーリングの一周期(1 秒)より長く新しい要求がないこと</summary>
+        private static async Task AssertNoMoreRequests(CameraServer camera, string path)
+        {
+            await Task.Delay(300);
+            var count = Count(camera, path);
+            await Task.Delay(1500);
+            Assert.Equal(count, Count(camera, path));
+        }
+    }
+}
