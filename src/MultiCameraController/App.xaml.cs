@@ -27,6 +27,7 @@ namespace MultiCameraController
         protected override void RegisterTypes(IContainerRegistry containerRegistry)
         {
             containerRegistry.RegisterInstance<ICameraProtocolFactory>(CameraProtocolFactory.Instance);
+            containerRegistry.RegisterInstance<IExecuteProcess>(ExecuteProcess.Instance);
             containerRegistry.RegisterSingleton<StoreFactory>();
             containerRegistry.RegisterSingleton<IStore<State>>(c => c.Resolve<StoreFactory>().CreateStore());
         }

@@ -12,14 +12,12 @@ namespace MultiCameraController
     public class StoreFactory
     {
         private readonly ICameraProtocolFactory _cameraProtocolFactory;
+        private readonly IExecuteProcess _executeProcess;
 
-        /// <summary>
-        /// コンストラクタ
-        /// </summary>
-        /// <param name="cameraProtocolFactory">カメラごとのプロトコルを作成・保持するファクトリ</param>
-        public StoreFactory(ICameraProtocolFactory cameraProtocolFactory)
+        public StoreFactory(ICameraProtocolFactory cameraProtocolFactory, IExecuteProcess executeProcess)
         {
             _cameraProtocolFactory = cameraProtocolFactory;
+            _executeProcess = executeProcess;
         }
 
         /// <summary>
@@ -28,8 +26,10 @@ namespace MultiCameraController
         /// <returns>ストア</returns>
         public IStore<State> CreateStore()
         {
-            // AutoTrackMiddleware は ThumbnailUpdatedAction を次へ渡さないため、InformationMiddleware より後に置く
             return new Store<State>(RootReducer.Instance.ReduceState, new State(),
+                new InformationMiddleware(_cameraProtocolFactory).FetchInformation,
+                new GeneralMiddleware(_executeProcess).OpenSettingPageLinkMiddleware,
+                // AutoTrackMiddleware は ThumbnailUpdatedAction を次へ渡さないため、InformationMiddleware より後に置く
                 new AutoTrackMiddleware(_cameraProtocolFactory).FetchAutoTrack,
                 new AutoLoopMiddleware(_cameraProtocolFactory).FetchAutoLoop);
         }

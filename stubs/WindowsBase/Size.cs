@@ -1,5 +1,5 @@
-// Stand-in for WPF's WindowsBase (tests only, see WindowsBase.csproj): the Size that the program's camera
-// information holds (the resolutions of the outputs and of the recording), with the members the program uses.
+// Stand-in for WPF's WindowsBase (tests only, see WindowsBase.csproj): System.Windows.Size, the resolution that the
+// program's output and media states hold, with the members the program uses.
 namespace System.Windows
 {
     public struct Size

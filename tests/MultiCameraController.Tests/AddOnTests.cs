@@ -24,7 +24,7 @@ namespace MultiCameraController.Tests
             using var camera = StartCamera("00:1E:8F:05:00:01");
             var (store, mac) = await ConnectAsync(camera);
 
-            store.Dispatch(new ThumbnailUpdatedAction { MacAddress = mac });
+            await FirstFrameAsync(store, camera, mac);
 
             await WaitUntil(() => Config(store, mac).LastUpdateTimeOfLimit.Entity != string.Empty
                 && Info(store, mac).TrackDetection.Entity?.DetectList.Count == 2);
@@ -64,7 +64,7 @@ namespace MultiCameraController.Tests
             using var camera = StartCamera("00:1E:8F:05:00:21", addOns: false);
             var (store, mac) = await ConnectAsync(camera);
 
-            store.Dispatch(new ThumbnailUpdatedAction { MacAddress = mac });
+            await FirstFrameAsync(store, camera, mac);
             store.Dispatch(new SelectedCameraControlChangedAction { MacAddress = mac });
 
             await WaitUntil(() => Count(camera, Tracking + "validate_config.cgi") == 1 && Count(camera, Loop + "get_config.cgi") == 1);
@@ -81,7 +81,7 @@ namespace MultiCameraController.Tests
             standby.SetStandby(true);
             var (store, mac) = await ConnectAsync(standby);
 
-            store.Dispatch(new ThumbnailUpdatedAction { MacAddress = mac });
+            await FirstFrameAsync(store, standby, mac);
 
             await WaitUntil(() => Config(store, mac).IsExecuteAutoTrack.Entity && Config(store, mac).TargetSizeLevel.Entity == 3);
             Disconnect(store, mac);
@@ -89,7 +89,7 @@ namespace MultiCameraController.Tests
             using var guest = StartCamera("00:1E:8F:05:00:32");
             (store, mac) = await ConnectAsync(guest, isGuest: true);
 
-            store.Dispatch(new ThumbnailUpdatedAction { MacAddress = mac });
+            await FirstFrameAsync(store, guest, mac);
 
             await WaitUntil(() => Count(guest, Tracking + "get_config.cgi") == 1);
             await AssertNoMoreRequests(guest, Tracking + "get_config.cgi");
@@ -102,7 +102,7 @@ namespace MultiCameraController.Tests
         {
             using var camera = StartCamera("00:1E:8F:05:00:41");
             var (store, mac) = await ConnectAsync(camera);
-            store.Dispatch(new ThumbnailUpdatedAction { MacAddress = mac });
+            await FirstFrameAsync(store, camera, mac);
             await WaitUntil(() => Config(store, mac).IsExecuteAutoTrack.Entity);
 
             // アドオンの設定ページで、ズーム制御なしに自動ズームを入れる
@@ -117,7 +117,7 @@ namespace MultiCameraController.Tests
         {
             using var camera = StartCamera("00:1E:8F:05:00:51");
             var (store, mac) = await ConnectAsync(camera);
-            store.Dispatch(new ThumbnailUpdatedAction { MacAddress = mac });
+            await FirstFrameAsync(store, camera, mac);
             store.Dispatch(new SelectedCameraControlChangedAction { MacAddress = mac });
             await WaitUntil(() => Count(camera, Loop + "get_info.cgi") > 0 && Count(camera, Tracking + "track_info.cgi") > 0);
 
@@ -127,11 +127,39 @@ namespace MultiCameraController.Tests
             store.Dispatch(new DeleteCameraButtonClickedAction { MacAddress = mac });
             await AssertNoMoreRequests(camera, "/cgi-addon/");
 
+            await CameraProtocolFactory.Instance.CreateCameraProtocol("127.0.0.1", "admin", "admin", false, (uint)camera.Port, false, false);
             store.Dispatch(new CameraAddedAction { MacAddress = mac });
             var before = Count(camera, Tracking + "get_config.cgi");
-            store.Dispatch(new ThumbnailUpdatedAction { MacAddress = mac });
+            await FirstFrameAsync(store, camera, mac);
             await WaitUntil(() => Count(camera, Tracking + "get_config.cgi") > before);
             Disconnect(store, mac);
+        }
+
+        [Fact]
+        public async Task AddOnSettingPageLinksOpenTheAddOnPagesOfTheCamera()
+        {
+            using var camera = StartCamera("00:1E:8F:05:00:61");
+            var process = new RecordingProcess();
+            var (store, mac) = await ConnectAsync(camera, process: process);
+
+            store.Dispatch(new AutoTrackingSettingPageLinkClickedAction { MacAddress = mac });
+            store.Dispatch(new AutoLoopSettingPageLinkClickedAction { MacAddress = mac });
+
+            Assert.Equal([camera.BaseUrl + "/addon/Auto_Tracking_RA-AT001", camera.BaseUrl + "/addon/Auto_Loop_RA-AL001/index.html"], process.Uris);
+            using var client = new HttpClient();
+            foreach (var uri in process.Uris)
+            {
+                Assert.True((await client.GetAsync(uri)).IsSuccessStatusCode);
+            }
+            Disconnect(store, mac);
+        }
+
+        /// <summary>ブラウザを開く代わりに、開くよう頼まれた URL を記録する</summary>
+        private sealed class RecordingProcess : IExecuteProcess
+        {
+            public List<string> Uris { get; } = [];
+
+            public void StartProcess(string uri) => Uris.Add(uri);
         }
 
         private static CameraServer StartCamera(string mac, bool addOns = true)
@@ -151,9 +179,9 @@ namespace MultiCameraController.Tests
         /// <summary>
         /// 起動時の既定のグループ(FileMiddleware)、CameraMiddleware と同じ接続、カメラ一覧の view model が送る CameraAddedAction
         /// </summary>
-        private static async Task<(IStore<State> Store, string Mac)> ConnectAsync(CameraServer camera, bool isGuest = false)
+        private static async Task<(IStore<State> Store, string Mac)> ConnectAsync(CameraServer camera, bool isGuest = false, IExecuteProcess? process = null)
         {
-            var store = new StoreFactory(CameraProtocolFactory.Instance).CreateStore();
+            var store = new StoreFactory(CameraProtocolFactory.Instance, process ?? ExecuteProcess.Instance).CreateStore();
             store.Dispatch(new UserProfileRestoredAction
             {
                 CameraList = new List<Camera>(),
@@ -165,6 +193,14 @@ namespace MultiCameraController.Tests
             store.Dispatch(new CameraConnectedAction { MacAddress = mac, HostName = "127.0.0.1", PortNo = (uint)camera.Port, UserName = "admin", Password = "admin", IsGuest = isGuest });
             store.Dispatch(new CameraAddedAction { MacAddress = mac });
             return (store, mac);
+        }
+
+        /// <summary>最初のフレームが届いたときのように ThumbnailUpdatedAction を送り、情報のポーリングがカメラの設定ページを確かめるまで待つ</summary>
+        private static async Task FirstFrameAsync(IStore<State> store, CameraServer camera, string mac)
+        {
+            var probes = camera.Requests.Count(r => r == "/");
+            store.Dispatch(new ThumbnailUpdatedAction { MacAddress = mac });
+            await WaitUntil(() => camera.Requests.Count(r => r == "/") > probes);
         }
 
         private static void Disconnect(IStore<State> store, string mac)
