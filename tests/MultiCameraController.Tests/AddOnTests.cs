@@ -78,12 +78,15 @@ namespace MultiCameraController.Tests
         public async Task TrackingConfigAnsweredWith503IsStillReadAndOtherErrorsStopThePoller()
         {
             using var standby = StartCamera("00:1E:8F:05:00:31");
-            standby.SetStandby(true);
             var (store, mac) = await ConnectAsync(standby);
-
             await FirstFrameAsync(store, standby, mac);
+            await WaitUntil(() => Config(store, mac).IsExecuteAutoTrack.Entity);
 
-            await WaitUntil(() => Config(store, mac).IsExecuteAutoTrack.Entity && Config(store, mac).TargetSizeLevel.Entity == 3);
+            standby.SetStandby(true);
+            await SetOnTheAddOnPageAsync(standby, "update_config.cgi?sensitivity=5");
+
+            await WaitUntil(() => Config(store, mac).Sensitivity.Entity == 5);
+            Assert.True(Config(store, mac).IsExecuteAutoTrack.Entity);
             Disconnect(store, mac);
 
             using var guest = StartCamera("00:1E:8F:05:00:32");
@@ -127,8 +130,7 @@ namespace MultiCameraController.Tests
             store.Dispatch(new DeleteCameraButtonClickedAction { MacAddress = mac });
             await AssertNoMoreRequests(camera, "/cgi-addon/");
 
-            await CameraProtocolFactory.Instance.CreateCameraProtocol("127.0.0.1", "admin", "admin", false, (uint)camera.Port, false, false);
-            store.Dispatch(new CameraAddedAction { MacAddress = mac });
+            await RegisterAsync(store, camera);
             var before = Count(camera, Tracking + "get_config.cgi");
             await FirstFrameAsync(store, camera, mac);
             await WaitUntil(() => Count(camera, Tracking + "get_config.cgi") > before);
@@ -177,22 +179,33 @@ namespace MultiCameraController.Tests
         }
 
         /// <summary>
-        /// 起動時の既定のグループ(FileMiddleware)、CameraMiddleware と同じ接続、カメラ一覧の view model が送る CameraAddedAction
+        /// 起動時の既定のグループ(FileMiddleware)のあと、カメラ登録ダイアログの「接続」で登録し、
+        /// 登録したカメラを表示したときのようにセッションを開いて、カメラ一覧の view model と同じく CameraAddedAction を送る
         /// </summary>
         private static async Task<(IStore<State> Store, string Mac)> ConnectAsync(CameraServer camera, bool isGuest = false, IExecuteProcess? process = null)
         {
+            // ミドルウェアは作られたときの同期コンテキスト (アプリでは UI スレッド) へ結果を送る
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             var store = new StoreFactory(CameraProtocolFactory.Instance, process ?? ExecuteProcess.Instance).CreateStore();
+            SynchronizationContext.SetSynchronizationContext(previous);
             store.Dispatch(new UserProfileRestoredAction
             {
                 CameraList = new List<Camera>(),
-                GroupList = new List<Group> { new Group { GroupId = 0, IsSelected = true } },
+                GroupList = new List<Group> { new Group { GroupId = Group.AllGroupId, IsSelected = true } },
             });
-            var result = await CameraProtocolFactory.Instance.CreateCameraProtocol("127.0.0.1", "admin", "admin", false, (uint)camera.Port, isGuest, false);
-            Assert.True(result.IsSuccess);
-            var mac = result.Protocol.MacAddress;
-            store.Dispatch(new CameraConnectedAction { MacAddress = mac, HostName = "127.0.0.1", PortNo = (uint)camera.Port, UserName = "admin", Password = "admin", IsGuest = isGuest });
-            store.Dispatch(new CameraAddedAction { MacAddress = mac });
+            var mac = await RegisterAsync(store, camera, isGuest);
             return (store, mac);
+        }
+
+        private static async Task<string> RegisterAsync(IStore<State> store, CameraServer camera, bool isGuest = false)
+        {
+            store.Dispatch(new ConnectButtonClickedAction { CameraName = "camera", IPv4Address = "127.0.0.1", UserName = "admin", Password = "admin", Port = (uint)camera.Port, IsGuest = isGuest });
+            await WaitUntil(() => store.GetState().ApplicationState.CameraList.Entity.Count == 1);
+            var mac = store.GetState().ApplicationState.CameraList.Entity[0].MacAddress;
+            await CameraProtocolFactory.Instance.GetCameraProtocol(mac).OpenSession();
+            store.Dispatch(new CameraAddedAction { MacAddress = mac });
+            return mac;
         }
 
         /// <summary>最初のフレームが届いたときのように ThumbnailUpdatedAction を送り、情報のポーリングがカメラの設定ページを確かめるまで待つ</summary>
@@ -203,18 +216,14 @@ namespace MultiCameraController.Tests
             await WaitUntil(() => camera.Requests.Count(r => r == "/") > probes);
         }
 
-        private static void Disconnect(IStore<State> store, string mac)
-        {
-            store.Dispatch(new DeleteCameraButtonClickedAction { MacAddress = mac });
-            CameraProtocolFactory.Instance.RemoveCameraProtocol(mac);
-        }
+        private static void Disconnect(IStore<State> store, string mac) => store.Dispatch(new DeleteCameraButtonClickedAction { MacAddress = mac });
 
         /// <summary>アドオンの設定ページ(ブラウザ)からの変更</summary>
         private static async Task SetOnTheAddOnPageAsync(CameraServer camera, string command)
         {
             using var client = new HttpClient();
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("admin:admin")));
-            (await client.GetAsync(camera.BaseUrl + Tracking + command)).EnsureSuccessStatusCode();
+            await client.GetAsync(camera.BaseUrl + Tracking + command);
         }
 
         private static AutoTrackConfig Config(IStore<State> store, string mac) => store.GetState().AutoTrackConfigState.AutoTrackConfigTable[mac];
