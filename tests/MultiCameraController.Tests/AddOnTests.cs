@@ -41,6 +41,44 @@ namespace MultiCameraController.Tests
         }
 
         [Fact]
+        public async Task TrackingControlsReachTheCameraAndComeBackThroughPolling()
+        {
+            using var camera = StartCamera("00:1E:8F:05:00:02");
+            var (store, mac) = await ConnectAsync(camera);
+            store.Dispatch(new SelectedCameraControlChangedAction { MacAddress = mac });
+            await FirstFrameAsync(store, camera, mac);
+            await WaitUntil(() => Config(store, mac).IsExecuteAutoTrack.Entity);
+            camera.Set("c.1.pan", "1200");
+
+            store.Dispatch(new AutoTrackToggleChangedAction { IsAutoTrackingOn = true });
+            store.Dispatch(new AutoTrackDisplaySizeToggleChangedAction { IsDispalySizeOn = true });
+            store.Dispatch(new AutoTrackDisplaySizeChangedAction { DispalySize = 5 });
+            store.Dispatch(new AutoTrackAutoZoomToggleChangedAction { IsAutoZoomOn = true });
+            store.Dispatch(new AutoTrackSensitivityChangedAction { Sensitivity = 4 });
+            store.Dispatch(new AutoTrackingSilhouetteMovedAction { MacAddress = mac, XPosition = 7000, YPosition = 9500 });
+            store.Dispatch(new AutoTrackingStartPositionButtonClickedAction());
+            store.Dispatch(new InsideAutoTrackingDetectClickedAction { MacAddress = mac, Id = 2 });
+
+            await WaitUntil(() => Info(store, mac).TrackingStatus.Entity == TrackStatus.Tracking && Info(store, mac).TargetId.Entity == 2
+                && Config(store, mac) is { ZoomControlEnable.Entity: true, TargetSizeLevel.Entity: 5, AutoZoomEnable.Entity: true, Sensitivity.Entity: 4 }
+                && Config(store, mac).TargetPosition.Entity is { XPosition: 7000, YPosition: 9000 });
+            Assert.True(Config(store, mac).TrackingEnable.Entity);
+            Assert.Equal("0", camera.Get("c.1.pan"));
+
+            store.Dispatch(new OutSideAutoTrackingDetectClickedAction { MacAddress = mac, XPosition = 2000, YPosition = 5000 });
+            store.Dispatch(new AutoTrackSettingSetNumberChangedAction { Num = 2 });
+            await WaitUntil(() => Info(store, mac).TargetId.Entity == 1 && Config(store, mac).CurrentSettingSetNo.Entity == 2);
+            store.Dispatch(new AutoTrackSaveSettingSetButtonClickedAction());
+            await WaitUntil(() => Count(camera, Tracking + "save_setting_set.cgi") == 1);
+            store.Dispatch(new AutoTrackSensitivityChangedAction { Sensitivity = 1 });
+            await WaitUntil(() => Config(store, mac).Sensitivity.Entity == 1);
+            store.Dispatch(new AutoTrackSettingSetNumberChangedAction { Num = 2 });
+
+            await WaitUntil(() => Config(store, mac).Sensitivity.Entity == 4);
+            Disconnect(store, mac);
+        }
+
+        [Fact]
         public async Task ControlledCameraBringsLoopNamesLastUsedLoopAndRunnableLoopsIntoTheStates()
         {
             using var camera = StartCamera("00:1E:8F:05:00:11");
@@ -55,6 +93,25 @@ namespace MultiCameraController.Tests
             Assert.Equal(1, config.LastUsedLoopNo.Entity);
             Assert.Equal(AutoLoopExecuteState.Idle, LoopInfo(store, mac).ExecuteStatus.Entity);
             Assert.Equal([true, true, true, false, false], LoopInfo(store, mac).Runnable.Entity.RunnableList.Select(r => r.IsExecutable));
+            Disconnect(store, mac);
+        }
+
+        [Fact]
+        public async Task LoopStartsStopsAndIsSelectedOnTheControlledCamera()
+        {
+            using var camera = StartCamera("00:1E:8F:05:00:12");
+            var (store, mac) = await ConnectAsync(camera);
+            store.Dispatch(new SelectedCameraControlChangedAction { MacAddress = mac });
+            await WaitUntil(() => LoopConfig(store, mac).IsExecuteAutoLoop.Entity);
+
+            store.Dispatch(new StartLoopButtonClickedAction { Number = 2 });
+            await WaitUntil(() => LoopInfo(store, mac) is { ExecuteStatus.Entity: AutoLoopExecuteState.Running, ExecuteLoopNo.Entity: 2 }
+                && LoopConfig(store, mac).LastUsedLoopNo.Entity == 2);
+
+            store.Dispatch(new StopLoopButtonClickedAction());
+            store.Dispatch(new SelectLoopNumberChangedAction { MacAddress = mac, Number = 3 });
+
+            await WaitUntil(() => LoopInfo(store, mac).ExecuteStatus.Entity == AutoLoopExecuteState.Stop && LoopConfig(store, mac).LastUsedLoopNo.Entity == 3);
             Disconnect(store, mac);
         }
 
