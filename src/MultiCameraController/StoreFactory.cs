@@ -63,7 +63,10 @@ namespace MultiCameraController
                 cameraMiddleware.ManageConnect,
                 cameraMiddleware.ExecuteCommand,
                 new InformationMiddleware(_cameraProtocolFactory).FetchInformation,
-                new GeneralMiddleware(_executeProcess).OpenSettingPageLinkMiddleware);
+                new GeneralMiddleware(_executeProcess).OpenSettingPageLinkMiddleware,
+                // AutoTrackMiddleware は ThumbnailUpdatedAction を次へ渡さないため、InformationMiddleware より後に置く
+                new AutoTrackMiddleware(_cameraProtocolFactory).FetchAutoTrack,
+                new AutoLoopMiddleware(_cameraProtocolFactory).FetchAutoLoop);
         }
 
         /// <summary>
