@@ -6,14 +6,12 @@ namespace MultiCameraController.Actions
     /// <summary>
     /// トレースのサムネイルを取得した
     /// </summary>
-    public class TraceThumbnailFetchedAction : IAction
+    public class TraceThumbnailFetchedAction : ITraceItemsUpdatedAction
     {
         public string MacAddress { get; set; } = string.Empty;
 
         public int TraceNumber { get; set; }
 
         public BitmapImage Thumbnail { get; set; }
-
-        public string ThumbnailUrl { get; set; } = string.Empty;
     }
 }

@@ -101,7 +101,7 @@ namespace MultiCameraController.Models.States
         /// <summary>
         /// プリセットのページ番号
         /// </summary>
-        public DetectChanged<int> PresetPageNumber { get; set; } = new DetectChanged<int>() { Entity = 0 };
+        public DetectChanged<int> PresetPageNumber { get; set; } = new DetectChanged<int>() { Entity = 1 };
 
         /// <summary>
         /// メッセージ

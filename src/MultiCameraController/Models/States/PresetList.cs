@@ -50,7 +50,5 @@ namespace MultiCameraController.Models.States
         public bool CanSetLensCorrect { get; set; }
 
         public string? ThumbnailId { get; set; }
-
-        public string ThumbnailUrl { get; set; } = string.Empty;
     }
 }

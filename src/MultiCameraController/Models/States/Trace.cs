@@ -20,7 +20,5 @@ namespace MultiCameraController.Models.States
         public BitmapImage? Thumbnail { get; set; }
 
         public TraceThumbnailStatus ThumbnailStatus { get; set; } = TraceThumbnailStatus.Unacquires;
-
-        public string ThumbnailUrl { get; set; } = string.Empty;
     }
 }

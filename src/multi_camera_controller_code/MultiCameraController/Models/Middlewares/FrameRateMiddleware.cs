@@ -6,7 +6,7 @@ namespace MultiCameraController.Models.Middlewares;
 
 public class FrameRateMiddleware
 {
-    public static Func<Dispatcher, Dispatcher> CountFrameRate(IStore<VideoState> store)
+    public static Func<Dispatcher, Dispatcher> CountFrameRate(IStore<State> store)
     {
         return
             next =>

@@ -28,7 +28,7 @@ public class FrameRateRecorder
     {
         lock (_ratesMonitor)
         {
-            _rates.Add(mac, 0);
+            _rates[mac] = 0;
         }
     }
 

@@ -307,7 +307,7 @@ namespace MultiCameraController.Models.Reducers
 
                     case PresetThumbnailFetchedAction b:
                     {
-                        var preset = presets.Preset.SingleOrDefault(x => x.ThumbnailUrl == b.ThumbnailUrl);
+                        var preset = presets.Preset.SingleOrDefault(x => x.PresetNumber == b.PresetNumber);
                         if (preset == null)
                         {
                             break;
@@ -399,7 +399,7 @@ namespace MultiCameraController.Models.Reducers
                     }
                     case TraceThumbnailFetchedAction c:
                     {
-                        var trace = traceList.Trace.SingleOrDefault(x => x.ThumbnailUrl == c.ThumbnailUrl);
+                        var trace = traceList.Trace.SingleOrDefault(x => x.Number == c.TraceNumber);
                         if (trace == null)
                         {
                             break;

@@ -4,12 +4,11 @@ using Redux;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Webview;
+using static MultiCameraController.Models.Middlewares.Webview;
 using System.Threading;
 using NLog;
 using System.Windows.Media.Imaging;
 using System.Windows;
-using MultiCameraController.Utils;
 using System.Threading.Tasks;
 
 namespace MultiCameraController.Models.Middlewares
@@ -116,12 +115,12 @@ namespace MultiCameraController.Models.Middlewares
                 else if (action is ControlCameraSelectionChangedAction cameraSelection)
                 {
                     next(action);
-                    var target = store.GetState().ApplicationState.GroupList.Entity.Single(c => c.IsSelected).GroupCameraList.SingleOrDefault(c => c.Order == cameraSelection.ChangeControlNumber)?.MacAddress;
-                    if (target != null)
+                    var controlTarget = store.GetState().ApplicationState.GroupList.Entity.Single(c => c.IsSelected).GroupCameraList.SingleOrDefault(c => c.Order == cameraSelection.ChangeControlNumber)?.MacAddress;
+                    if (controlTarget != null)
                     {
                         var info = store.GetState().InformationState;
                         var targetMacAddress = store.GetState().ApplicationState.GroupList.Entity.Single(c => c.IsSelected).GroupCameraList
-                            .Where(c => c.DoesControl && c.MacAddress == target)
+                            .Where(c => c.DoesControl && c.MacAddress == controlTarget)
                             .Where(c =>
                             {
                                 if (info.CameraInformationTable.ContainsKey(c.MacAddress))
