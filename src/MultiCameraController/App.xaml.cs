@@ -1,4 +1,5 @@
 using System.Windows;
+using MultiCameraController.Models.Middlewares;
 using MultiCameraController.Models.States;
 using MultiCameraController.Views;
 using Prism.DryIoc;
@@ -25,6 +26,7 @@ namespace MultiCameraController
         /// </summary>
         protected override void RegisterTypes(IContainerRegistry containerRegistry)
         {
+            containerRegistry.RegisterInstance<ICameraProtocolFactory>(CameraProtocolFactory.Instance);
             containerRegistry.RegisterSingleton<StoreFactory>();
             containerRegistry.RegisterSingleton<IStore<State>>(c => c.Resolve<StoreFactory>().CreateStore());
         }

@@ -1,3 +1,4 @@
+using MultiCameraController.Models.Middlewares;
 using MultiCameraController.Models.Reducers;
 using MultiCameraController.Models.States;
 using Redux;
@@ -10,13 +11,30 @@ namespace MultiCameraController
     /// </summary>
     public class StoreFactory
     {
+        private readonly ICameraProtocolFactory _cameraProtocolFactory;
+
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        /// <param name="cameraProtocolFactory">カメラごとのプロトコルを作成・保持するファクトリ</param>
+        public StoreFactory(ICameraProtocolFactory cameraProtocolFactory)
+        {
+            _cameraProtocolFactory = cameraProtocolFactory;
+        }
+
         /// <summary>
         /// アプリケーションのストアを作成する
         /// </summary>
         /// <returns>ストア</returns>
         public IStore<State> CreateStore()
         {
-            return new Store<State>(RootReducer.Instance.ReduceState, new State());
+            // VideoMiddleware が次へ送る CameraDisconnectedAction で MetaDataMiddleware がストリームを止めるため、映像の後にメタデータを置く
+            // FrameRateMiddleware は MainWindowLoadedAction を次へ渡さないため、最後に置く
+            return new Store<State>(RootReducer.Instance.ReduceState, new State(),
+                new VideoMiddleware(_cameraProtocolFactory).FetchImage,
+                new ThumbnailMiddleware(_cameraProtocolFactory).FetchThumbnail,
+                new MetaDataMiddleware(_cameraProtocolFactory).FetchMetaData,
+                FrameRateMiddleware.CountFrameRate);
         }
     }
 }

@@ -1,4 +1,5 @@
 using MultiCameraController.Actions;
+using MultiCameraController.Models.Middlewares;
 using MultiCameraController.Models.States;
 using Xunit;
 
@@ -9,7 +10,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void LayoutChangedActionReachesApplicationStateThroughTheStore()
         {
-            var store = new StoreFactory().CreateStore();
+            var store = new StoreFactory(CameraProtocolFactory.Instance).CreateStore();
 
             store.Dispatch(new LayoutChangedAction { DisplayType = ImageDisplayType.D3x3 });
 
@@ -21,7 +22,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void RootReducerRoutesAnActionOnlyToTheSubStatesItsListsName()
         {
-            var store = new StoreFactory().CreateStore();
+            var store = new StoreFactory(CameraProtocolFactory.Instance).CreateStore();
             var before = store.GetState();
 
             store.Dispatch(new LayoutChangedAction { DisplayType = ImageDisplayType.D1x1 });
