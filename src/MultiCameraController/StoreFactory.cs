@@ -12,14 +12,12 @@ namespace MultiCameraController
     public class StoreFactory
     {
         private readonly ICameraProtocolFactory _cameraProtocolFactory;
+        private readonly IExecuteProcess _executeProcess;
 
-        /// <summary>
-        /// コンストラクタ
-        /// </summary>
-        /// <param name="cameraProtocolFactory">カメラごとのプロトコルを作成・保持するファクトリ</param>
-        public StoreFactory(ICameraProtocolFactory cameraProtocolFactory)
+        public StoreFactory(ICameraProtocolFactory cameraProtocolFactory, IExecuteProcess executeProcess)
         {
             _cameraProtocolFactory = cameraProtocolFactory;
+            _executeProcess = executeProcess;
         }
 
         /// <summary>
@@ -28,9 +26,12 @@ namespace MultiCameraController
         /// <returns>ストア</returns>
         public IStore<State> CreateStore()
         {
-            // VideoMiddleware が次へ送る CameraDisconnectedAction で MetaDataMiddleware がストリームを止めるため、映像の後にメタデータを置く
-            // FrameRateMiddleware は MainWindowLoadedAction を次へ渡さないため、最後に置く
             return new Store<State>(RootReducer.Instance.ReduceState, new State(),
+                new InformationMiddleware(_cameraProtocolFactory).FetchInformation,
+                new GeneralMiddleware(_executeProcess).OpenSettingPageLinkMiddleware,
+                // InformationMiddleware が次へ送る Preset/TraceThumbnailIdUpdateAction を受けるため、サムネイルは情報の後に置く
+                // VideoMiddleware が次へ送る CameraDisconnectedAction で MetaDataMiddleware がストリームを止めるため、映像の後にメタデータを置く
+                // FrameRateMiddleware は MainWindowLoadedAction を次へ渡さないため、最後に置く
                 new VideoMiddleware(_cameraProtocolFactory).FetchImage,
                 new ThumbnailMiddleware(_cameraProtocolFactory).FetchThumbnail,
                 new MetaDataMiddleware(_cameraProtocolFactory).FetchMetaData,

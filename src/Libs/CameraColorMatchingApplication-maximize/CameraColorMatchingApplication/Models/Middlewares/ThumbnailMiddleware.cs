@@ -139,7 +139,7 @@ namespace MultiCameraController.Models.Middlewares
                     return action;
                 }
                 // プリセットサムネイル更新時
-                else if (action is PresetThumbnailIdUpdateAction presetThumbnailIdUpdateAction)
+                else if (action is PresetThumbnailIdUpdateAction presetThumbnailIdUpdateAction && store.GetState().InformationState.CameraInformationTable.ContainsKey(presetThumbnailIdUpdateAction.MacAddress))
                 {
                     var info = store.GetState().InformationState;
                     var thumbnailIds = new Dictionary<int, string>();
@@ -154,7 +154,7 @@ namespace MultiCameraController.Models.Middlewares
                     return next(action);
                 }
                 // トレースサムネイル更新時
-                else if (action is TraceThumbnailIdUpdateAction traceThumbnailIdUpdateAction)
+                else if (action is TraceThumbnailIdUpdateAction traceThumbnailIdUpdateAction && store.GetState().InformationState.CameraInformationTable.ContainsKey(traceThumbnailIdUpdateAction.MacAddress))
                 {
                     var info = store.GetState().InformationState;
                     var thumbnailIds = new Dictionary<int, string>();
@@ -334,7 +334,7 @@ namespace MultiCameraController.Models.Middlewares
             }
             var checkStateResult = await protocol.GetCameraState();
             var base_protocol = _cameraProtocolFactory.GetCameraProtocol(target);
-            if (protocol.Host != base_protocol.Host)
+            if (protocol.Host != base_protocol?.Host)
             {
                 LogManager.GetCurrentClassLogger().Info($"StartFetchThmbnailData Failed: Connected by another host " + target);
                 return;
