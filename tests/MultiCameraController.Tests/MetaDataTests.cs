@@ -89,7 +89,7 @@ namespace MultiCameraController.Tests
         /// </summary>
         private static async Task<(IStore<State> Store, string Mac)> ConnectAsync(CameraServer camera)
         {
-            var store = new StoreFactory(CameraProtocolFactory.Instance, ExecuteProcess.Instance).CreateStore();
+            var store = UiThreadContext.CreateStore();
             var result = await CameraProtocolFactory.Instance.CreateCameraProtocol("127.0.0.1", "admin", "admin", false, (uint)camera.Port, false, false);
             Assert.True(result.IsSuccess);
             store.Dispatch(new CameraAddedAction { MacAddress = result.Protocol.MacAddress, CameraName = "camera" });

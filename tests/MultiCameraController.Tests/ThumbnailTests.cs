@@ -58,15 +58,21 @@ namespace MultiCameraController.Tests
         }
 
         /// <summary>
-        /// ファクトリでつないでセッションを開き、CameraAddedAction と ThumbnailUpdatedAction で情報のポーリングを始め、
+        /// ファクトリでつないで選択中のグループに入れ、セッションを開き、CameraAddedAction と ThumbnailUpdatedAction で情報のポーリングを始め、
         /// プリセット・トレースの一覧とサムネイル ID が InformationState に入るのを待つ
         /// </summary>
         private static async Task<(IStore<State> Store, string Mac)> ConnectAndPollAsync(CameraServer camera)
         {
-            var store = new StoreFactory(CameraProtocolFactory.Instance, ExecuteProcess.Instance).CreateStore();
+            var store = UiThreadContext.CreateStore();
             var result = await CameraProtocolFactory.Instance.CreateCameraProtocol("127.0.0.1", "admin", "admin", false, (uint)camera.Port, false, false);
             Assert.True(result.IsSuccess);
             var mac = result.Protocol.MacAddress;
+            // 起動時にユーザープロフィールから復元される、このカメラを持つ選択中のグループ
+            store.Dispatch(new UserProfileRestoredAction
+            {
+                CameraList = [],
+                GroupList = [new Group { GroupId = Group.AllGroupId, IsSelected = true, GroupCameraList = [new GroupCamera { MacAddress = mac }] }],
+            });
             await result.Protocol.OpenSession();
             store.Dispatch(new CameraAddedAction { MacAddress = mac, CameraName = "camera" });
             store.Dispatch(new ThumbnailUpdatedAction { MacAddress = mac });

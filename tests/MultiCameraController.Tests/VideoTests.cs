@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Net.Http;
 using System.Reflection;
 using CameraStandIn;
@@ -120,7 +121,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void FrameRateDiagnosticsCountTheFramesReceivedPerCamera()
         {
-            var store = new StoreFactory(CameraProtocolFactory.Instance, ExecuteProcess.Instance).CreateStore();
+            var store = UiThreadContext.CreateStore();
             const string mac = "00:1E:8F:04:01:06";
             store.Dispatch(new CameraAddedAction { MacAddress = mac, CameraName = "camera" });
 
@@ -148,7 +149,7 @@ namespace MultiCameraController.Tests
         /// <summary>CameraMiddleware と同じくファクトリでつなぎ、一覧の view model と同じく CameraAddedAction を送る</summary>
         private static async Task<(IStore<State> Store, CameraProtocol Protocol)> ConnectAsync(CameraServer camera)
         {
-            var store = new StoreFactory(CameraProtocolFactory.Instance, ExecuteProcess.Instance).CreateStore();
+            var store = UiThreadContext.CreateStore();
             var result = await CameraProtocolFactory.Instance.CreateCameraProtocol("127.0.0.1", "admin", "admin", false, (uint)camera.Port, false, false);
             Assert.True(result.IsSuccess);
             store.Dispatch(new CameraAddedAction { MacAddress = result.Protocol.MacAddress, CameraName = "camera" });
@@ -165,6 +166,36 @@ namespace MultiCameraController.Tests
                 await Task.Delay(50);
             }
             Assert.True(condition());
+        }
+    }
+
+    /// <summary>アプリの UI スレッドのように、送られた処理を一つのスレッドで順に実行する同期コンテキスト</summary>
+    internal sealed class UiThreadContext : SynchronizationContext
+    {
+        private readonly BlockingCollection<(SendOrPostCallback Callback, object? State)> _queue = new();
+
+        private UiThreadContext()
+        {
+            new Thread(() =>
+            {
+                SetSynchronizationContext(this);
+                foreach (var (callback, state) in _queue.GetConsumingEnumerable())
+                {
+                    callback(state);
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public override void Post(SendOrPostCallback d, object? state) => _queue.Add((d, state));
+
+        /// <summary>StoreFactory のストアを UI スレッドで作ったように作る (ミドルウェアは作られたスレッドの同期コンテキストへ結果を送る)</summary>
+        public static IStore<State> CreateStore()
+        {
+            var previous = Current;
+            SetSynchronizationContext(new UiThreadContext());
+            var store = new StoreFactory(CameraProtocolFactory.Instance, ExecuteProcess.Instance).CreateStore();
+            SetSynchronizationContext(previous);
+            return store;
         }
     }
 }

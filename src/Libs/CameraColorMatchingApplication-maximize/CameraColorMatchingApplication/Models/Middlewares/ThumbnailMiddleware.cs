@@ -145,7 +145,7 @@ namespace MultiCameraController.Models.Middlewares
                     var thumbnailIds = new Dictionary<int, string>();
                     foreach (var thumbnailId in presetThumbnailIdUpdateAction.ThumbnailIds)
                     {
-                        if (thumbnailId.Value != info.CameraInformationTable[presetThumbnailIdUpdateAction.MacAddress].PresetList.Entity.Preset[thumbnailId.Key - 1].ThumbnailId)
+                        if (thumbnailId.Value != info.CameraInformationTable[presetThumbnailIdUpdateAction.MacAddress].PresetList.Entity.Preset.ElementAtOrDefault(thumbnailId.Key - 1)?.ThumbnailId)
                         {
                             thumbnailIds.Add(thumbnailId.Key, thumbnailId.Value);
                         }
@@ -160,7 +160,7 @@ namespace MultiCameraController.Models.Middlewares
                     var thumbnailIds = new Dictionary<int, string>();
                     foreach (var thumbnailId in traceThumbnailIdUpdateAction.ThumbnailIds)
                     {
-                        if (thumbnailId.Value != info.CameraInformationTable[traceThumbnailIdUpdateAction.MacAddress].TraceList.Entity.Trace[thumbnailId.Key - 1].ThumbnailId)
+                        if (thumbnailId.Value != info.CameraInformationTable[traceThumbnailIdUpdateAction.MacAddress].TraceList.Entity.Trace.ElementAtOrDefault(thumbnailId.Key - 1)?.ThumbnailId)
                         {
                             thumbnailIds.Add(thumbnailId.Key, thumbnailId.Value);
                         }
@@ -346,11 +346,11 @@ namespace MultiCameraController.Models.Middlewares
                 {
                     var thumbnail = new BitmapImage();
 
-                    if (type == ThumbnailType.Preset && info.CameraInformationTable[target].PresetList.Entity.Preset[thumbnailId.Key - 1].ThumbnailStatus == PresetThumbnailStatus.Unacquires)
+                    if (type == ThumbnailType.Preset && info.CameraInformationTable[target].PresetList.Entity.Preset.ElementAtOrDefault(thumbnailId.Key - 1)?.ThumbnailStatus == PresetThumbnailStatus.Unacquires)
                     {
                         continue;
                     }
-                    else if (type == ThumbnailType.Trace && info.CameraInformationTable[target].TraceList.Entity.Trace[thumbnailId.Key - 1].ThumbnailStatus == TraceThumbnailStatus.Unacquires)
+                    else if (type == ThumbnailType.Trace && info.CameraInformationTable[target].TraceList.Entity.Trace.ElementAtOrDefault(thumbnailId.Key - 1)?.ThumbnailStatus == TraceThumbnailStatus.Unacquires)
                     {
                         continue;
                     }
