@@ -4,12 +4,11 @@ using Redux;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Webview;
+using static MultiCameraController.Models.Middlewares.Webview;
 using System.Threading;
 using NLog;
 using System.Windows.Media.Imaging;
 using System.Windows;
-using MultiCameraController.Utils;
 using System.Threading.Tasks;
 
 namespace MultiCameraController.Models.Middlewares
@@ -116,12 +115,12 @@ namespace MultiCameraController.Models.Middlewares
                 else if (action is ControlCameraSelectionChangedAction cameraSelection)
                 {
                     next(action);
-                    var target = store.GetState().ApplicationState.GroupList.Entity.Single(c => c.IsSelected).GroupCameraList.SingleOrDefault(c => c.Order == cameraSelection.ChangeControlNumber)?.MacAddress;
-                    if (target != null)
+                    var controlTarget = store.GetState().ApplicationState.GroupList.Entity.Single(c => c.IsSelected).GroupCameraList.SingleOrDefault(c => c.Order == cameraSelection.ChangeControlNumber)?.MacAddress;
+                    if (controlTarget != null)
                     {
                         var info = store.GetState().InformationState;
                         var targetMacAddress = store.GetState().ApplicationState.GroupList.Entity.Single(c => c.IsSelected).GroupCameraList
-                            .Where(c => c.DoesControl && c.MacAddress == target)
+                            .Where(c => c.DoesControl && c.MacAddress == controlTarget)
                             .Where(c =>
                             {
                                 if (info.CameraInformationTable.ContainsKey(c.MacAddress))
@@ -140,13 +139,13 @@ namespace MultiCameraController.Models.Middlewares
                     return action;
                 }
                 // プリセットサムネイル更新時
-                else if (action is PresetThumbnailIdUpdateAction presetThumbnailIdUpdateAction)
+                else if (action is PresetThumbnailIdUpdateAction presetThumbnailIdUpdateAction && store.GetState().InformationState.CameraInformationTable.ContainsKey(presetThumbnailIdUpdateAction.MacAddress))
                 {
                     var info = store.GetState().InformationState;
                     var thumbnailIds = new Dictionary<int, string>();
                     foreach (var thumbnailId in presetThumbnailIdUpdateAction.ThumbnailIds)
                     {
-                        if (thumbnailId.Value != info.CameraInformationTable[presetThumbnailIdUpdateAction.MacAddress].PresetList.Entity.Preset[thumbnailId.Key - 1].ThumbnailId)
+                        if (thumbnailId.Value != info.CameraInformationTable[presetThumbnailIdUpdateAction.MacAddress].PresetList.Entity.Preset.ElementAtOrDefault(thumbnailId.Key - 1)?.ThumbnailId)
                         {
                             thumbnailIds.Add(thumbnailId.Key, thumbnailId.Value);
                         }
@@ -155,13 +154,13 @@ namespace MultiCameraController.Models.Middlewares
                     return next(action);
                 }
                 // トレースサムネイル更新時
-                else if (action is TraceThumbnailIdUpdateAction traceThumbnailIdUpdateAction)
+                else if (action is TraceThumbnailIdUpdateAction traceThumbnailIdUpdateAction && store.GetState().InformationState.CameraInformationTable.ContainsKey(traceThumbnailIdUpdateAction.MacAddress))
                 {
                     var info = store.GetState().InformationState;
                     var thumbnailIds = new Dictionary<int, string>();
                     foreach (var thumbnailId in traceThumbnailIdUpdateAction.ThumbnailIds)
                     {
-                        if (thumbnailId.Value != info.CameraInformationTable[traceThumbnailIdUpdateAction.MacAddress].TraceList.Entity.Trace[thumbnailId.Key - 1].ThumbnailId)
+                        if (thumbnailId.Value != info.CameraInformationTable[traceThumbnailIdUpdateAction.MacAddress].TraceList.Entity.Trace.ElementAtOrDefault(thumbnailId.Key - 1)?.ThumbnailId)
                         {
                             thumbnailIds.Add(thumbnailId.Key, thumbnailId.Value);
                         }
@@ -335,7 +334,7 @@ namespace MultiCameraController.Models.Middlewares
             }
             var checkStateResult = await protocol.GetCameraState();
             var base_protocol = _cameraProtocolFactory.GetCameraProtocol(target);
-            if (protocol.Host != base_protocol.Host)
+            if (protocol.Host != base_protocol?.Host)
             {
                 LogManager.GetCurrentClassLogger().Info($"StartFetchThmbnailData Failed: Connected by another host " + target);
                 return;
@@ -347,11 +346,11 @@ namespace MultiCameraController.Models.Middlewares
                 {
                     var thumbnail = new BitmapImage();
 
-                    if (type == ThumbnailType.Preset && info.CameraInformationTable[target].PresetList.Entity.Preset[thumbnailId.Key - 1].ThumbnailStatus == PresetThumbnailStatus.Unacquires)
+                    if (type == ThumbnailType.Preset && info.CameraInformationTable[target].PresetList.Entity.Preset.ElementAtOrDefault(thumbnailId.Key - 1)?.ThumbnailStatus == PresetThumbnailStatus.Unacquires)
                     {
                         continue;
                     }
-                    else if (type == ThumbnailType.Trace && info.CameraInformationTable[target].TraceList.Entity.Trace[thumbnailId.Key - 1].ThumbnailStatus == TraceThumbnailStatus.Unacquires)
+                    else if (type == ThumbnailType.Trace && info.CameraInformationTable[target].TraceList.Entity.Trace.ElementAtOrDefault(thumbnailId.Key - 1)?.ThumbnailStatus == TraceThumbnailStatus.Unacquires)
                     {
                         continue;
                     }
