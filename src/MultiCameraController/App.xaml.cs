@@ -1,6 +1,10 @@
 using System.Windows;
+using CameraDiscoveryCore;
+using CameraDiscoveryCore.Models.States;
+using MultiCameraController.Interactions;
 using MultiCameraController.Models.Middlewares;
 using MultiCameraController.Models.States;
+using MultiCameraController.ViewModels;
 using MultiCameraController.Views;
 using Prism.DryIoc;
 using Prism.Ioc;
@@ -32,6 +36,10 @@ namespace MultiCameraController
             containerRegistry.RegisterSingleton<StoreFactory>();
             containerRegistry.RegisterSingleton<IStore<State>>(c => c.Resolve<StoreFactory>().CreateStore());
             containerRegistry.RegisterSingleton<IStore<ColorMatchingState>>(c => c.Resolve<StoreFactory>().CreateColorMatchingStore(c.Resolve<IStore<State>>()));
+            containerRegistry.RegisterSingleton<IStore<DiscoveryState>>(c => c.Resolve<StoreFactory>().CreateDiscoveryStore(new DiscoverySetting()));
+            containerRegistry.RegisterSingleton<ICommonFileDialogService, CommonFileDialogService>();
+            containerRegistry.RegisterDialog<VersionDialog, VersionDialogViewModel>("VersionDialog");
+            containerRegistry.RegisterDialog<FindCameraDialog, FindCameraDialogViewModel>();
         }
     }
 }

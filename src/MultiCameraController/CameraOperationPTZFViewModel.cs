@@ -1,7 +1,7 @@
 using MultiCameraController.Actions;
 using MultiCameraController.Dependency;
 using MultiCameraController.Models.States;
-using MultiCameraController.Models.States.Focus;
+using static MultiCameraController.Models.States.Focus;
 using Prism.Commands;
 using Prism.Mvvm;
 using Redux;

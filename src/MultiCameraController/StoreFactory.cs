@@ -1,4 +1,6 @@
 using System.IO;
+using CameraDiscoveryCore;
+using CameraDiscoveryCore.Models.States;
 using MultiCameraController.Actions;
 using MultiCameraController.Models.Middlewares;
 using MultiCameraController.Models.Reducers;
@@ -83,6 +85,16 @@ namespace MultiCameraController
                 LogDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MultiCameraController", "ColorMatching"),
             });
             return colorMatchingStore;
+        }
+
+        /// <summary>
+        /// カメラ探索のストアを作成する
+        /// </summary>
+        /// <param name="setting">探索で問い合わせるアドレス</param>
+        /// <returns>ストア</returns>
+        public IStore<DiscoveryState> CreateDiscoveryStore(DiscoverySetting setting)
+        {
+            return new Store<DiscoveryState>(DiscoveryReducer.Reduce, new DiscoveryState(), new DiscoveryMiddleware(setting).Middleware);
         }
     }
 }

@@ -8,7 +8,7 @@ namespace Microsoft.Xaml.Behaviors
     /// The attached Interaction.Behaviors collection: XAML adds behaviours to GetBehaviors(element),
     /// and each one is attached to the element as it is added.
     /// </summary>
-    public static class Interaction
+    public static partial class Interaction
     {
         // Registered under another name than "Behaviors", so that XAML goes through GetBehaviors,
         // which creates the collection, rather than reading the (empty) property directly.

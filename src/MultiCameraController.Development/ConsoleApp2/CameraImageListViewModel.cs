@@ -676,7 +676,7 @@ namespace MultiCameraController.ViewModels
             }
             else if (area is not null && area.ClickImageMode == ClickImageMode.SelectTracktarget)
             {
-                if (_store.GetState().InformationState.CameraInformationTable.TryGetValue(macAddress, out var camera) && camera.FocusDetect.Entity == FocusDetectMode.Off)
+                if (_store.GetState().InformationState.CameraInformationTable.TryGetValue(macAddress, out var camera) && camera.FocusDetect.Entity == FocusDetectState.Off)
                 {
                     _store.Dispatch(new TouchFocusStartedAction { MacAddress = macAddress });
                 }
@@ -695,7 +695,7 @@ namespace MultiCameraController.ViewModels
             }
             else if (area is not null && area.ClickImageMode == ClickImageMode.Silhouette)
             {
-                if (_store.GetState().InformationState.CameraInformationTable.TryGetValue(macAddress, out var camera) && camera.FocusDetect.Entity == FocusDetectMode.Off)
+                if (_store.GetState().InformationState.CameraInformationTable.TryGetValue(macAddress, out var camera) && camera.FocusDetect.Entity == FocusDetectState.Off)
                 {
                     _store.Dispatch(new TouchFocusStartedAction { MacAddress = macAddress });
                 }
@@ -1249,8 +1249,8 @@ namespace MultiCameraController.ViewModels
                         ChangingCrop2Figure = previousArea is not null ? previousArea.ChangingCrop2Figure : new CropFigure(),
                         CurrentCropOperation = previousArea is not null ? previousArea.CurrentCropOperation : new CropOperation(),
                         CropListOriginal = previousArea is not null ? previousArea.CropListOriginal :new Dictionary<int, Crop>(),
-                        AutoTrackingStatus = autoTrackInfo is not null && info is not null && info.Standby.Entity == Standby.Off ? autoTrackInfo.TrackingStatus.Entity : TrackStatus.Off,
-                        AutoTrackingStatusString = ConvertTrackStatusToString(autoTrackInfo is not null && info is not null && info.Standby.Entity == Standby.Off ? autoTrackInfo.TrackingStatus.Entity : TrackStatus.Off),
+                        AutoTrackingStatus = autoTrackInfo is not null && info is not null && info.Standby.Entity == Standby.Status.Idle ? autoTrackInfo.TrackingStatus.Entity : TrackStatus.Off,
+                        AutoTrackingStatusString = ConvertTrackStatusToString(autoTrackInfo is not null && info is not null && info.Standby.Entity == Standby.Status.Idle ? autoTrackInfo.TrackingStatus.Entity : TrackStatus.Off),
                         IsVisibleSilhouette = previousArea is not null ? previousArea.IsVisibleSilhouette : false,
                         SilhouetteFigure = previousArea is not null ? previousArea.SilhouetteFigure : new SilhouetteFigure(0,0,0,0,1),
                         MovingSilhouetteFigure = previousArea is not null ? previousArea.MovingSilhouetteFigure : new SilhouetteFigure(0,0,0,0,1),
@@ -1542,8 +1542,8 @@ namespace MultiCameraController.ViewModels
                             && autoTrack.TrackingStatus.IsChanged
                             && _store.GetState().InformationState.CameraInformationTable.TryGetValue(a.MacAddress, out var cameraInfo))
                           {
-                              a.AutoTrackingStatus = cameraInfo.Standby.Entity == Standby.Off ? autoTrack.TrackingStatus.Entity : TrackStatus.Off;
-                              a.AutoTrackingStatusString = cameraInfo.Standby.Entity == Standby.Off ? ConvertTrackStatusToString(autoTrack.TrackingStatus.Entity) : string.Empty;
+                              a.AutoTrackingStatus = cameraInfo.Standby.Entity == Standby.Status.Idle ? autoTrack.TrackingStatus.Entity : TrackStatus.Off;
+                              a.AutoTrackingStatusString = cameraInfo.Standby.Entity == Standby.Status.Idle ? ConvertTrackStatusToString(autoTrack.TrackingStatus.Entity) : string.Empty;
                           }
                       });
         }
@@ -1823,7 +1823,7 @@ namespace MultiCameraController.ViewModels
 
                         if (camera.Standby.IsChanged)
                         {
-                            if (camera.Standby.Entity == Standby.Off && _store.GetState().AutoTrackInfoState.AutoTrackInfoTable.TryGetValue(area.MacAddress, out var autoTrack))
+                            if (camera.Standby.Entity == Standby.Status.Idle && _store.GetState().AutoTrackInfoState.AutoTrackInfoTable.TryGetValue(area.MacAddress, out var autoTrack))
                             {
                                 area.AutoTrackingStatus = autoTrack.TrackingStatus.Entity;
                                 area.AutoTrackingStatusString = ConvertTrackStatusToString(autoTrack.TrackingStatus.Entity);

@@ -1,6 +1,5 @@
 using MultiCameraController.Actions;
 using MultiCameraController.Dependency;
-using MultiCameraController.Extensions;
 using MultiCameraController.Interactions;
 using MultiCameraController.Models.States;
 using Redux;
@@ -839,10 +838,10 @@ namespace MultiCameraController.ViewModels
                     {
                         Exposure exposure = info.Exposure.Entity;
 
-                        int current = exposure.CurrentIrisFTMode == Exposure.IrisFTMode.F ?
+                        int current = exposure.CurrentIrisFTMode == Exposure.IrisFTMode.FValue ?
                         exposure.IrisList.Contains(exposure.IrisValue) ? exposure.IrisList.Select((item, index) => new { Index = index, Item = item }).FirstOrDefault(item => item.Item == exposure.IrisValue).Index : 0 :
                         exposure.IrisTValueList.Contains(exposure.IrisTValue) ? exposure.IrisTValueList.Select((item, index) => new { Index = index, Item = item }).FirstOrDefault(item => item.Item == exposure.IrisTValue).Index : 0;
-                        int max = exposure.CurrentIrisFTMode == Exposure.IrisFTMode.F ? (exposure.IrisList.Count() > 0) ? exposure.IrisList.Count() - 1 : 0 : (exposure.IrisTValueList.Count() > 0) ? exposure.IrisTValueList.Count() - 1 : 0;
+                        int max = exposure.CurrentIrisFTMode == Exposure.IrisFTMode.FValue ? (exposure.IrisList.Count() > 0) ? exposure.IrisList.Count() - 1 : 0 : (exposure.IrisTValueList.Count() > 0) ? exposure.IrisTValueList.Count() - 1 : 0;
 
                         if (max <= current)
                         {
@@ -887,7 +886,7 @@ namespace MultiCameraController.ViewModels
 
                         Exposure exposure = info.Exposure.Entity;
 
-                        current = exposure.CurrentIrisFTMode == Exposure.IrisFTMode.F ?
+                        current = exposure.CurrentIrisFTMode == Exposure.IrisFTMode.FValue ?
                         exposure.IrisList.Contains(exposure.IrisValue) ? exposure.IrisList.Select((item, index) => new { Index = index, Item = item }).FirstOrDefault(item => item.Item == exposure.IrisValue).Index : 0 :
                         exposure.IrisTValueList.Contains(exposure.IrisTValue) ? exposure.IrisTValueList.Select((item, index) => new { Index = index, Item = item }).FirstOrDefault(item => item.Item == exposure.IrisTValue).Index : 0;
 

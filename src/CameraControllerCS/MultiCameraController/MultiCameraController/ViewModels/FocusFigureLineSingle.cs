@@ -1,5 +1,3 @@
-using Microsoft.Xaml.Behaviors.Media;
-using MultiCameraController.MultiCameraCommunication;
 using Prism.Mvvm;
 using System.Collections.Generic;
 using System.Windows;
