@@ -17,7 +17,7 @@ namespace MultiCameraController.Tests
         private const string Password = "admin";
 
         /// <summary>スタンドインのカメラと、起動時と同じ組み立てのストア(操作対象のカメラを1台持つプロフィールを復元済み)</summary>
-        private sealed class Rig : IDisposable
+        internal sealed class Rig : IDisposable
         {
             public CameraServer Server { get; }
             public IStore<State> Store { get; }
@@ -84,7 +84,7 @@ namespace MultiCameraController.Tests
             public void Dispose() => Server.Dispose();
         }
 
-        private static void WaitUntil(Func<bool> condition)
+        internal static void WaitUntil(Func<bool> condition)
         {
             var deadline = DateTime.UtcNow.AddSeconds(10);
             while (!condition())

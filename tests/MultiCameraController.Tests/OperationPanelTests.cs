@@ -1,0 +1,169 @@
+using MultiCameraController.Actions;
+using MultiCameraController.Models.States;
+using MultiCameraController.ViewModels;
+using Xunit;
+using static MultiCameraController.Models.States.Exposure;
+using static MultiCameraController.Tests.CameraMiddlewareTests;
+
+namespace MultiCameraController.Tests
+{
+    /// <summary>
+    /// カメラ操作欄の操作パネル: 各パネルのViewModelが操作対象のカメラ(スタンドイン)の値を表示し、変更がカメラに届くこと
+    /// </summary>
+    public class OperationPanelTests
+    {
+        [Fact]
+        public void ExposurePanelShowsTheIrisAndItsSliderSetsTheCamera()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:01");
+            rig.RegisterAndPoll();
+            var panel = new ExposureOperationViewModel(rig.Store);
+
+            panel.ShootingMode = ShootingMode.Manual;
+            panel.IrisMode = IrisMode.Manual;
+            WaitUntil(() => panel.CanUseIris);
+            Assert.Equal("2.8", panel.IrisDisplayValue);
+
+            panel.IrisIndex = 6;
+            panel.OnIrisValueChanged.Execute();
+
+            WaitUntil(() => rig.Server.Get("c.1.me.diaphragm") == "560");
+            WaitUntil(() => panel.IrisDisplayValue == "5.6");
+        }
+
+        [Fact]
+        public void WhiteBalancePanelSetsKelvinAndTheColourTemperature()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:02");
+            rig.RegisterAndPoll();
+            var panel = new WhiteBalanceOperationViewModel(rig.Store);
+            Assert.Equal("5600", panel.ColorTemperatureDisplayValue);
+
+            panel.WhiteBalanceMode = WhiteBalanceMode.Kelvin;
+            WaitUntil(() => panel.CanUseColorTemperature);
+            panel.ColorTemperatureIndex = 12;
+            panel.OnColorTemperatureValueChanged.Execute();
+
+            WaitUntil(() => rig.Server.Get("c.1.wb.kelvin") == "3200");
+            WaitUntil(() => panel.ColorTemperatureDisplayValue == "3200");
+        }
+
+        [Fact]
+        public void FocusPanelTurnsTheAutoFocusLockOn()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:03");
+            rig.RegisterAndPoll();
+            var panel = new FocusOperationViewModel(rig.Store);
+            WaitUntil(() => panel.CanUseAutoFocusLock);
+
+            panel.IsAutoFocusLockOn = true;
+
+            WaitUntil(() => rig.Server.Get("c.1.focus.auto.lock") == "on");
+            WaitUntil(() => panel.IsAutoFocusLockOn);
+        }
+
+        [Fact]
+        public void CustomPicturePanelListsThePicturesAndSelectsOneOnTheCamera()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:04");
+            rig.RegisterAndPoll();
+            var panel = new CustomPictureOperationViewModel(rig.Store);
+            WaitUntil(() => panel.CustomPictureList.Count == 5);
+            Assert.Equal("C3:Wide DR", panel.CustomPictureList[2].DisplayString);
+            Assert.True(panel.CustomPictureList[2].IsProtect);
+
+            panel.SelectedCustomPicture = panel.CustomPictureList[2];
+
+            WaitUntil(() => rig.Server.Get("u") == "3");
+            WaitUntil(() => panel.SelectedCustomPicture?.Number == 3);
+        }
+
+        [Fact]
+        public void OsdPanelTurnsTheOnScreenDisplayOfAnOutputOn()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:05");
+            rig.RegisterAndPoll();
+            var panel = new OSDMenuOperationViewModel(rig.Store);
+            WaitUntil(() => panel.OnScreenList.Count == 2);
+
+            panel.OnOnScreenClicked.Execute(2);
+
+            WaitUntil(() => rig.Server.Get("m.output2.onscreen") == "on");
+            WaitUntil(() => panel.OnScreenList.Single(o => o.Key == 2).Value == OSD.OnScreen.On);
+        }
+
+        [Fact]
+        public void MediaRecordingPanelStartsAndStopsRecording()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:06");
+            rig.RegisterAndPoll();
+            var panel = new MediaRecordingOperationViewModel(rig.Store);
+            WaitUntil(() => panel.OnStartRecordClicked.CanExecute());
+
+            panel.OnStartRecordClicked.Execute();
+            WaitUntil(() => panel.IsRecording && panel.OnStopRecordClicked.CanExecute());
+            Assert.Equal("on", rig.Server.Get("f.rec"));
+
+            panel.OnStopRecordClicked.Execute();
+            WaitUntil(() => !panel.IsRecording);
+            Assert.Equal("off", rig.Server.Get("f.rec"));
+        }
+
+        [Fact]
+        public void AssignButtonPanelShowsTheCameraButtonsAndPressesOne()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:07");
+            rig.RegisterAndPoll();
+            var panel = new AssignButtonOperationViewModel(rig.Store);
+            WaitUntil(() => panel.AssignButtonList.Count == 4 && panel.OnAssignButtonClicked.CanExecute(2));
+            Assert.Equal("Assign 2", panel.AssignButtonList[1].Value);
+
+            panel.OnAssignButtonClicked.Execute(2);
+
+            WaitUntil(() => rig.Received("f.assign=2"));
+        }
+
+        [Fact]
+        public void CommandsFollowTheDependencyChecksOfTheCamera()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:08");
+            rig.RegisterAndPoll();
+            var exposure = new ExposureOperationViewModel(rig.Store);
+            var whiteBalance = new WhiteBalanceOperationViewModel(rig.Store);
+
+            // 撮影モードがオート: アイリス・シャッター・ゲインは変えられず、露出補正は変えられる
+            Assert.False(exposure.OnIrisValueChanged.CanExecute());
+            Assert.False(exposure.OnShutterSpeedValueChanged.CanExecute());
+            Assert.False(exposure.OnGainValueChanged.CanExecute());
+            Assert.True(exposure.OnExposureCompensationValueChanged.CanExecute());
+            // ホワイトバランスがオート: 色温度は変えられない
+            Assert.True(whiteBalance.OnOneshotWhiteBalanceClicked.CanExecute());
+            Assert.False(whiteBalance.OnColorTemperatureValueChanged.CanExecute());
+
+            exposure.ShootingMode = ShootingMode.Manual;
+
+            WaitUntil(() => exposure.OnGainValueChanged.CanExecute() == false && !exposure.OnExposureCompensationValueChanged.CanExecute()
+                && exposure.CanUseIrisMode);
+        }
+
+        [Fact]
+        public void PanelsWithoutAControlledCameraAreDisabledAndOpenAndCloseThroughTheState()
+        {
+            var store = UiThreadContext.CreateStore();
+            var exposure = new ExposureOperationViewModel(store);
+            var other = new OtherFunctionOperationViewModel(store);
+            var ptzf = new PtzfOperationViewModel(store);
+            Assert.True(exposure.IsVisible && other.IsVisible && ptzf.IsVisible);
+            Assert.False(exposure.CanUseExposure || exposure.OnExposureCompensationValueChanged.CanExecute() || other.OnWiperClicked.CanExecute());
+
+            exposure.IsVisible = false;
+            ptzf.IsVisible = false;
+
+            var visibility = store.GetState().ApplicationState.CameraOperationVisibility.Entity;
+            Assert.False(visibility.IsExposureOperationVisible || visibility.IsPtzfOperationVisible);
+            Assert.True(visibility.IsOtherFunctionOperationVisible);
+            Assert.False(exposure.IsVisible || ptzf.IsVisible);
+            Assert.False(new ExposureOperationViewModel(store).IsVisible);
+        }
+    }
+}
