@@ -1,3 +1,4 @@
+using CameraStandIn;
 using MultiCameraController.Actions;
 using MultiCameraController.Models.States;
 using MultiCameraController.ViewModels;
@@ -121,6 +122,52 @@ namespace MultiCameraController.Tests
             panel.OnAssignButtonClicked.Execute(2);
 
             WaitUntil(() => rig.Received("f.assign=2"));
+        }
+
+        [Fact]
+        public void CropPanelShowsTheTargetFrameScaleAndSetsTheOutputSource()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:09");
+            rig.RegisterAndPoll();
+            var panel = new CropOperationViewModel(rig.Store);
+            WaitUntil(() => panel.CanUseCrop && panel.OutputSourceCropList.Count == 2);
+            Assert.Equal((TargetCrop.Crop1, 2.0, 4.0), (panel.SelectedTargetCrop, panel.Scale, panel.MaxScale));
+
+            panel.SelectedTargetCrop = TargetCrop.Crop2;
+            Assert.Equal(2.5, panel.Scale);
+            panel.Scale = 3;
+            panel.OnScaleValueChanged.Execute();
+            Assert.Equal((TargetCrop.Crop2, 3.0, false), (rig.Store.GetState().ApplicationState.CurrentCropSliderOperation.Entity.SelectedTargetCrop,
+                rig.Store.GetState().ApplicationState.CurrentCropSliderOperation.Entity.Scale, rig.Store.GetState().ApplicationState.CurrentCropSliderOperation.Entity.IsChanging));
+            panel.OnOutputCrop2Clicked.Execute(1);
+
+            WaitUntil(() => rig.Server.Get("k.output1.crop") == "crop2");
+            WaitUntil(() => panel.OutputSourceCropList.Single(o => o.Key == 1).Value == OutputSourceCrop.Crop2);
+        }
+
+        [Fact]
+        public void AddOnPanelsChangeTheTrackingSensitivityAndStartAndStopALoop()
+        {
+            var mac = "00:1E:8F:00:20:0A";
+            using var rig = new Rig(mac, new CameraServerOptions { MacAddress = mac, AutoTracking = true, AutoLoop = true });
+            rig.RegisterAndPoll();
+            rig.Store.Dispatch(new AllControlCameraSelectionSelectedAction());
+            var tracking = new AutoTrackingOperationViewModel(rig.Store);
+            var loop = new AutoLoopOperationViewModel(rig.Store);
+            WaitUntil(() => tracking.CanUseSensitivity && tracking.Sensitivity == 3 && loop.CanUseAutoLoop && loop.LoopNumber == 1);
+            Assert.Equal("Stage loop", loop.LoopNameList[1]);
+
+            tracking.Sensitivity = 5;
+            tracking.OnSensitivityValueChanged.Execute();
+            loop.LoopNumber = 2;
+            WaitUntil(() => rig.Store.GetState().AutoTrackConfigState.AutoTrackConfigTable[mac].Sensitivity.Entity == 5 && loop.LoopNumber == 2);
+            loop.OnStartLoopClicked.Execute();
+            WaitUntil(() => loop.IsRunning && loop.OnStopLoopClicked.CanExecute());
+            Assert.Equal(2, rig.Store.GetState().AutoLoopInfoState.AutoLoopInfoTable[mac].ExecuteLoopNo.Entity);
+            loop.OnStopLoopClicked.Execute();
+
+            WaitUntil(() => !loop.IsRunning);
+            rig.Store.Dispatch(new DeleteCameraButtonClickedAction { MacAddress = mac });
         }
 
         [Fact]
