@@ -40,6 +40,12 @@ namespace MultiCameraController
             containerRegistry.RegisterSingleton<ICommonFileDialogService, CommonFileDialogService>();
             containerRegistry.RegisterDialog<VersionDialog, VersionDialogViewModel>("VersionDialog");
             containerRegistry.RegisterDialog<FindCameraDialog, FindCameraDialogViewModel>();
+            containerRegistry.RegisterDialog<CameraManagementDialog, CameraManagementDialogViewModel>("CameraManagementDialog");
+            containerRegistry.RegisterDialog<ControlSettingWindow, ControlSettingWindowViewModel>("ControlSettingWindow");
+            containerRegistry.RegisterDialog<ExportDialog, ExportDialogViewModel>("ExportDialog");
+            containerRegistry.RegisterDialog<ImportDialog, ImportDialogViewModel>("ImportDialog");
+            containerRegistry.RegisterDialog<TraceConfigDialog, TraceConfigDialogViewModel>("TraceConfigDialog");
+            containerRegistry.RegisterDialog<SaveSettingDialog, SaveSettingDialogViewModel>("SaveSettingDialog");
         }
     }
 }

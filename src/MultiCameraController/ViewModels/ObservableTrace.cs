@@ -1,3 +1,4 @@
+using System.Windows.Media.Imaging;
 using Prism.Mvvm;
 
 namespace MultiCameraController.ViewModels
@@ -35,5 +36,31 @@ namespace MultiCameraController.ViewModels
         {
             IsVisibleTooltip = true;
         }
+
+        private string _name = string.Empty;
+
+        /// <summary>
+        /// トレース番号
+        /// </summary>
+        public int Number { get; set; }
+
+        /// <summary>
+        /// トレース名(トレース設定ダイアログの一覧で編集できる)
+        /// </summary>
+        public string Name
+        {
+            get => _name;
+            set => SetProperty(ref _name, value);
+        }
+
+        /// <summary>
+        /// 記録済みか
+        /// </summary>
+        public bool IsRecord { get; set; }
+
+        /// <summary>
+        /// サムネイル
+        /// </summary>
+        public BitmapImage? Thumbnail { get; set; }
     }
 }

@@ -1,0 +1,9 @@
+namespace MultiCameraController.ViewModels
+{
+    /// <summary>
+    /// カメラ管理ダイアログのイベント。
+    /// </summary>
+    public class CameraManagementDialogEvent
+    {
+    }
+}

@@ -1,0 +1,120 @@
+using System.Collections;
+using System.Collections.ObjectModel;
+using MultiCameraController.Actions;
+using MultiCameraController.Models.States;
+using Prism.Commands;
+using Prism.Mvvm;
+using Prism.Services.Dialogs;
+using Redux;
+
+namespace MultiCameraController.ViewModels
+{
+    /// <summary>
+    /// 設定保存ダイアログ(選んだカメラに今の設定を保存させ、その結果を出す)
+    /// </summary>
+    public class SaveSettingDialogViewModel : BindableBase, IDialogAware
+    {
+        private readonly IStore<State> _store;
+        private List<Camera> _cameras = new List<Camera>();
+        private List<string> _selectedMacAddresses = new List<string>();
+        private List<string> _savedMacAddresses = new List<string>();
+        private ObservableCollection<string> _resultList = new ObservableCollection<string>();
+        private DelegateCommand<IList>? _onSelectionChanged;
+        private DelegateCommand? _onSaveButtonClicked;
+        private DelegateCommand? _onCloseButtonClicked;
+
+        public SaveSettingDialogViewModel(IStore<State> store)
+        {
+            _store = store;
+        }
+
+        public event Action<IDialogResult> RequestClose;
+
+        public string Title => Properties.Resources.saveSettingTitle;
+
+        /// <summary>
+        /// 設定を保存できるカメラ
+        /// </summary>
+        public List<Camera> Cameras
+        {
+            get => _cameras;
+            set => SetProperty(ref _cameras, value);
+        }
+
+        /// <summary>
+        /// 選んだカメラのMACアドレス
+        /// </summary>
+        public List<string> SelectedMacAddresses
+        {
+            get => _selectedMacAddresses;
+            set => SetProperty(ref _selectedMacAddresses, value);
+        }
+
+        /// <summary>
+        /// 保存の結果(カメラ名: 成功/失敗)
+        /// </summary>
+        public ObservableCollection<string> ResultList
+        {
+            get => _resultList;
+            set => SetProperty(ref _resultList, value);
+        }
+
+        /// <summary>
+        /// 一覧で選んだカメラ(ListSelectionBehavior)
+        /// </summary>
+        public DelegateCommand<IList> OnSelectionChanged =>
+            _onSelectionChanged ?? (_onSelectionChanged = new DelegateCommand<IList>(list =>
+                SelectedMacAddresses = list.Cast<Camera>().Select(c => c.MacAddress).ToList()));
+
+        /// <summary>
+        /// 選んだカメラに設定を保存させる(1台以上選んでいるとき)
+        /// </summary>
+        public DelegateCommand OnSaveButtonClicked =>
+            _onSaveButtonClicked ?? (_onSaveButtonClicked = new DelegateCommand(() =>
+                {
+                    _savedMacAddresses = SelectedMacAddresses;
+                    ResultList = new ObservableCollection<string>();
+                    _store.Dispatch(new SaveSettingSaveButtonClickedAction { MacAddressList = SelectedMacAddresses });
+                },
+                () => SelectedMacAddresses.Count > 0)
+                .ObservesProperty(() => SelectedMacAddresses));
+
+        public DelegateCommand OnCloseButtonClicked =>
+            _onCloseButtonClicked ?? (_onCloseButtonClicked = new DelegateCommand(() => RequestClose?.Invoke(new DialogResult())));
+
+        public bool CanCloseDialog() => true;
+
+        /// <summary>
+        /// 設定の保存ができるカメラを一覧にする
+        /// </summary>
+        public void OnDialogOpened(IDialogParameters parameters)
+        {
+            var state = _store.GetState();
+            Cameras = state.ApplicationState.CameraList.Entity
+                .Where(c => state.InformationState.CameraInformationTable.TryGetValue(c.MacAddress, out var info) && info.CanUseSaveSetting.Entity)
+                .ToList();
+            _store.StateChanged += StateChanged;
+        }
+
+        public void OnDialogClosed()
+        {
+            _store.StateChanged -= StateChanged;
+        }
+
+        /// <summary>
+        /// 保存させたカメラの結果が届いたら結果を出す
+        /// </summary>
+        private void StateChanged()
+        {
+            var state = _store.GetState();
+            var infos = _savedMacAddresses.Select(m => (Camera: state.ApplicationState.CameraList.Entity.Single(c => c.MacAddress == m), Info: state.InformationState.CameraInformationTable[m]));
+
+            if (infos.Any(i => i.Info.CurrentResultSave.IsChanged))
+            {
+                ResultList = new ObservableCollection<string>(infos
+                    .Where(i => i.Info.CurrentResultSave.Entity != ResultSave.None)
+                    .Select(i => $"{i.Camera.CameraName}: {(i.Info.CurrentResultSave.Entity == ResultSave.Success ? Properties.Resources.saveSuccess : Properties.Resources.saveFailure)}"));
+            }
+        }
+    }
+}
