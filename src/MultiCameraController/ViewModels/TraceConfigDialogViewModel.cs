@@ -239,7 +239,7 @@ namespace MultiCameraController.ViewModels
                 trace.PropertyChanged -= TraceNameChanged;
             }
 
-            Traces = new ObservableCollection<ObservableTrace>(traceList.Trace.Select(t => new ObservableTrace
+            var traces = new ObservableCollection<ObservableTrace>(traceList.Trace.Select(t => new ObservableTrace
             {
                 Number = t.Number,
                 Name = t.Name,
@@ -247,10 +247,12 @@ namespace MultiCameraController.ViewModels
                 Thumbnail = t.Thumbnail,
             }));
 
-            foreach (var trace in Traces)
+            foreach (var trace in traces)
             {
                 trace.PropertyChanged += TraceNameChanged;
             }
+
+            Traces = traces;
 
             SelectedTrace = Traces.FirstOrDefault(t => t.Number == selectedNumber);
             TraceState = traceList.State;

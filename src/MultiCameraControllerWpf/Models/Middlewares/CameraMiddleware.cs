@@ -18,7 +18,8 @@ public partial class CameraMiddleware
         var saveTasks = new Task<FetchResult>[cameraProtocolList.Count];
         foreach (var v in cameraProtocolList.Select((p, i) => new { Protocol = p, Index = i }))
         {
-            saveTasks[v.Index] = ExecuteSave(v.Protocol);
+            // 呼び出し元(UIスレッド)で完了を待つので、要求の続きをそのスレッドへ戻さない
+            saveTasks[v.Index] = Task.Run(() => ExecuteSave(v.Protocol));
         }
 
         Task.WaitAll(saveTasks, _saveSettingTimeout);
