@@ -125,6 +125,27 @@ namespace MultiCameraController.Tests
         }
 
         [Fact]
+        public void PresetPanelCallsAPresetOfItsPageAndTracePanelPlaysThePreparedTrace()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:0B");
+            rig.RegisterAndPoll();
+            var preset = new PresetOperationViewModel(rig.Store);
+            var trace = new TraceOperationViewModel(rig.Store);
+            WaitUntil(() => preset.Presets.Count == 10 && preset.Presets[1].DoesRegistered && trace.Traces.Any(t => t.IsRecord));
+            Assert.Equal((2, "Stage"), (preset.Presets[1].Number, preset.Presets[1].Name));
+
+            preset.OnPresetClicked.Execute(preset.Presets[1]);
+            preset.OnPresetPageClicked.Execute(2);
+            trace.OnPrepareTraceClicked.Execute(trace.Traces[0]);
+
+            Assert.Equal(Enumerable.Range(11, 10), preset.Presets.Select(p => p.Number));
+            WaitUntil(() => rig.Server.Get("c.1.pan") == "-4500");
+            WaitUntil(() => trace.OnPlayTraceClicked.CanExecute());
+            trace.OnPlayTraceClicked.Execute();
+            WaitUntil(() => rig.Received("trace/control?t=1&cmd=start"));
+        }
+
+        [Fact]
         public void CropPanelShowsTheTargetFrameScaleAndSetsTheOutputSource()
         {
             using var rig = new Rig("00:1E:8F:00:20:09");

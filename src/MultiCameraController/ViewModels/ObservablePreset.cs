@@ -1,3 +1,4 @@
+using System.Windows.Media.Imaging;
 using Prism.Mvvm;
 
 namespace MultiCameraController.ViewModels
@@ -35,5 +36,25 @@ namespace MultiCameraController.ViewModels
         {
             IsVisibleTooltip = true;
         }
+
+        /// <summary>
+        /// プリセット番号
+        /// </summary>
+        public int Number { get; set; }
+
+        /// <summary>
+        /// プリセット名
+        /// </summary>
+        public string Name { get; set; } = string.Empty;
+
+        /// <summary>
+        /// 登録済みか
+        /// </summary>
+        public bool DoesRegistered { get; set; }
+
+        /// <summary>
+        /// サムネイル
+        /// </summary>
+        public BitmapImage? Thumbnail { get; set; }
     }
 }

@@ -1,0 +1,263 @@
+using System.Reactive.Linq;
+using MultiCameraController.Actions;
+using MultiCameraController.Models.States;
+using Prism.Commands;
+using Prism.Mvvm;
+using Redux;
+
+namespace MultiCameraController.ViewModels
+{
+    /// <summary>
+    /// プリセットの操作パネル(ページ、プリセットの呼び出し・停止、ショット)のViewModel
+    /// 操作対象のカメラの先頭のプリセットを表示し、呼び出しは操作対象のカメラ全てに送る
+    /// </summary>
+    public class PresetOperationViewModel : BindableBase
+    {
+        /// <summary>
+        /// 1ページのプリセットの数
+        /// </summary>
+        private const int PresetNumberCount = 10;
+
+        private readonly IStore<State> _store;
+
+        /// <summary>
+        /// 表示しているカメラ
+        /// </summary>
+        private string? _macAddress;
+
+        private bool _isVisible;
+        private bool _canUsePreset;
+        private int _pageNumber;
+        private List<ObservablePreset> _presets = new List<ObservablePreset>();
+        private bool _canUseShot;
+        private bool _isShotOn;
+        private PresetShotMode _shotMode;
+        private double _shotTime;
+        private double _shotSpeed;
+        private PresetShotMinMax _shotMinMax = new PresetShotMinMax();
+
+        public PresetOperationViewModel(IStore<State> store)
+        {
+            _store = store;
+
+            OnPresetPageClicked = new DelegateCommand<int>(number => _store.Dispatch(new PresetPagerButtonClickedAction { Number = number }));
+            OnPresetClicked = new DelegateCommand<ObservablePreset>(CallPreset, _ => CanUsePreset).ObservesProperty(() => CanUsePreset);
+            OnPresetStopClicked = new DelegateCommand(
+                () => _store.Dispatch(new PresetStopClickedAction { TargetList = ControlledMacAddresses() }),
+                () => CanUsePreset).ObservesProperty(() => CanUsePreset);
+            OnShotTimeValueChanged = new DelegateCommand(DispatchShot, () => CanUseShot).ObservesProperty(() => CanUseShot);
+            OnShotSpeedValueChanged = new DelegateCommand(DispatchShot, () => CanUseShot).ObservesProperty(() => CanUseShot);
+            ShotTime = store.GetState().ApplicationState.ShotTime.Entity;
+            ShotSpeed = store.GetState().ApplicationState.ShotSpeed.Entity;
+
+            store.Select(s => new { s.ApplicationState, s.InformationState }).DistinctUntilChanged()
+                 .Subscribe(_ => StateChanged());
+        }
+
+        /// <summary>
+        /// パネルを開いているか
+        /// </summary>
+        public bool IsVisible
+        {
+            get => _isVisible;
+            set => _store.Dispatch(new PresetOperationVisibilityChangedAction { IsVisible = value });
+        }
+
+        /// <summary>
+        /// プリセットを使えるか(操作対象のカメラの情報があるか)
+        /// </summary>
+        public bool CanUsePreset
+        {
+            get => _canUsePreset;
+            private set => SetProperty(ref _canUsePreset, value);
+        }
+
+        /// <summary>
+        /// ページの番号のリスト
+        /// </summary>
+        public List<int> PageNumbers { get; } = Enumerable.Range(1, 10).ToList();
+
+        /// <summary>
+        /// 表示しているページの番号
+        /// </summary>
+        public int PageNumber
+        {
+            get => _pageNumber;
+            private set => SetProperty(ref _pageNumber, value);
+        }
+
+        /// <summary>
+        /// ページの番号のボタンを押した時
+        /// </summary>
+        public DelegateCommand<int> OnPresetPageClicked { get; }
+
+        /// <summary>
+        /// 表示しているページのプリセット
+        /// </summary>
+        public List<ObservablePreset> Presets
+        {
+            get => _presets;
+            private set => SetProperty(ref _presets, value);
+        }
+
+        /// <summary>
+        /// プリセットを押した時(呼び出す)
+        /// </summary>
+        public DelegateCommand<ObservablePreset> OnPresetClicked { get; }
+
+        /// <summary>
+        /// プリセットの停止のボタンを押した時
+        /// </summary>
+        public DelegateCommand OnPresetStopClicked { get; }
+
+        /// <summary>
+        /// ショットを使えるか
+        /// </summary>
+        public bool CanUseShot
+        {
+            get => _canUseShot;
+            private set => SetProperty(ref _canUseShot, value);
+        }
+
+        /// <summary>
+        /// ショット(時間・速度を指定した呼び出し)を使うか(切り替えると設定を変える)
+        /// </summary>
+        public bool IsShotOn
+        {
+            get => _isShotOn;
+            set => _store.Dispatch(new PresetSpeedModeChangedAction { SpeedMode = value ? PresetActive.On : PresetActive.Off });
+        }
+
+        /// <summary>
+        /// ショットのモード(選ぶと設定を変える)
+        /// </summary>
+        public PresetShotMode ShotMode
+        {
+            get => _shotMode;
+            set => _store.Dispatch(new PresetShotChangedAction { ShotMode = value, Time = (int)ShotTime, Speed = (int)ShotSpeed });
+        }
+
+        /// <summary>
+        /// 表示しているカメラのショットの時間・速度の範囲
+        /// </summary>
+        public PresetShotMinMax ShotMinMax
+        {
+            get => _shotMinMax;
+            private set => SetProperty(ref _shotMinMax, value);
+        }
+
+        /// <summary>
+        /// ショットの時間のスライダーの値
+        /// </summary>
+        public double ShotTime
+        {
+            get => _shotTime;
+            set => SetProperty(ref _shotTime, value);
+        }
+
+        /// <summary>
+        /// ショットの速度のスライダーの値
+        /// </summary>
+        public double ShotSpeed
+        {
+            get => _shotSpeed;
+            set => SetProperty(ref _shotSpeed, value);
+        }
+
+        /// <summary>
+        /// ショットの時間のスライダーの値が決まった時
+        /// </summary>
+        public DelegateCommand OnShotTimeValueChanged { get; }
+
+        /// <summary>
+        /// ショットの速度のスライダーの値が決まった時
+        /// </summary>
+        public DelegateCommand OnShotSpeedValueChanged { get; }
+
+        private void DispatchShot()
+        {
+            _store.Dispatch(new PresetShotChangedAction { ShotMode = ShotMode, Time = (int)ShotTime, Speed = (int)ShotSpeed });
+        }
+
+        /// <summary>
+        /// 操作対象のカメラのプリセットを呼び出す(ショットを使う場合は、カメラごとの範囲に収めた時間・速度で)
+        /// </summary>
+        private void CallPreset(ObservablePreset preset)
+        {
+            Presets.ForEach(p => p.IsSelected = p == preset);
+
+            var state = _store.GetState();
+            var controlled = ControlledMacAddresses();
+            var informations = state.InformationState.CameraInformationTable.Where(c => controlled.Contains(c.Key)).ToList();
+            var shotExecuteList = new Dictionary<string, PresetShotExecute>();
+            foreach (var (macAddress, info) in informations)
+            {
+                var minMax = info.ShotMinMax.Entity;
+                var canShotExecute = info.CanUseShot.Entity;
+                var shotValue = state.ApplicationState.ShotMode.Entity == PresetShotMode.Speed
+                    ? Math.Max(Math.Min(minMax.MaximumSpeed, state.ApplicationState.ShotSpeed.Entity), minMax.MinimumSpeed)
+                    : Math.Max(Math.Min(minMax.MaximumTime, state.ApplicationState.ShotTime.Entity), minMax.MinimumTime);
+                shotExecuteList[macAddress] = new PresetShotExecute { CanShotExecute = canShotExecute, ShotValue = canShotExecute ? shotValue : 0 };
+            }
+
+            _store.Dispatch(new PresetClickedAction
+            {
+                Number = preset.Number,
+                PresetInfo = informations.ToDictionary(c => c.Key, c => c.Value.PresetList.Entity.Preset),
+                ShotExecuteList = shotExecuteList,
+                PresetSpeedMode = state.ApplicationState.SpeedMode.Entity,
+            });
+        }
+
+        private List<string> ControlledMacAddresses()
+        {
+            return _store.GetState().ApplicationState.GroupList.Entity.FirstOrDefault(g => g.IsSelected)?.GroupCameraList
+                .Where(c => c.DoesControl).Select(c => c.MacAddress).ToList() ?? new List<string>();
+        }
+
+        private void StateChanged()
+        {
+            var state = _store.GetState();
+            var appState = state.ApplicationState;
+            SetProperty(ref _isVisible, appState.CameraOperationVisibility.Entity.IsPresetOperationVisible, nameof(IsVisible));
+            SetProperty(ref _isShotOn, appState.SpeedMode.Entity == PresetActive.On, nameof(IsShotOn));
+            SetProperty(ref _shotMode, appState.ShotMode.Entity, nameof(ShotMode));
+            if (appState.ShotTime.IsChanged || appState.ShotSpeed.IsChanged)
+            {
+                ShotTime = appState.ShotTime.Entity;
+                ShotSpeed = appState.ShotSpeed.Entity;
+            }
+
+            // 操作対象のカメラのうち、情報のある先頭のカメラ
+            var macAddress = appState.GroupList.Entity.FirstOrDefault(g => g.IsSelected)?.GroupCameraList
+                .FirstOrDefault(c => c.DoesControl && state.InformationState.CameraInformationTable.ContainsKey(c.MacAddress))?.MacAddress;
+            var info = macAddress is null ? null : state.InformationState.CameraInformationTable[macAddress];
+
+            CanUsePreset = info is not null;
+            CanUseShot = info is not null && info.CanUseShot.Entity;
+
+            // 表示するカメラ・ページが変わった時、カメラのプリセットが変わった時に表示し直す
+            if (info is null || (macAddress == _macAddress && PageNumber == appState.PresetPageNumber.Entity && !info.PresetList.IsChanged && !info.ShotMinMax.IsChanged))
+            {
+                _macAddress = macAddress;
+                return;
+            }
+
+            _macAddress = macAddress;
+            PageNumber = appState.PresetPageNumber.Entity;
+            ShotMinMax = info.ShotMinMax.Entity;
+            var first = (PageNumber - 1) * PresetNumberCount + 1;
+            Presets = Enumerable.Range(first, PresetNumberCount).Select(number =>
+            {
+                var preset = info.PresetList.Entity.Preset.FirstOrDefault(p => p.PresetNumber == number);
+                return new ObservablePreset
+                {
+                    Number = number,
+                    Name = preset?.PresetName ?? string.Empty,
+                    DoesRegistered = preset?.DoesRegistered ?? false,
+                    Thumbnail = preset?.Thumbnail.Entity,
+                };
+            }).ToList();
+        }
+    }
+}
