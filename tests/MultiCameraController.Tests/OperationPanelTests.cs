@@ -175,7 +175,7 @@ namespace MultiCameraController.Tests
             rig.Store.Dispatch(new AllControlCameraSelectionSelectedAction());
             var tracking = new AutoTrackingOperationViewModel(rig.Store);
             var loop = new AutoLoopOperationViewModel(rig.Store);
-            WaitUntil(() => tracking.CanUseSensitivity && tracking.Sensitivity == 3 && loop.CanUseAutoLoop && loop.LoopNumber == 1);
+            WaitUntil(() => tracking.CanUseSensitivity && tracking.Sensitivity == 3 && loop.CanUseAutoLoop && loop.LoopNumber == 1 && loop.LoopNameList.Count > 0);
             Assert.Equal("Stage loop", loop.LoopNameList[1]);
 
             tracking.Sensitivity = 5;
@@ -188,7 +188,6 @@ namespace MultiCameraController.Tests
             loop.OnStopLoopClicked.Execute();
 
             WaitUntil(() => !loop.IsRunning);
-            rig.Store.Dispatch(new DeleteCameraButtonClickedAction { MacAddress = mac });
         }
 
         [Fact]
@@ -212,6 +211,35 @@ namespace MultiCameraController.Tests
 
             WaitUntil(() => exposure.OnGainValueChanged.CanExecute() == false && !exposure.OnExposureCompensationValueChanged.CanExecute()
                 && exposure.CanUseIrisMode);
+        }
+
+        [Fact]
+        public void CropPanelOperatesOnlyASingleControlledCamera()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:0C");
+            rig.RegisterAndPoll();
+            var panel = new CropOperationViewModel(rig.Store);
+            WaitUntil(() => panel.CanUseCrop && panel.OnScaleValueChanged.CanExecute());
+
+            rig.Store.Dispatch(new UserProfileRestoredAction
+            {
+                CameraList = new List<Camera>(rig.Store.GetState().ApplicationState.CameraList.Entity),
+                GroupList = new List<Group>
+                {
+                    new Group
+                    {
+                        GroupId = Group.AllGroupId,
+                        IsSelected = true,
+                        GroupCameraList = new List<GroupCamera>
+                        {
+                            new GroupCamera { MacAddress = rig.Mac, Order = 0, DoesControl = true },
+                            new GroupCamera { MacAddress = "00:1E:8F:00:20:0D", Order = 1, DoesControl = true },
+                        },
+                    },
+                },
+            });
+
+            Assert.False(panel.CanUseCrop || panel.CanUseCrop1 || panel.OnScaleValueChanged.CanExecute());
         }
 
         [Fact]

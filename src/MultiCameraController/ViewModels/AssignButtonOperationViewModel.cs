@@ -17,9 +17,9 @@ namespace MultiCameraController.ViewModels
         private readonly IStore<State> _store;
 
         /// <summary>
-        /// 値を表示しているカメラ
+        /// 表示しているカメラと値(カメラか値が変わった時だけ表示し直し、操作中のスライダーを戻さない)
         /// </summary>
-        private string? _macAddress;
+        private string _shownValues = string.Empty;
 
         private bool _isVisible;
         private bool _canUseAssignButton;
@@ -81,14 +81,16 @@ namespace MultiCameraController.ViewModels
 
             CanUseAssignButton = info is not null && InformationViewDependencyList.Instance.CheckDependency(info, ViewDependencyFunction.AssignButton) == CanUseStatus.Enable;
 
-            // 表示するカメラが変わった時、カメラのアサインボタンが変わった時に表示し直す
-            if (info is null || (macAddress == _macAddress && !info.AssignButton.IsChanged))
+            // 表示するカメラ・カメラの値が変わった時に表示し直す
+            var shownValues = info is null ? string.Empty : $"{macAddress}|{info.AssignButton.Entity.Min}|{info.AssignButton.Entity.Max}|"
+                + string.Join("|", info.AssignButton.Entity.Name.OrderBy(n => n.Key).Select(n => $"{n.Key}:{n.Value}"));
+            if (info is null || shownValues == _shownValues)
             {
-                _macAddress = macAddress;
+                _shownValues = shownValues;
                 return;
             }
 
-            _macAddress = macAddress;
+            _shownValues = shownValues;
             var assignButton = info.AssignButton.Entity;
             AssignButtonList = Enumerable.Range(assignButton.Min, Math.Max(0, assignButton.Max - assignButton.Min + 1))
                 .Select(n => new KeyValuePair<int, string>(n, assignButton.Name.TryGetValue(n, out var name) ? name : n.ToString()))

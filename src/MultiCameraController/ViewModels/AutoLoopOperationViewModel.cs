@@ -20,6 +20,11 @@ namespace MultiCameraController.ViewModels
         /// </summary>
         private string _macAddress = string.Empty;
 
+        /// <summary>
+        /// 表示しているカメラと値(カメラか値が変わった時だけ表示し直す)
+        /// </summary>
+        private string _shownValues = string.Empty;
+
         private bool _isVisible;
         private bool _canUseAutoLoop;
         private Dictionary<int, string> _loopNameList = new Dictionary<int, string>();
@@ -119,10 +124,14 @@ namespace MultiCameraController.ViewModels
                 return;
             }
 
-            if (config.LoopNameList.IsChanged || LoopNameList != config.LoopNameList.Entity)
+            // 表示するカメラ・ループの名前が変わった時に表示し直す
+            var shownValues = $"{macAddress}|" + string.Join("|", config.LoopNameList.Entity.Select(l => $"{l.Key}:{l.Value}"));
+            if (shownValues != _shownValues)
             {
+                _shownValues = shownValues;
                 LoopNameList = config.LoopNameList.Entity;
             }
+
             SetProperty(ref _loopNumber, config.LastUsedLoopNo.Entity, nameof(LoopNumber));
         }
     }

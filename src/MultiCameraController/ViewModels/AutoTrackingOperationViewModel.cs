@@ -20,6 +20,11 @@ namespace MultiCameraController.ViewModels
         /// </summary>
         private string _macAddress = string.Empty;
 
+        /// <summary>
+        /// 表示しているカメラと値(カメラか値が変わった時だけ表示し直す)
+        /// </summary>
+        private string _shownValues = string.Empty;
+
         private bool _isVisible;
         private bool _canUseAutoTracking;
         private bool _isAutoTrackingOn;
@@ -211,7 +216,6 @@ namespace MultiCameraController.ViewModels
             var macAddress = state.ApplicationState.GroupList.Entity.FirstOrDefault(g => g.IsSelected)?.GroupCameraList
                 .FirstOrDefault(c => c.DoesControl && state.AutoTrackConfigState.AutoTrackConfigTable.ContainsKey(c.MacAddress))?.MacAddress;
             var config = macAddress is null ? null : state.AutoTrackConfigState.AutoTrackConfigTable[macAddress];
-            var isCameraChanged = _macAddress != (macAddress ?? string.Empty);
             _macAddress = macAddress ?? string.Empty;
 
             CanUseAutoTracking = config is not null && config.IsExecuteAutoTrack.Entity;
@@ -231,9 +235,11 @@ namespace MultiCameraController.ViewModels
             SetProperty(ref _settingSetNumber, config.CurrentSettingSetNo.Entity, nameof(SettingSetNumber));
             SetProperty(ref _isSilhouetteOn, state.ApplicationState.CameraList.Entity.Any(c => c.MacAddress == macAddress && c.Silhouette == SilhouetteDisplay.On), nameof(IsSilhouetteOn));
 
-            // 表示するカメラが変わった時、スライダーの値が変わった時にスライダーを動かす
-            if (isCameraChanged || config.TargetSizeLevel.IsChanged || config.Sensitivity.IsChanged)
+            // 表示するカメラ・カメラの値が変わった時にスライダーを動かす
+            var shownValues = $"{macAddress}|{config.TargetSizeLevel.Entity}|{config.Sensitivity.Entity}";
+            if (shownValues != _shownValues)
             {
+                _shownValues = shownValues;
                 DisplaySize = config.TargetSizeLevel.Entity;
                 Sensitivity = config.Sensitivity.Entity;
             }

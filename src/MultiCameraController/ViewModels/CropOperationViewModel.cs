@@ -20,6 +20,11 @@ namespace MultiCameraController.ViewModels
         /// </summary>
         private string _macAddress = string.Empty;
 
+        /// <summary>
+        /// 表示しているカメラと値(カメラか値が変わった時だけ表示し直し、操作中のスライダーを戻さない)
+        /// </summary>
+        private string _shownValues = string.Empty;
+
         private bool _isVisible;
         private bool _canUseCrop;
         private bool _canUseCrop1;
@@ -48,6 +53,10 @@ namespace MultiCameraController.ViewModels
 
             store.Select(s => new { s.ApplicationState, s.InformationState }).DistinctUntilChanged()
                  .Subscribe(_ => StateChanged());
+
+            // 映像の上で枠の大きさを変えている時はその倍率を表示する
+            store.Select(s => s.ApplicationState.CurrentCropSizeChangeOperation.Entity).DistinctUntilChanged().Skip(1)
+                 .Subscribe(scale => Scale = scale);
         }
 
         /// <summary>
@@ -205,20 +214,17 @@ namespace MultiCameraController.ViewModels
             }
             CanChangeScale = crop is not null && !crop.IsFixed;
 
-            // 映像の上で枠の大きさを変えている時はその倍率を表示する
-            if (appState.CurrentCropSizeChangeOperation.IsChanged)
+            // 操作するカメラ・枠、カメラの枠や出力の映像が変わった時に表示し直す
+            _macAddress = macAddress;
+            var shownValues = info is null ? string.Empty : $"{macAddress}|{SelectedTargetCrop}|{crop?.Width}|{crop?.WidthMin}|{crop?.WidthMax}|"
+                + string.Join("|", info.CurrentOutputSourceCropList.Entity.OrderBy(o => o.Key).Select(o => $"{o.Key}:{o.Value}"));
+            if (info is null || shownValues == _shownValues)
             {
-                Scale = appState.CurrentCropSizeChangeOperation.Entity;
-            }
-
-            // 操作するカメラ・枠が変わった時、カメラの枠や出力の映像が変わった時に表示し直す
-            if (info is null || (macAddress == _macAddress && !info.CropList.IsChanged && !info.CurrentOutputSourceCropList.IsChanged && !appState.CropOperationList.IsChanged))
-            {
-                _macAddress = macAddress;
+                _shownValues = shownValues;
                 return;
             }
 
-            _macAddress = macAddress;
+            _shownValues = shownValues;
             if (crop is not null)
             {
                 MaxScale = (double)crop.WidthMax / crop.WidthMin;

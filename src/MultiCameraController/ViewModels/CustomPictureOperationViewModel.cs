@@ -16,9 +16,9 @@ namespace MultiCameraController.ViewModels
         private readonly IStore<State> _store;
 
         /// <summary>
-        /// 値を表示しているカメラ
+        /// 表示しているカメラと値(カメラか値が変わった時だけ表示し直し、操作中のスライダーを戻さない)
         /// </summary>
-        private string? _macAddress;
+        private string _shownValues = string.Empty;
 
         private bool _isVisible;
         private bool _canUseCustomPicture;
@@ -98,14 +98,16 @@ namespace MultiCameraController.ViewModels
 
             CanUseCustomPicture = info is not null && info.CanUseCustomPicture.Entity;
 
-            // 表示するカメラが変わった時、カメラのカスタムピクチャーが変わった時に表示し直す
-            if (info is null || (macAddress == _macAddress && !info.CustomPicture.IsChanged))
+            // 表示するカメラ・カメラの値が変わった時に表示し直す
+            var shownValues = info is null ? string.Empty : $"{macAddress}|{info.CustomPicture.Entity.CurrentCustomPictureValue}|"
+                + string.Join("|", info.CustomPicture.Entity.CustomPictureList.Select(c => $"{c.Number}:{c.Name}:{c.Protect}"));
+            if (info is null || shownValues == _shownValues)
             {
-                _macAddress = macAddress;
+                _shownValues = shownValues;
                 return;
             }
 
-            _macAddress = macAddress;
+            _shownValues = shownValues;
             var customPicture = info.CustomPicture.Entity;
             CustomPictureList = customPicture.CustomPictureList
                 .Select(c => new ObservableCustomPicture(c.Number, c.Name, c.Protect != CustomPictureProtectMode.Off))

@@ -18,9 +18,9 @@ namespace MultiCameraController.ViewModels
         private readonly IStore<State> _store;
 
         /// <summary>
-        /// 値を表示しているカメラ
+        /// 表示しているカメラと値(カメラか値が変わった時だけ表示し直し、操作中のスライダーを戻さない)
         /// </summary>
-        private string? _macAddress;
+        private string _shownValues = string.Empty;
 
         private bool _isVisible;
         private bool _canUseExposure;
@@ -292,15 +292,18 @@ namespace MultiCameraController.ViewModels
             CanUseBaseIso = info is not null && state.ApplicationState.CameraList.Entity.Any(c => c.MacAddress == macAddress && c.CanUseBaseIso);
             CanUseInfrared = info is not null && info.CanUseInfrared.Entity;
 
-            // 表示するカメラが変わった時、カメラの値が変わった時に値を表示し直す
-            if (info is null || (macAddress == _macAddress && !info.Exposure.IsChanged && !info.EnhancedNdFilterValue.IsChanged
-                && !info.BaseIsoValue.IsChanged && !info.BaseIsoList.IsChanged && !info.InfraredMode.IsChanged))
+            // 表示するカメラ・カメラの値が変わった時に表示し直す
+            var shownValues = info is null ? string.Empty : $"{macAddress}|{info.Exposure.Entity.CurrentNdFilterMode}|{info.Exposure.Entity.NdFilterValue}|{string.Join(",", info.Exposure.Entity.NdFilterList)}|{info.EnhancedNdFilterValue.Entity}"
+                + $"|{info.Exposure.Entity.AngleValue}|{string.Join(",", info.Exposure.Entity.AngleList)}"
+                + $"|{info.Exposure.Entity.ClearScanMinValue}|{info.Exposure.Entity.ClearScanValue}|{info.Exposure.Entity.ClearScanMaxValue}"
+                + $"|{info.BaseIsoValue.Entity}|{string.Join(",", info.BaseIsoList.Entity ?? new List<string>())}|{info.InfraredMode.Entity}";
+            if (info is null || shownValues == _shownValues)
             {
-                _macAddress = macAddress;
+                _shownValues = shownValues;
                 return;
             }
 
-            _macAddress = macAddress;
+            _shownValues = shownValues;
             var exposure = info.Exposure.Entity;
             SetProperty(ref _ndFilterMode, exposure.CurrentNdFilterMode, nameof(NdFilterMode));
             _ndFilterList = exposure.NdFilterList.ToList();

@@ -18,9 +18,9 @@ namespace MultiCameraController.ViewModels
         private readonly IStore<State> _store;
 
         /// <summary>
-        /// 値を表示しているカメラ
+        /// 表示しているカメラと値(カメラか値が変わった時だけ表示し直し、操作中のスライダーを戻さない)
         /// </summary>
-        private string? _macAddress;
+        private string _shownValues = string.Empty;
 
         private bool _isVisible;
         private bool _canUseExposure;
@@ -355,14 +355,19 @@ namespace MultiCameraController.ViewModels
             CanUseGain = info is not null && CanUse(info, ViewDependencyFunction.Gain);
             CanUseIso = info is not null && CanUse(info, ViewDependencyFunction.Iso) && info.Exposure.Entity.IsoList.Count > 0;
 
-            // 表示するカメラが変わった時、カメラの露出が変わった時に値を表示し直す
-            if (info is null || (macAddress == _macAddress && !info.Exposure.IsChanged))
+            // 表示するカメラ・カメラの値が変わった時に表示し直す
+            var shownValues = info is null ? string.Empty : $"{macAddress}|{info.Exposure.Entity.CurrentShootingMode}|{info.Exposure.Entity.ExposureCompensationMinValue}|{info.Exposure.Entity.ExposureCompensationCurrentValue}|{info.Exposure.Entity.ExposureCompensationMaxValue}"
+                + $"|{info.Exposure.Entity.CurrentIrisMode}|{info.Exposure.Entity.IrisValue}|{string.Join(",", info.Exposure.Entity.IrisList)}"
+                + $"|{info.Exposure.Entity.CurrentShutterSpeedMode}|{info.Exposure.Entity.ShutterSpeedValue}|{string.Join(",", info.Exposure.Entity.ShutterSpeedList)}"
+                + $"|{info.Exposure.Entity.CurrentGainMode}|{info.Exposure.Entity.GainMinValue}|{info.Exposure.Entity.GainValue}|{info.Exposure.Entity.GainMaxValue}"
+                + $"|{info.Exposure.Entity.CurrentIsoMode}|{info.Exposure.Entity.IsoValue}|{string.Join(",", info.Exposure.Entity.IsoList)}";
+            if (info is null || shownValues == _shownValues)
             {
-                _macAddress = macAddress;
+                _shownValues = shownValues;
                 return;
             }
 
-            _macAddress = macAddress;
+            _shownValues = shownValues;
 
             var exposure = info.Exposure.Entity;
             SetProperty(ref _shootingMode, exposure.CurrentShootingMode, nameof(ShootingMode));

@@ -16,11 +16,6 @@ namespace MultiCameraController.ViewModels
     {
         private readonly IStore<State> _store;
 
-        /// <summary>
-        /// 値を表示しているカメラ
-        /// </summary>
-        private string? _macAddress;
-
         private bool _isVisible;
         private bool _canUseFocusDetectFaceae;
         private bool _isFocusDetectFaceaeOn;
@@ -154,14 +149,11 @@ namespace MultiCameraController.ViewModels
             CanChangeToAutoFocus = info is not null && InformationViewDependencyList.Instance.CheckDependency(info, ViewDependencyFunction.Focus) == CanUseStatus.Enable
                 && info.Focus.Entity.FocusMode == Focus.Mode.Manual;
 
-            // 表示するカメラが変わった時、カメラの値が変わった時に値を表示し直す
-            if (info is null || (macAddress == _macAddress && !info.FocusDetectFaceae.IsChanged && !info.FocusDetectEye.IsChanged && !info.AutoFocusLock.IsChanged))
+            if (info is null)
             {
-                _macAddress = macAddress;
                 return;
             }
 
-            _macAddress = macAddress;
             SetProperty(ref _isFocusDetectFaceaeOn, info.FocusDetectFaceae.Entity == FocusDetectFaceaeState.On, nameof(IsFocusDetectFaceaeOn));
             SetProperty(ref _isFocusDetectEyeOn, info.FocusDetectEye.Entity == FocusDetectEyeState.On, nameof(IsFocusDetectEyeOn));
             SetProperty(ref _isAutoFocusLockOn, info.AutoFocusLock.Entity == AutoFocusLockState.On, nameof(IsAutoFocusLockOn));

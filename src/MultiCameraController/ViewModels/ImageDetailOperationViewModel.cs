@@ -17,9 +17,9 @@ namespace MultiCameraController.ViewModels
         private readonly IStore<State> _store;
 
         /// <summary>
-        /// 値を表示しているカメラ
+        /// 表示しているカメラと値(カメラか値が変わった時だけ表示し直し、操作中のスライダーを戻さない)
         /// </summary>
-        private string? _macAddress;
+        private string _shownValues = string.Empty;
 
         private bool _isVisible;
         private bool _canUseImageDetail;
@@ -295,14 +295,19 @@ namespace MultiCameraController.ViewModels
 
             CanUseImageDetail = info is not null;
 
-            // 表示するカメラが変わった時、カメラの画質調整が変わった時に値を表示し直す
-            if (info is null || (macAddress == _macAddress && !info.ImageDetail.IsChanged))
+            // 表示するカメラ・カメラの値が変わった時に表示し直す
+            var shownValues = info is null ? string.Empty : $"{macAddress}|{info.ImageDetail.Entity.CurrentKneeActive}|{info.ImageDetail.Entity.CurrentKneeAutomatic}|{info.ImageDetail.Entity.CanUseKneeAutomatic}|"
+                + string.Join("|", new[] { info.ImageDetail.Entity.SharpnessLevel, info.ImageDetail.Entity.SharpnessLimit, info.ImageDetail.Entity.BlackMasterPedestal,
+                    info.ImageDetail.Entity.BlackMasterBlackRed, info.ImageDetail.Entity.BlackMasterBlackBlue, info.ImageDetail.Entity.BlackGammaLebel,
+                    info.ImageDetail.Entity.BlackGammaRange, info.ImageDetail.Entity.BlackGammaPoint, info.ImageDetail.Entity.KneeSlope,
+                    info.ImageDetail.Entity.KneePoint, info.ImageDetail.Entity.KneeSaturation }.Select(r => $"{r.Min}:{r.Value}:{r.Max}"));
+            if (info is null || shownValues == _shownValues)
             {
-                _macAddress = macAddress;
+                _shownValues = shownValues;
                 return;
             }
 
-            _macAddress = macAddress;
+            _shownValues = shownValues;
             Detail = info.ImageDetail.Entity;
             SharpnessLevelValue = Detail.SharpnessLevel.Value;
             SharpnessLimitValue = Detail.SharpnessLimit.Value;

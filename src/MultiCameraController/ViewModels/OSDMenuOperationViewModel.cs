@@ -17,9 +17,9 @@ namespace MultiCameraController.ViewModels
         private readonly IStore<State> _store;
 
         /// <summary>
-        /// 値を表示しているカメラ
+        /// 表示しているカメラと値(カメラか値が変わった時だけ表示し直し、操作中のスライダーを戻さない)
         /// </summary>
-        private string? _macAddress;
+        private string _shownValues = string.Empty;
 
         private bool _isVisible;
         private bool _canUseOSDMenu;
@@ -101,14 +101,15 @@ namespace MultiCameraController.ViewModels
 
             CanUseOSDMenu = info is not null && info.CanUseOSDMenu.Entity;
 
-            // 表示するカメラが変わった時、カメラのOSDが変わった時に表示し直す
-            if (info is null || (macAddress == _macAddress && !info.OSDMenu.IsChanged))
+            // 表示するカメラ・カメラの値が変わった時に表示し直す
+            var shownValues = info is null ? string.Empty : $"{macAddress}|{info.OSDMenu.Entity.CurrentOSDMenuType}|" + string.Join("|", info.OSDMenu.Entity.CurrentOSDList.OrderBy(o => o.Key).Select(o => $"{o.Key}:{o.Value}"));
+            if (info is null || shownValues == _shownValues)
             {
-                _macAddress = macAddress;
+                _shownValues = shownValues;
                 return;
             }
 
-            _macAddress = macAddress;
+            _shownValues = shownValues;
             SetProperty(ref _menuType, info.OSDMenu.Entity.CurrentOSDMenuType, nameof(MenuType));
             OnScreenList = info.OSDMenu.Entity.CurrentOSDList.OrderBy(o => o.Key).ToList();
         }

@@ -21,9 +21,9 @@ namespace MultiCameraController.ViewModels
         private readonly IStore<State> _store;
 
         /// <summary>
-        /// 表示しているカメラ
+        /// 表示しているカメラと値(カメラか値が変わった時だけ表示し直す)
         /// </summary>
-        private string? _macAddress;
+        private string _shownValues = string.Empty;
 
         private bool _isVisible;
         private bool _canUsePreset;
@@ -47,11 +47,13 @@ namespace MultiCameraController.ViewModels
                 () => CanUsePreset).ObservesProperty(() => CanUsePreset);
             OnShotTimeValueChanged = new DelegateCommand(DispatchShot, () => CanUseShot).ObservesProperty(() => CanUseShot);
             OnShotSpeedValueChanged = new DelegateCommand(DispatchShot, () => CanUseShot).ObservesProperty(() => CanUseShot);
-            ShotTime = store.GetState().ApplicationState.ShotTime.Entity;
-            ShotSpeed = store.GetState().ApplicationState.ShotSpeed.Entity;
 
             store.Select(s => new { s.ApplicationState, s.InformationState }).DistinctUntilChanged()
                  .Subscribe(_ => StateChanged());
+
+            // ショットの時間・速度の設定が変わった時にスライダーを動かす
+            store.Select(s => (s.ApplicationState.ShotTime.Entity, s.ApplicationState.ShotSpeed.Entity)).DistinctUntilChanged()
+                 .Subscribe(shot => (ShotTime, ShotSpeed) = shot);
         }
 
         /// <summary>
@@ -222,11 +224,6 @@ namespace MultiCameraController.ViewModels
             SetProperty(ref _isVisible, appState.CameraOperationVisibility.Entity.IsPresetOperationVisible, nameof(IsVisible));
             SetProperty(ref _isShotOn, appState.SpeedMode.Entity == PresetActive.On, nameof(IsShotOn));
             SetProperty(ref _shotMode, appState.ShotMode.Entity, nameof(ShotMode));
-            if (appState.ShotTime.IsChanged || appState.ShotSpeed.IsChanged)
-            {
-                ShotTime = appState.ShotTime.Entity;
-                ShotSpeed = appState.ShotSpeed.Entity;
-            }
 
             // 操作対象のカメラのうち、情報のある先頭のカメラ
             var macAddress = appState.GroupList.Entity.FirstOrDefault(g => g.IsSelected)?.GroupCameraList
@@ -236,14 +233,17 @@ namespace MultiCameraController.ViewModels
             CanUsePreset = info is not null;
             CanUseShot = info is not null && info.CanUseShot.Entity;
 
-            // 表示するカメラ・ページが変わった時、カメラのプリセットが変わった時に表示し直す
-            if (info is null || (macAddress == _macAddress && PageNumber == appState.PresetPageNumber.Entity && !info.PresetList.IsChanged && !info.ShotMinMax.IsChanged))
+            // 表示するカメラ・ページ、カメラのプリセットが変わった時に表示し直す
+            var shownValues = info is null ? string.Empty : $"{macAddress}|{appState.PresetPageNumber.Entity}|{info.ShotMinMax.Entity.MinimumTime}:{info.ShotMinMax.Entity.MaximumTime}"
+                + $"|{info.ShotMinMax.Entity.MinimumSpeed}:{info.ShotMinMax.Entity.MaximumSpeed}|"
+                + string.Join("|", info.PresetList.Entity.Preset.Select(p => $"{p.PresetNumber}:{p.PresetName}:{p.DoesRegistered}:{p.ThumbnailStatus}"));
+            if (info is null || shownValues == _shownValues)
             {
-                _macAddress = macAddress;
+                _shownValues = shownValues;
                 return;
             }
 
-            _macAddress = macAddress;
+            _shownValues = shownValues;
             PageNumber = appState.PresetPageNumber.Entity;
             ShotMinMax = info.ShotMinMax.Entity;
             var first = (PageNumber - 1) * PresetNumberCount + 1;

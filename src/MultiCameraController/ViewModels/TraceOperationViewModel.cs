@@ -16,9 +16,9 @@ namespace MultiCameraController.ViewModels
         private readonly IStore<State> _store;
 
         /// <summary>
-        /// 表示しているカメラ
+        /// 表示しているカメラと値(カメラか値が変わった時だけ表示し直す)
         /// </summary>
-        private string? _macAddress;
+        private string _shownValues = string.Empty;
 
         private bool _isVisible;
         private bool _canUseTrace;
@@ -112,14 +112,16 @@ namespace MultiCameraController.ViewModels
             CanUseTrace = info is not null && info.CanUseTrace.Entity;
             IsPrepared = info is not null && info.TraceList.Entity.State == TraceState.Prepared;
 
-            // 表示するカメラが変わった時、カメラのトレースが変わった時に表示し直す
-            if (info is null || (macAddress == _macAddress && !info.TraceList.IsChanged))
+            // 表示するカメラ・カメラのトレースが変わった時に表示し直す
+            var shownValues = info is null ? string.Empty : $"{macAddress}|{info.TraceList.Entity.State}|{info.TraceList.Entity.LastControledNumber}|"
+                + string.Join("|", info.TraceList.Entity.Trace.Select(t => $"{t.Number}:{t.Name}:{t.IsRecord}:{t.ThumbnailStatus}"));
+            if (info is null || shownValues == _shownValues)
             {
-                _macAddress = macAddress;
+                _shownValues = shownValues;
                 return;
             }
 
-            _macAddress = macAddress;
+            _shownValues = shownValues;
             Traces = info.TraceList.Entity.Trace.Select(t => new ObservableTrace
             {
                 Number = t.Number,

@@ -17,9 +17,9 @@ namespace MultiCameraController.ViewModels
         private readonly IStore<State> _store;
 
         /// <summary>
-        /// 値を表示しているカメラ
+        /// 表示しているカメラと値(カメラか値が変わった時だけ表示し直し、操作中のスライダーを戻さない)
         /// </summary>
-        private string? _macAddress;
+        private string _shownValues = string.Empty;
 
         private bool _isVisible;
         private bool _canUseRBGain;
@@ -195,14 +195,16 @@ namespace MultiCameraController.ViewModels
             CanUseRBGain = CanUseColorMatrix && info!.WhiteBalance.Entity.CanUseRBGain;
             CanUseColorMatrixGGain = CanUseColorMatrix && info!.WBColorMatrix.Entity.CanUseGGain;
 
-            // 表示するカメラが変わった時、カメラの値が変わった時に値を表示し直す
-            if (info is null || (macAddress == _macAddress && !info.WhiteBalance.IsChanged && !info.WBColorMatrix.IsChanged))
+            // 表示するカメラ・カメラの値が変わった時に表示し直す
+            var shownValues = info is null ? string.Empty : $"{macAddress}|" + string.Join("|", new[] { info.WhiteBalance.Entity.RGain, info.WhiteBalance.Entity.BGain, info.WBColorMatrix.Entity.WhiteBalanceRGain,
+                info.WBColorMatrix.Entity.WhiteBalanceGGain, info.WBColorMatrix.Entity.WhiteBalanceBGain }.Select(r => $"{r.Min}:{r.Value}:{r.Max}"));
+            if (info is null || shownValues == _shownValues)
             {
-                _macAddress = macAddress;
+                _shownValues = shownValues;
                 return;
             }
 
-            _macAddress = macAddress;
+            _shownValues = shownValues;
             WhiteBalance = info.WhiteBalance.Entity;
             ColorMatrix = info.WBColorMatrix.Entity;
             RGainValue = WhiteBalance.RGain.Value;

@@ -17,9 +17,9 @@ namespace MultiCameraController.ViewModels
         private readonly IStore<State> _store;
 
         /// <summary>
-        /// 値を表示しているカメラ
+        /// 表示しているカメラと値(カメラか値が変わった時だけ表示し直し、操作中のスライダーを戻さない)
         /// </summary>
-        private string? _macAddress;
+        private string _shownValues = string.Empty;
 
         private bool _isVisible;
         private bool _canUseWhiteBalance;
@@ -195,14 +195,16 @@ namespace MultiCameraController.ViewModels
             CanUseWhiteBalanceCC = CanUseWhiteBalance && CanUse(info!, ViewDependencyFunction.WhiteBalanceCC) && CanUse(info!, ViewDependencyFunction.ColorTemperature_CC);
             CanUseAWBLock = CanUseWhiteBalance && info!.CanUseAWBLock.Entity;
 
-            // 表示するカメラが変わった時、カメラのホワイトバランスが変わった時に値を表示し直す
-            if (info is null || (macAddress == _macAddress && !info.WhiteBalance.IsChanged))
+            // 表示するカメラ・カメラの値が変わった時に表示し直す
+            var shownValues = info is null ? string.Empty : $"{macAddress}|{info.WhiteBalance.Entity.WhiteBalanceMode}|{info.WhiteBalance.Entity.ColorTemperatureValue}|{string.Join(",", info.WhiteBalance.Entity.ColorTemperatureValueList)}"
+                + $"|{info.WhiteBalance.Entity.KelvinCCValue.Min}|{info.WhiteBalance.Entity.KelvinCCValue.Value}|{info.WhiteBalance.Entity.KelvinCCValue.Max}|{info.WhiteBalance.Entity.AWBLockValue}";
+            if (info is null || shownValues == _shownValues)
             {
-                _macAddress = macAddress;
+                _shownValues = shownValues;
                 return;
             }
 
-            _macAddress = macAddress;
+            _shownValues = shownValues;
             var whiteBalance = info.WhiteBalance.Entity;
             SetProperty(ref _whiteBalanceMode, whiteBalance.WhiteBalanceMode, nameof(WhiteBalanceMode));
             _colorTemperatureList = whiteBalance.ColorTemperatureValueList.ToList();
