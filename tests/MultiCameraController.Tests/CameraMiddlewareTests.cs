@@ -28,7 +28,7 @@ namespace MultiCameraController.Tests
                 Mac = mac;
                 // ミドルウェアは作られたスレッドの同期コンテキストへ結果を送る (アプリでは UI スレッド)
                 SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-                Store = new StoreFactory(null, FileIO.Instance, CameraProtocolFactory.Instance, ExecuteProcess.Instance).CreateStore();
+                Store = UiThreadContext.CreateStore();
                 options ??= new CameraServerOptions { MacAddress = mac };
                 options.User = User;
                 options.Password = Password;

@@ -79,22 +79,21 @@ namespace MultiCameraController.ViewModels
                 .FirstOrDefault(c => c.DoesControl && state.InformationState.CameraInformationTable.ContainsKey(c.MacAddress))?.MacAddress;
             var info = macAddress is null ? null : state.InformationState.CameraInformationTable[macAddress];
 
-            CanUseAssignButton = info is not null && InformationViewDependencyList.Instance.CheckDependency(info, ViewDependencyFunction.AssignButton) == CanUseStatus.Enable;
-
             // 表示するカメラ・カメラの値が変わった時に表示し直す
             var shownValues = info is null ? string.Empty : $"{macAddress}|{info.AssignButton.Entity.Min}|{info.AssignButton.Entity.Max}|"
                 + string.Join("|", info.AssignButton.Entity.Name.OrderBy(n => n.Key).Select(n => $"{n.Key}:{n.Value}"));
-            if (info is null || shownValues == _shownValues)
+            if (info is not null && shownValues != _shownValues)
             {
-                _shownValues = shownValues;
-                return;
+                var assignButton = info.AssignButton.Entity;
+                AssignButtonList = Enumerable.Range(assignButton.Min, Math.Max(0, assignButton.Max - assignButton.Min + 1))
+                    .Select(n => new KeyValuePair<int, string>(n, assignButton.Name.TryGetValue(n, out var name) ? name : n.ToString()))
+                    .ToList();
             }
 
             _shownValues = shownValues;
-            var assignButton = info.AssignButton.Entity;
-            AssignButtonList = Enumerable.Range(assignButton.Min, Math.Max(0, assignButton.Max - assignButton.Min + 1))
-                .Select(n => new KeyValuePair<int, string>(n, assignButton.Name.TryGetValue(n, out var name) ? name : n.ToString()))
-                .ToList();
+
+            // 値を表示してから、操作できるかを変える
+            CanUseAssignButton = info is not null && InformationViewDependencyList.Instance.CheckDependency(info, ViewDependencyFunction.AssignButton) == CanUseStatus.Enable;
         }
     }
 }

@@ -218,31 +218,31 @@ namespace MultiCameraController.ViewModels
             var config = macAddress is null ? null : state.AutoTrackConfigState.AutoTrackConfigTable[macAddress];
             _macAddress = macAddress ?? string.Empty;
 
+            if (config is not null)
+            {
+                SetProperty(ref _isAutoTrackingOn, config.TrackingEnable.Entity, nameof(IsAutoTrackingOn));
+                SetProperty(ref _isDisplaySizeOn, config.ZoomControlEnable.Entity, nameof(IsDisplaySizeOn));
+                SetProperty(ref _isAutoZoomOn, config.AutoZoomEnable.Entity, nameof(IsAutoZoomOn));
+                SetProperty(ref _settingSetNumber, config.CurrentSettingSetNo.Entity, nameof(SettingSetNumber));
+                SetProperty(ref _isSilhouetteOn, state.ApplicationState.CameraList.Entity.Any(c => c.MacAddress == macAddress && c.Silhouette == SilhouetteDisplay.On), nameof(IsSilhouetteOn));
+
+                // 表示するカメラ・カメラの値が変わった時にスライダーを動かす
+                var shownValues = $"{macAddress}|{config.TargetSizeLevel.Entity}|{config.Sensitivity.Entity}";
+                if (shownValues != _shownValues)
+                {
+                    _shownValues = shownValues;
+                    DisplaySize = config.TargetSizeLevel.Entity;
+                    Sensitivity = config.Sensitivity.Entity;
+                }
+            }
+
+            // 値を表示してから、操作できるかを変える
             CanUseAutoTracking = config is not null && config.IsExecuteAutoTrack.Entity;
             CanUseDisplaySize = CanUseAutoTracking && !config!.IsLimitZoomControlEnable.Entity && !config.IsFixedValueTargetSizeLevel.Entity;
             CanUseAutoZoom = CanUseAutoTracking && !config!.IsLimitAutoZoomEnable.Entity;
             CanUseSensitivity = CanUseAutoTracking && !config!.IsFixedValueSensitivity.Entity;
             CanUseSettingSet = CanUseAutoTracking && !config!.IsFixedSettingSet.Entity;
             CanUseSilhouette = CanUseAutoTracking && !config!.IsLimitSilhouetteDisplay.Entity;
-            if (config is null)
-            {
-                return;
-            }
-
-            SetProperty(ref _isAutoTrackingOn, config.TrackingEnable.Entity, nameof(IsAutoTrackingOn));
-            SetProperty(ref _isDisplaySizeOn, config.ZoomControlEnable.Entity, nameof(IsDisplaySizeOn));
-            SetProperty(ref _isAutoZoomOn, config.AutoZoomEnable.Entity, nameof(IsAutoZoomOn));
-            SetProperty(ref _settingSetNumber, config.CurrentSettingSetNo.Entity, nameof(SettingSetNumber));
-            SetProperty(ref _isSilhouetteOn, state.ApplicationState.CameraList.Entity.Any(c => c.MacAddress == macAddress && c.Silhouette == SilhouetteDisplay.On), nameof(IsSilhouetteOn));
-
-            // 表示するカメラ・カメラの値が変わった時にスライダーを動かす
-            var shownValues = $"{macAddress}|{config.TargetSizeLevel.Entity}|{config.Sensitivity.Entity}";
-            if (shownValues != _shownValues)
-            {
-                _shownValues = shownValues;
-                DisplaySize = config.TargetSizeLevel.Entity;
-                Sensitivity = config.Sensitivity.Entity;
-            }
         }
     }
 }

@@ -201,36 +201,37 @@ namespace MultiCameraController.ViewModels
             var info = state.InformationState.CameraInformationTable.GetValueOrDefault(macAddress);
             var operation = appState.CropOperationList.Entity.FirstOrDefault(c => c.MacAddress == macAddress);
 
-            CanUseCrop = info is not null && operation is not null && info.CanUseCrop.Entity;
-            CanUseCrop1 = CanUseCrop && operation!.CanUseCrop1;
-            CanUseCrop2 = CanUseCrop && operation!.CanUseCrop2;
+            var canUseCrop = info is not null && operation is not null && info.CanUseCrop.Entity;
             SetProperty(ref _selectedTargetCrop, operation?.SelectedTargetCrop ?? TargetCrop.None, nameof(SelectedTargetCrop));
             SetProperty(ref _isVisibleCrop1, operation?.IsVisibleCrop1 ?? false, nameof(IsVisibleCrop1));
             SetProperty(ref _isVisibleCrop2, operation?.IsVisibleCrop2 ?? false, nameof(IsVisibleCrop2));
             Crop? crop = null;
-            if (CanUseCrop && SelectedTargetCrop != TargetCrop.None)
+            if (canUseCrop && SelectedTargetCrop != TargetCrop.None)
             {
                 info!.CropList.Entity.TryGetValue(SelectedTargetCrop == TargetCrop.Crop1 ? 1 : 2, out crop);
             }
-            CanChangeScale = crop is not null && !crop.IsFixed;
 
             // 操作するカメラ・枠、カメラの枠や出力の映像が変わった時に表示し直す
             _macAddress = macAddress;
             var shownValues = info is null ? string.Empty : $"{macAddress}|{SelectedTargetCrop}|{crop?.Width}|{crop?.WidthMin}|{crop?.WidthMax}|"
                 + string.Join("|", info.CurrentOutputSourceCropList.Entity.OrderBy(o => o.Key).Select(o => $"{o.Key}:{o.Value}"));
-            if (info is null || shownValues == _shownValues)
+            if (info is not null && shownValues != _shownValues)
             {
-                _shownValues = shownValues;
-                return;
+                if (crop is not null)
+                {
+                    MaxScale = (double)crop.WidthMax / crop.WidthMin;
+                    Scale = (double)crop.WidthMax / crop.Width;
+                }
+                OutputSourceCropList = info.CurrentOutputSourceCropList.Entity.OrderBy(o => o.Key).ToList();
             }
 
             _shownValues = shownValues;
-            if (crop is not null)
-            {
-                MaxScale = (double)crop.WidthMax / crop.WidthMin;
-                Scale = (double)crop.WidthMax / crop.Width;
-            }
-            OutputSourceCropList = info.CurrentOutputSourceCropList.Entity.OrderBy(o => o.Key).ToList();
+
+            // 値を表示してから、操作できるかを変える
+            CanUseCrop = canUseCrop;
+            CanUseCrop1 = CanUseCrop && operation!.CanUseCrop1;
+            CanUseCrop2 = CanUseCrop && operation!.CanUseCrop2;
+            CanChangeScale = crop is not null && !crop.IsFixed;
         }
     }
 }

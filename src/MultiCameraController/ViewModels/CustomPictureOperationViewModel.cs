@@ -96,23 +96,22 @@ namespace MultiCameraController.ViewModels
                 .FirstOrDefault(c => c.DoesControl && state.InformationState.CameraInformationTable.ContainsKey(c.MacAddress))?.MacAddress;
             var info = macAddress is null ? null : state.InformationState.CameraInformationTable[macAddress];
 
-            CanUseCustomPicture = info is not null && info.CanUseCustomPicture.Entity;
-
             // 表示するカメラ・カメラの値が変わった時に表示し直す
             var shownValues = info is null ? string.Empty : $"{macAddress}|{info.CustomPicture.Entity.CurrentCustomPictureValue}|"
                 + string.Join("|", info.CustomPicture.Entity.CustomPictureList.Select(c => $"{c.Number}:{c.Name}:{c.Protect}"));
-            if (info is null || shownValues == _shownValues)
+            if (info is not null && shownValues != _shownValues)
             {
-                _shownValues = shownValues;
-                return;
+                var customPicture = info.CustomPicture.Entity;
+                CustomPictureList = customPicture.CustomPictureList
+                    .Select(c => new ObservableCustomPicture(c.Number, c.Name, c.Protect != CustomPictureProtectMode.Off))
+                    .ToList();
+                SetProperty(ref _selectedCustomPicture, CustomPictureList.FirstOrDefault(c => c.Number == customPicture.CurrentCustomPictureValue), nameof(SelectedCustomPicture));
             }
 
             _shownValues = shownValues;
-            var customPicture = info.CustomPicture.Entity;
-            CustomPictureList = customPicture.CustomPictureList
-                .Select(c => new ObservableCustomPicture(c.Number, c.Name, c.Protect != CustomPictureProtectMode.Off))
-                .ToList();
-            SetProperty(ref _selectedCustomPicture, CustomPictureList.FirstOrDefault(c => c.Number == customPicture.CurrentCustomPictureValue), nameof(SelectedCustomPicture));
+
+            // 値を表示してから、操作できるかを変える
+            CanUseCustomPicture = info is not null && info.CanUseCustomPicture.Entity;
         }
     }
 }

@@ -282,6 +282,33 @@ namespace MultiCameraController.ViewModels
                 .FirstOrDefault(c => c.DoesControl && state.InformationState.CameraInformationTable.ContainsKey(c.MacAddress))?.MacAddress;
             var info = macAddress is null ? null : state.InformationState.CameraInformationTable[macAddress];
 
+            // 表示するカメラ・カメラの値が変わった時に表示し直す
+            var shownValues = info is null ? string.Empty : $"{macAddress}|{info.Exposure.Entity.CurrentNdFilterMode}|{info.Exposure.Entity.NdFilterValue}|{string.Join(",", info.Exposure.Entity.NdFilterList)}|{info.EnhancedNdFilterValue.Entity}"
+                + $"|{info.Exposure.Entity.AngleValue}|{string.Join(",", info.Exposure.Entity.AngleList)}"
+                + $"|{info.Exposure.Entity.ClearScanMinValue}|{info.Exposure.Entity.ClearScanValue}|{info.Exposure.Entity.ClearScanMaxValue}"
+                + $"|{info.BaseIsoValue.Entity}|{string.Join(",", info.BaseIsoList.Entity ?? new List<string>())}|{info.InfraredMode.Entity}";
+            if (info is not null && shownValues != _shownValues)
+            {
+                var exposure = info.Exposure.Entity;
+                SetProperty(ref _ndFilterMode, exposure.CurrentNdFilterMode, nameof(NdFilterMode));
+                _ndFilterList = exposure.NdFilterList.ToList();
+                RaisePropertyChanged(nameof(NdFilterMaxIndex));
+                NdFilterIndex = Math.Max(0, _ndFilterList.IndexOf(exposure.NdFilterValue));
+                SetProperty(ref _enhancedNdFilter, info.EnhancedNdFilterValue.Entity, nameof(EnhancedNdFilter));
+                _angleList = exposure.AngleList.ToList();
+                RaisePropertyChanged(nameof(AngleMaxIndex));
+                AngleIndex = Math.Max(0, _angleList.IndexOf(exposure.AngleValue));
+                ClearScanMinValue = exposure.ClearScanMinValue;
+                ClearScanMaxValue = exposure.ClearScanMaxValue;
+                ClearScanValue = exposure.ClearScanValue;
+                BaseIsoList = info.BaseIsoList.Entity?.ToList() ?? new List<string>();
+                SetProperty(ref _baseIso, info.BaseIsoValue.Entity, nameof(BaseIso));
+                SetProperty(ref _isInfraredOn, info.InfraredMode.Entity == InfraredState.On, nameof(IsInfraredOn));
+            }
+
+            _shownValues = shownValues;
+
+            // 値を表示してから、操作できるかを変える
             CanUseExposure = info is not null;
             CanUseNdFilter = info is not null && CanUse(info, ViewDependencyFunction.NDFilter) && info.Exposure.Entity.NdFilterList.Count > 0;
             CanUseEnhancedNdFilter = info is not null && info.CanUseEnhancedNdFilter.Entity;
@@ -291,34 +318,6 @@ namespace MultiCameraController.ViewModels
                 && info.Exposure.Entity.CurrentShutterSpeedMode == ShutterSpeedMode.ClearScan;
             CanUseBaseIso = info is not null && state.ApplicationState.CameraList.Entity.Any(c => c.MacAddress == macAddress && c.CanUseBaseIso);
             CanUseInfrared = info is not null && info.CanUseInfrared.Entity;
-
-            // 表示するカメラ・カメラの値が変わった時に表示し直す
-            var shownValues = info is null ? string.Empty : $"{macAddress}|{info.Exposure.Entity.CurrentNdFilterMode}|{info.Exposure.Entity.NdFilterValue}|{string.Join(",", info.Exposure.Entity.NdFilterList)}|{info.EnhancedNdFilterValue.Entity}"
-                + $"|{info.Exposure.Entity.AngleValue}|{string.Join(",", info.Exposure.Entity.AngleList)}"
-                + $"|{info.Exposure.Entity.ClearScanMinValue}|{info.Exposure.Entity.ClearScanValue}|{info.Exposure.Entity.ClearScanMaxValue}"
-                + $"|{info.BaseIsoValue.Entity}|{string.Join(",", info.BaseIsoList.Entity ?? new List<string>())}|{info.InfraredMode.Entity}";
-            if (info is null || shownValues == _shownValues)
-            {
-                _shownValues = shownValues;
-                return;
-            }
-
-            _shownValues = shownValues;
-            var exposure = info.Exposure.Entity;
-            SetProperty(ref _ndFilterMode, exposure.CurrentNdFilterMode, nameof(NdFilterMode));
-            _ndFilterList = exposure.NdFilterList.ToList();
-            RaisePropertyChanged(nameof(NdFilterMaxIndex));
-            NdFilterIndex = Math.Max(0, _ndFilterList.IndexOf(exposure.NdFilterValue));
-            SetProperty(ref _enhancedNdFilter, info.EnhancedNdFilterValue.Entity, nameof(EnhancedNdFilter));
-            _angleList = exposure.AngleList.ToList();
-            RaisePropertyChanged(nameof(AngleMaxIndex));
-            AngleIndex = Math.Max(0, _angleList.IndexOf(exposure.AngleValue));
-            ClearScanMinValue = exposure.ClearScanMinValue;
-            ClearScanMaxValue = exposure.ClearScanMaxValue;
-            ClearScanValue = exposure.ClearScanValue;
-            BaseIsoList = info.BaseIsoList.Entity?.ToList() ?? new List<string>();
-            SetProperty(ref _baseIso, info.BaseIsoValue.Entity, nameof(BaseIso));
-            SetProperty(ref _isInfraredOn, info.InfraredMode.Entity == InfraredState.On, nameof(IsInfraredOn));
         }
 
         private static bool CanUse(CameraInformation info, ViewDependencyFunction function)

@@ -347,6 +347,40 @@ namespace MultiCameraController.ViewModels
                 .FirstOrDefault(c => c.DoesControl && state.InformationState.CameraInformationTable.ContainsKey(c.MacAddress))?.MacAddress;
             var info = macAddress is null ? null : state.InformationState.CameraInformationTable[macAddress];
 
+            // 表示するカメラ・カメラの値が変わった時に表示し直す
+            var shownValues = info is null ? string.Empty : $"{macAddress}|{info.Exposure.Entity.CurrentShootingMode}|{info.Exposure.Entity.ExposureCompensationMinValue}|{info.Exposure.Entity.ExposureCompensationCurrentValue}|{info.Exposure.Entity.ExposureCompensationMaxValue}"
+                + $"|{info.Exposure.Entity.CurrentIrisMode}|{info.Exposure.Entity.IrisValue}|{string.Join(",", info.Exposure.Entity.IrisList)}"
+                + $"|{info.Exposure.Entity.CurrentShutterSpeedMode}|{info.Exposure.Entity.ShutterSpeedValue}|{string.Join(",", info.Exposure.Entity.ShutterSpeedList)}"
+                + $"|{info.Exposure.Entity.CurrentGainMode}|{info.Exposure.Entity.GainMinValue}|{info.Exposure.Entity.GainValue}|{info.Exposure.Entity.GainMaxValue}"
+                + $"|{info.Exposure.Entity.CurrentIsoMode}|{info.Exposure.Entity.IsoValue}|{string.Join(",", info.Exposure.Entity.IsoList)}";
+            if (info is not null && shownValues != _shownValues)
+            {
+                var exposure = info.Exposure.Entity;
+                SetProperty(ref _shootingMode, exposure.CurrentShootingMode, nameof(ShootingMode));
+                ExposureCompensationMinValue = exposure.ExposureCompensationMinValue;
+                ExposureCompensationMaxValue = exposure.ExposureCompensationMaxValue;
+                ExposureCompensationValue = exposure.ExposureCompensationCurrentValue;
+                SetProperty(ref _irisMode, exposure.CurrentIrisMode, nameof(IrisMode));
+                _irisList = exposure.IrisList.ToList();
+                RaisePropertyChanged(nameof(IrisMaxIndex));
+                IrisIndex = Math.Max(0, _irisList.IndexOf(exposure.IrisValue));
+                SetProperty(ref _shutterSpeedMode, exposure.CurrentShutterSpeedMode, nameof(ShutterSpeedMode));
+                _shutterSpeedList = exposure.ShutterSpeedList.ToList();
+                RaisePropertyChanged(nameof(ShutterSpeedMaxIndex));
+                ShutterSpeedIndex = Math.Max(0, _shutterSpeedList.IndexOf(exposure.ShutterSpeedValue));
+                SetProperty(ref _gainMode, exposure.CurrentGainMode, nameof(GainMode));
+                GainMinValue = exposure.GainMinValue;
+                GainMaxValue = exposure.GainMaxValue;
+                GainValue = exposure.GainValue;
+                SetProperty(ref _isoMode, exposure.CurrentIsoMode, nameof(IsoMode));
+                _isoList = exposure.IsoList.ToList();
+                RaisePropertyChanged(nameof(IsoMaxIndex));
+                IsoIndex = Math.Max(0, _isoList.IndexOf(exposure.IsoValue));
+            }
+
+            _shownValues = shownValues;
+
+            // 値を表示してから、操作できるかを変える
             CanUseExposure = info is not null;
             CanUseExposureCompensation = info is not null && CanUse(info, ViewDependencyFunction.ExposureCompensation);
             CanUseIrisMode = info is not null && CanUse(info, ViewDependencyFunction.IrisMode);
@@ -354,42 +388,6 @@ namespace MultiCameraController.ViewModels
             CanUseShutterSpeed = info is not null && CanUse(info, ViewDependencyFunction.ShutterSpeed) && info.Exposure.Entity.ShutterSpeedList.Count > 0;
             CanUseGain = info is not null && CanUse(info, ViewDependencyFunction.Gain);
             CanUseIso = info is not null && CanUse(info, ViewDependencyFunction.Iso) && info.Exposure.Entity.IsoList.Count > 0;
-
-            // 表示するカメラ・カメラの値が変わった時に表示し直す
-            var shownValues = info is null ? string.Empty : $"{macAddress}|{info.Exposure.Entity.CurrentShootingMode}|{info.Exposure.Entity.ExposureCompensationMinValue}|{info.Exposure.Entity.ExposureCompensationCurrentValue}|{info.Exposure.Entity.ExposureCompensationMaxValue}"
-                + $"|{info.Exposure.Entity.CurrentIrisMode}|{info.Exposure.Entity.IrisValue}|{string.Join(",", info.Exposure.Entity.IrisList)}"
-                + $"|{info.Exposure.Entity.CurrentShutterSpeedMode}|{info.Exposure.Entity.ShutterSpeedValue}|{string.Join(",", info.Exposure.Entity.ShutterSpeedList)}"
-                + $"|{info.Exposure.Entity.CurrentGainMode}|{info.Exposure.Entity.GainMinValue}|{info.Exposure.Entity.GainValue}|{info.Exposure.Entity.GainMaxValue}"
-                + $"|{info.Exposure.Entity.CurrentIsoMode}|{info.Exposure.Entity.IsoValue}|{string.Join(",", info.Exposure.Entity.IsoList)}";
-            if (info is null || shownValues == _shownValues)
-            {
-                _shownValues = shownValues;
-                return;
-            }
-
-            _shownValues = shownValues;
-
-            var exposure = info.Exposure.Entity;
-            SetProperty(ref _shootingMode, exposure.CurrentShootingMode, nameof(ShootingMode));
-            ExposureCompensationMinValue = exposure.ExposureCompensationMinValue;
-            ExposureCompensationMaxValue = exposure.ExposureCompensationMaxValue;
-            ExposureCompensationValue = exposure.ExposureCompensationCurrentValue;
-            SetProperty(ref _irisMode, exposure.CurrentIrisMode, nameof(IrisMode));
-            _irisList = exposure.IrisList.ToList();
-            RaisePropertyChanged(nameof(IrisMaxIndex));
-            IrisIndex = Math.Max(0, _irisList.IndexOf(exposure.IrisValue));
-            SetProperty(ref _shutterSpeedMode, exposure.CurrentShutterSpeedMode, nameof(ShutterSpeedMode));
-            _shutterSpeedList = exposure.ShutterSpeedList.ToList();
-            RaisePropertyChanged(nameof(ShutterSpeedMaxIndex));
-            ShutterSpeedIndex = Math.Max(0, _shutterSpeedList.IndexOf(exposure.ShutterSpeedValue));
-            SetProperty(ref _gainMode, exposure.CurrentGainMode, nameof(GainMode));
-            GainMinValue = exposure.GainMinValue;
-            GainMaxValue = exposure.GainMaxValue;
-            GainValue = exposure.GainValue;
-            SetProperty(ref _isoMode, exposure.CurrentIsoMode, nameof(IsoMode));
-            _isoList = exposure.IsoList.ToList();
-            RaisePropertyChanged(nameof(IsoMaxIndex));
-            IsoIndex = Math.Max(0, _isoList.IndexOf(exposure.IsoValue));
         }
 
         private static bool CanUse(CameraInformation info, ViewDependencyFunction function)

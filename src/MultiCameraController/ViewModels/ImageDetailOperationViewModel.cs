@@ -293,35 +293,34 @@ namespace MultiCameraController.ViewModels
                 .FirstOrDefault(c => c.DoesControl && state.InformationState.CameraInformationTable.ContainsKey(c.MacAddress))?.MacAddress;
             var info = macAddress is null ? null : state.InformationState.CameraInformationTable[macAddress];
 
-            CanUseImageDetail = info is not null;
-
             // 表示するカメラ・カメラの値が変わった時に表示し直す
             var shownValues = info is null ? string.Empty : $"{macAddress}|{info.ImageDetail.Entity.CurrentKneeActive}|{info.ImageDetail.Entity.CurrentKneeAutomatic}|{info.ImageDetail.Entity.CanUseKneeAutomatic}|"
                 + string.Join("|", new[] { info.ImageDetail.Entity.SharpnessLevel, info.ImageDetail.Entity.SharpnessLimit, info.ImageDetail.Entity.BlackMasterPedestal,
                     info.ImageDetail.Entity.BlackMasterBlackRed, info.ImageDetail.Entity.BlackMasterBlackBlue, info.ImageDetail.Entity.BlackGammaLebel,
                     info.ImageDetail.Entity.BlackGammaRange, info.ImageDetail.Entity.BlackGammaPoint, info.ImageDetail.Entity.KneeSlope,
                     info.ImageDetail.Entity.KneePoint, info.ImageDetail.Entity.KneeSaturation }.Select(r => $"{r.Min}:{r.Value}:{r.Max}"));
-            if (info is null || shownValues == _shownValues)
+            if (info is not null && shownValues != _shownValues)
             {
-                _shownValues = shownValues;
-                return;
+                Detail = info.ImageDetail.Entity;
+                SharpnessLevelValue = Detail.SharpnessLevel.Value;
+                SharpnessLimitValue = Detail.SharpnessLimit.Value;
+                BlackMasterPedestalValue = Detail.BlackMasterPedestal.Value;
+                BlackMasterBlackRedValue = Detail.BlackMasterBlackRed.Value;
+                BlackMasterBlackBlueValue = Detail.BlackMasterBlackBlue.Value;
+                BlackGammaLebelValue = Detail.BlackGammaLebel.Value;
+                BlackGammaRangeValue = Detail.BlackGammaRange.Value;
+                BlackGammaPointValue = Detail.BlackGammaPoint.Value;
+                KneeSlopeValue = Detail.KneeSlope.Value;
+                KneePointValue = Detail.KneePoint.Value;
+                KneeSaturationValue = Detail.KneeSaturation.Value;
+                SetProperty(ref _isKneeActive, Detail.CurrentKneeActive == KneeActive.On, nameof(IsKneeActive));
+                SetProperty(ref _isKneeAutomatic, Detail.CurrentKneeAutomatic == KneeAutomatic.On, nameof(IsKneeAutomatic));
             }
 
             _shownValues = shownValues;
-            Detail = info.ImageDetail.Entity;
-            SharpnessLevelValue = Detail.SharpnessLevel.Value;
-            SharpnessLimitValue = Detail.SharpnessLimit.Value;
-            BlackMasterPedestalValue = Detail.BlackMasterPedestal.Value;
-            BlackMasterBlackRedValue = Detail.BlackMasterBlackRed.Value;
-            BlackMasterBlackBlueValue = Detail.BlackMasterBlackBlue.Value;
-            BlackGammaLebelValue = Detail.BlackGammaLebel.Value;
-            BlackGammaRangeValue = Detail.BlackGammaRange.Value;
-            BlackGammaPointValue = Detail.BlackGammaPoint.Value;
-            KneeSlopeValue = Detail.KneeSlope.Value;
-            KneePointValue = Detail.KneePoint.Value;
-            KneeSaturationValue = Detail.KneeSaturation.Value;
-            SetProperty(ref _isKneeActive, Detail.CurrentKneeActive == KneeActive.On, nameof(IsKneeActive));
-            SetProperty(ref _isKneeAutomatic, Detail.CurrentKneeAutomatic == KneeAutomatic.On, nameof(IsKneeAutomatic));
+
+            // 値を表示してから、操作できるかを変える
+            CanUseImageDetail = info is not null;
         }
     }
 }

@@ -99,19 +99,18 @@ namespace MultiCameraController.ViewModels
                 .FirstOrDefault(c => c.DoesControl && state.InformationState.CameraInformationTable.ContainsKey(c.MacAddress))?.MacAddress;
             var info = macAddress is null ? null : state.InformationState.CameraInformationTable[macAddress];
 
-            CanUseOSDMenu = info is not null && info.CanUseOSDMenu.Entity;
-
             // 表示するカメラ・カメラの値が変わった時に表示し直す
             var shownValues = info is null ? string.Empty : $"{macAddress}|{info.OSDMenu.Entity.CurrentOSDMenuType}|" + string.Join("|", info.OSDMenu.Entity.CurrentOSDList.OrderBy(o => o.Key).Select(o => $"{o.Key}:{o.Value}"));
-            if (info is null || shownValues == _shownValues)
+            if (info is not null && shownValues != _shownValues)
             {
-                _shownValues = shownValues;
-                return;
+                SetProperty(ref _menuType, info.OSDMenu.Entity.CurrentOSDMenuType, nameof(MenuType));
+                OnScreenList = info.OSDMenu.Entity.CurrentOSDList.OrderBy(o => o.Key).ToList();
             }
 
             _shownValues = shownValues;
-            SetProperty(ref _menuType, info.OSDMenu.Entity.CurrentOSDMenuType, nameof(MenuType));
-            OnScreenList = info.OSDMenu.Entity.CurrentOSDList.OrderBy(o => o.Key).ToList();
+
+            // 値を表示してから、操作できるかを変える
+            CanUseOSDMenu = info is not null && info.CanUseOSDMenu.Entity;
         }
     }
 }

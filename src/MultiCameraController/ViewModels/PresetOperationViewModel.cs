@@ -230,34 +230,33 @@ namespace MultiCameraController.ViewModels
                 .FirstOrDefault(c => c.DoesControl && state.InformationState.CameraInformationTable.ContainsKey(c.MacAddress))?.MacAddress;
             var info = macAddress is null ? null : state.InformationState.CameraInformationTable[macAddress];
 
-            CanUsePreset = info is not null;
-            CanUseShot = info is not null && info.CanUseShot.Entity;
-
             // 表示するカメラ・ページ、カメラのプリセットが変わった時に表示し直す
             var shownValues = info is null ? string.Empty : $"{macAddress}|{appState.PresetPageNumber.Entity}|{info.ShotMinMax.Entity.MinimumTime}:{info.ShotMinMax.Entity.MaximumTime}"
                 + $"|{info.ShotMinMax.Entity.MinimumSpeed}:{info.ShotMinMax.Entity.MaximumSpeed}|"
                 + string.Join("|", info.PresetList.Entity.Preset.Select(p => $"{p.PresetNumber}:{p.PresetName}:{p.DoesRegistered}:{p.ThumbnailStatus}"));
-            if (info is null || shownValues == _shownValues)
+            if (info is not null && shownValues != _shownValues)
             {
-                _shownValues = shownValues;
-                return;
+                PageNumber = appState.PresetPageNumber.Entity;
+                ShotMinMax = info.ShotMinMax.Entity;
+                var first = (PageNumber - 1) * PresetNumberCount + 1;
+                Presets = Enumerable.Range(first, PresetNumberCount).Select(number =>
+                {
+                    var preset = info.PresetList.Entity.Preset.FirstOrDefault(p => p.PresetNumber == number);
+                    return new ObservablePreset
+                    {
+                        Number = number,
+                        Name = preset?.PresetName ?? string.Empty,
+                        DoesRegistered = preset?.DoesRegistered ?? false,
+                        Thumbnail = preset?.Thumbnail.Entity,
+                    };
+                }).ToList();
             }
 
             _shownValues = shownValues;
-            PageNumber = appState.PresetPageNumber.Entity;
-            ShotMinMax = info.ShotMinMax.Entity;
-            var first = (PageNumber - 1) * PresetNumberCount + 1;
-            Presets = Enumerable.Range(first, PresetNumberCount).Select(number =>
-            {
-                var preset = info.PresetList.Entity.Preset.FirstOrDefault(p => p.PresetNumber == number);
-                return new ObservablePreset
-                {
-                    Number = number,
-                    Name = preset?.PresetName ?? string.Empty,
-                    DoesRegistered = preset?.DoesRegistered ?? false,
-                    Thumbnail = preset?.Thumbnail.Entity,
-                };
-            }).ToList();
+
+            // 値を表示してから、操作できるかを変える
+            CanUsePreset = info is not null;
+            CanUseShot = info is not null && info.CanUseShot.Entity;
         }
     }
 }

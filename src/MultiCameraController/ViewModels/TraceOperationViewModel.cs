@@ -109,27 +109,26 @@ namespace MultiCameraController.ViewModels
                 .FirstOrDefault(c => c.DoesControl && state.InformationState.CameraInformationTable.ContainsKey(c.MacAddress))?.MacAddress;
             var info = macAddress is null ? null : state.InformationState.CameraInformationTable[macAddress];
 
-            CanUseTrace = info is not null && info.CanUseTrace.Entity;
-            IsPrepared = info is not null && info.TraceList.Entity.State == TraceState.Prepared;
-
             // 表示するカメラ・カメラのトレースが変わった時に表示し直す
             var shownValues = info is null ? string.Empty : $"{macAddress}|{info.TraceList.Entity.State}|{info.TraceList.Entity.LastControledNumber}|"
                 + string.Join("|", info.TraceList.Entity.Trace.Select(t => $"{t.Number}:{t.Name}:{t.IsRecord}:{t.ThumbnailStatus}"));
-            if (info is null || shownValues == _shownValues)
+            if (info is not null && shownValues != _shownValues)
             {
-                _shownValues = shownValues;
-                return;
+                Traces = info.TraceList.Entity.Trace.Select(t => new ObservableTrace
+                {
+                    Number = t.Number,
+                    Name = t.Name,
+                    IsRecord = t.IsRecord,
+                    Thumbnail = t.Thumbnail,
+                    IsSelected = t.Number == info.TraceList.Entity.LastControledNumber && info.TraceList.Entity.State == TraceState.Prepared,
+                }).ToList();
             }
 
             _shownValues = shownValues;
-            Traces = info.TraceList.Entity.Trace.Select(t => new ObservableTrace
-            {
-                Number = t.Number,
-                Name = t.Name,
-                IsRecord = t.IsRecord,
-                Thumbnail = t.Thumbnail,
-                IsSelected = t.Number == info.TraceList.Entity.LastControledNumber && info.TraceList.Entity.State == TraceState.Prepared,
-            }).ToList();
+
+            // 値を表示してから、操作できるかを変える
+            CanUseTrace = info is not null && info.CanUseTrace.Entity;
+            IsPrepared = info is not null && info.TraceList.Entity.State == TraceState.Prepared;
         }
     }
 }

@@ -191,27 +191,26 @@ namespace MultiCameraController.ViewModels
                 .FirstOrDefault(c => c.DoesControl && state.InformationState.CameraInformationTable.ContainsKey(c.MacAddress))?.MacAddress;
             var info = macAddress is null ? null : state.InformationState.CameraInformationTable[macAddress];
 
-            CanUseColorMatrix = info is not null && InformationViewDependencyList.Instance.CheckDependency(info, ViewDependencyFunction.WhiteBalance) == CanUseStatus.Enable;
-            CanUseRBGain = CanUseColorMatrix && info!.WhiteBalance.Entity.CanUseRBGain;
-            CanUseColorMatrixGGain = CanUseColorMatrix && info!.WBColorMatrix.Entity.CanUseGGain;
-
             // 表示するカメラ・カメラの値が変わった時に表示し直す
             var shownValues = info is null ? string.Empty : $"{macAddress}|" + string.Join("|", new[] { info.WhiteBalance.Entity.RGain, info.WhiteBalance.Entity.BGain, info.WBColorMatrix.Entity.WhiteBalanceRGain,
                 info.WBColorMatrix.Entity.WhiteBalanceGGain, info.WBColorMatrix.Entity.WhiteBalanceBGain }.Select(r => $"{r.Min}:{r.Value}:{r.Max}"));
-            if (info is null || shownValues == _shownValues)
+            if (info is not null && shownValues != _shownValues)
             {
-                _shownValues = shownValues;
-                return;
+                WhiteBalance = info.WhiteBalance.Entity;
+                ColorMatrix = info.WBColorMatrix.Entity;
+                RGainValue = WhiteBalance.RGain.Value;
+                BGainValue = WhiteBalance.BGain.Value;
+                ColorMatrixRGainValue = ColorMatrix.WhiteBalanceRGain.Value;
+                ColorMatrixGGainValue = ColorMatrix.WhiteBalanceGGain.Value;
+                ColorMatrixBGainValue = ColorMatrix.WhiteBalanceBGain.Value;
             }
 
             _shownValues = shownValues;
-            WhiteBalance = info.WhiteBalance.Entity;
-            ColorMatrix = info.WBColorMatrix.Entity;
-            RGainValue = WhiteBalance.RGain.Value;
-            BGainValue = WhiteBalance.BGain.Value;
-            ColorMatrixRGainValue = ColorMatrix.WhiteBalanceRGain.Value;
-            ColorMatrixGGainValue = ColorMatrix.WhiteBalanceGGain.Value;
-            ColorMatrixBGainValue = ColorMatrix.WhiteBalanceBGain.Value;
+
+            // 値を表示してから、操作できるかを変える
+            CanUseColorMatrix = info is not null && InformationViewDependencyList.Instance.CheckDependency(info, ViewDependencyFunction.WhiteBalance) == CanUseStatus.Enable;
+            CanUseRBGain = CanUseColorMatrix && info!.WhiteBalance.Entity.CanUseRBGain;
+            CanUseColorMatrixGGain = CanUseColorMatrix && info!.WBColorMatrix.Entity.CanUseGGain;
         }
     }
 }

@@ -190,30 +190,29 @@ namespace MultiCameraController.ViewModels
                 .FirstOrDefault(c => c.DoesControl && state.InformationState.CameraInformationTable.ContainsKey(c.MacAddress))?.MacAddress;
             var info = macAddress is null ? null : state.InformationState.CameraInformationTable[macAddress];
 
+            // 表示するカメラ・カメラの値が変わった時に表示し直す
+            var shownValues = info is null ? string.Empty : $"{macAddress}|{info.WhiteBalance.Entity.WhiteBalanceMode}|{info.WhiteBalance.Entity.ColorTemperatureValue}|{string.Join(",", info.WhiteBalance.Entity.ColorTemperatureValueList)}"
+                + $"|{info.WhiteBalance.Entity.KelvinCCValue.Min}|{info.WhiteBalance.Entity.KelvinCCValue.Value}|{info.WhiteBalance.Entity.KelvinCCValue.Max}|{info.WhiteBalance.Entity.AWBLockValue}";
+            if (info is not null && shownValues != _shownValues)
+            {
+                var whiteBalance = info.WhiteBalance.Entity;
+                SetProperty(ref _whiteBalanceMode, whiteBalance.WhiteBalanceMode, nameof(WhiteBalanceMode));
+                _colorTemperatureList = whiteBalance.ColorTemperatureValueList.ToList();
+                RaisePropertyChanged(nameof(ColorTemperatureMaxIndex));
+                ColorTemperatureIndex = Math.Max(0, _colorTemperatureList.IndexOf(whiteBalance.ColorTemperatureValue));
+                WhiteBalanceCCMinValue = whiteBalance.KelvinCCValue.Min;
+                WhiteBalanceCCMaxValue = whiteBalance.KelvinCCValue.Max;
+                WhiteBalanceCCValue = whiteBalance.KelvinCCValue.Value;
+                SetProperty(ref _isAWBLockOn, whiteBalance.AWBLockValue == WhiteBalance.AWBLock.On, nameof(IsAWBLockOn));
+            }
+
+            _shownValues = shownValues;
+
+            // 値を表示してから、操作できるかを変える
             CanUseWhiteBalance = info is not null && CanUse(info, ViewDependencyFunction.WhiteBalance);
             CanUseColorTemperature = CanUseWhiteBalance && CanUse(info!, ViewDependencyFunction.ColorTemperature) && info!.WhiteBalance.Entity.ColorTemperatureValueList.Count > 0;
             CanUseWhiteBalanceCC = CanUseWhiteBalance && CanUse(info!, ViewDependencyFunction.WhiteBalanceCC) && CanUse(info!, ViewDependencyFunction.ColorTemperature_CC);
             CanUseAWBLock = CanUseWhiteBalance && info!.CanUseAWBLock.Entity;
-
-            // 表示するカメラ・カメラの値が変わった時に表示し直す
-            var shownValues = info is null ? string.Empty : $"{macAddress}|{info.WhiteBalance.Entity.WhiteBalanceMode}|{info.WhiteBalance.Entity.ColorTemperatureValue}|{string.Join(",", info.WhiteBalance.Entity.ColorTemperatureValueList)}"
-                + $"|{info.WhiteBalance.Entity.KelvinCCValue.Min}|{info.WhiteBalance.Entity.KelvinCCValue.Value}|{info.WhiteBalance.Entity.KelvinCCValue.Max}|{info.WhiteBalance.Entity.AWBLockValue}";
-            if (info is null || shownValues == _shownValues)
-            {
-                _shownValues = shownValues;
-                return;
-            }
-
-            _shownValues = shownValues;
-            var whiteBalance = info.WhiteBalance.Entity;
-            SetProperty(ref _whiteBalanceMode, whiteBalance.WhiteBalanceMode, nameof(WhiteBalanceMode));
-            _colorTemperatureList = whiteBalance.ColorTemperatureValueList.ToList();
-            RaisePropertyChanged(nameof(ColorTemperatureMaxIndex));
-            ColorTemperatureIndex = Math.Max(0, _colorTemperatureList.IndexOf(whiteBalance.ColorTemperatureValue));
-            WhiteBalanceCCMinValue = whiteBalance.KelvinCCValue.Min;
-            WhiteBalanceCCMaxValue = whiteBalance.KelvinCCValue.Max;
-            WhiteBalanceCCValue = whiteBalance.KelvinCCValue.Value;
-            SetProperty(ref _isAWBLockOn, whiteBalance.AWBLockValue == WhiteBalance.AWBLock.On, nameof(IsAWBLockOn));
         }
 
         private static bool CanUse(CameraInformation info, ViewDependencyFunction function)
