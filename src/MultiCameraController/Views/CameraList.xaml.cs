@@ -12,7 +12,7 @@ namespace MultiCameraController.Views
     {
         public CameraList()
         {
-            InitializeComponent();
+            // ViewModelLocator は InitializeComponent の中で DataContext を設定する
             DataContextChanged += (s, e) =>
             {
                 if (e.NewValue is CameraListViewModel viewModel)
@@ -20,6 +20,7 @@ namespace MultiCameraController.Views
                     viewModel.SelectedRequest.Raised += OnSelectedRequest;
                 }
             };
+            InitializeComponent();
         }
 
         /// <summary>
