@@ -1,6 +1,7 @@
 using System.Windows;
 using MultiCameraController.Models.Middlewares;
 using MultiCameraController.Models.States;
+using MultiCameraController.ViewModels;
 using MultiCameraController.Views;
 using Prism.DryIoc;
 using Prism.Ioc;
@@ -32,6 +33,7 @@ namespace MultiCameraController
             containerRegistry.RegisterSingleton<StoreFactory>();
             containerRegistry.RegisterSingleton<IStore<State>>(c => c.Resolve<StoreFactory>().CreateStore());
             containerRegistry.RegisterSingleton<IStore<ColorMatchingState>>(c => c.Resolve<StoreFactory>().CreateColorMatchingStore(c.Resolve<IStore<State>>()));
+            containerRegistry.RegisterDialog<CameraLogin, CameraLoginViewModel>("CameraLogin");
         }
     }
 }
