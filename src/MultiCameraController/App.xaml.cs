@@ -32,7 +32,12 @@ namespace MultiCameraController
             containerRegistry.RegisterInstance<IFileIO>(FileIO.Instance);
             containerRegistry.RegisterSingleton<StoreFactory>();
             containerRegistry.RegisterSingleton<IStore<State>>(c => c.Resolve<StoreFactory>().CreateStore());
-            containerRegistry.RegisterSingleton<IStore<ColorMatchingState>>(c => c.Resolve<StoreFactory>().CreateColorMatchingStore(c.Resolve<IStore<State>>()));
+            containerRegistry.RegisterSingleton<IStore<ColorMatchingState>>(c => ColorMatching.AskMessages(c.Resolve<StoreFactory>().CreateColorMatchingStore(c.Resolve<IStore<State>>())));
+            containerRegistry.RegisterSingleton<ColorMatchingViewModel>();
+            containerRegistry.RegisterSingleton<ColorMatchingCameraListViewModel>();
+            containerRegistry.RegisterSingleton<ColorMatchingCameraManagerViewModel>();
+            containerRegistry.RegisterSingleton<LutSettingViewModel>();
+            containerRegistry.RegisterDialog<LUTSimulateWindow, LUTSimulateWindowViewModel>("LUTSimulateWindow");
             containerRegistry.RegisterDialog<CameraLogin, CameraLoginViewModel>("CameraLogin");
         }
     }

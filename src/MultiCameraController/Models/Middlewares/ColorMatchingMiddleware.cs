@@ -5,6 +5,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using MultiCameraController.Actions;
 using MultiCameraController.Models.States;
+using MultiCameraController.Properties;
 using MultiCameraController.Views;
 using NLog;
 using OpenCvSharp;
@@ -414,6 +415,15 @@ namespace MultiCameraController.Models.Middlewares
         private static void SelectImages(Dispatcher next, ColorMatchingState state, List<BitmapImage> imageList)
         {
             var images = imageList ?? new List<BitmapImage>();
+            if (images.Count > 1 && state.RectanglesCount.Entity.AllCount > 0)
+            {
+                // 前の画像で測った色を持ったまま新しい画像の組を選んだら、消すかどうかを尋ねる(答えは ConfirmedYesNoAction で届く)
+                next(new OnConfirmedResultAction
+                {
+                    Message = new Message { Sentence = Resources.whetherToResetImage, MessageButtonType = MessageButtonType.YesNo, MessageType = MessageType.Info }
+                });
+            }
+
             var source = images.Count > 0 ? CreateColorMatchingImage(state, images[0]) : null;
             var target = images.Count > 1 ? CreateColorMatchingImage(state, images[1]) : null;
 
