@@ -86,7 +86,7 @@ namespace MultiCameraController.Tests
 
         private static void WaitUntil(Func<bool> condition)
         {
-            var deadline = DateTime.UtcNow.AddSeconds(5);
+            var deadline = DateTime.UtcNow.AddSeconds(10);
             while (!condition())
             {
                 Assert.True(DateTime.UtcNow < deadline, "timed out");

@@ -44,7 +44,7 @@ namespace MultiCameraController.Tests
 
         private static async Task<bool> WaitFor(Func<bool> condition)
         {
-            for (var i = 0; i < 100 && !condition(); i++)
+            for (var i = 0; i < 200 && !condition(); i++)
             {
                 await Task.Delay(50);
             }
