@@ -65,7 +65,17 @@ namespace MultiCameraController
                 cameraMiddleware.ManageConnect,
                 cameraMiddleware.ExecuteCommand,
                 new InformationMiddleware(_cameraProtocolFactory).FetchInformation,
-                new GeneralMiddleware(_executeProcess).OpenSettingPageLinkMiddleware);
+                new GeneralMiddleware(_executeProcess).OpenSettingPageLinkMiddleware,
+                // InformationMiddleware が次へ送る Preset/TraceThumbnailIdUpdateAction を受けるため、サムネイルは情報の後に置く
+                // VideoMiddleware が次へ送る CameraDisconnectedAction で MetaDataMiddleware がストリームを止めるため、映像の後にメタデータを置く
+                // FrameRateMiddleware は MainWindowLoadedAction を次へ渡さないため、最後に置く
+                new VideoMiddleware(_cameraProtocolFactory).FetchImage,
+                new ThumbnailMiddleware(_cameraProtocolFactory).FetchThumbnail,
+                new MetaDataMiddleware(_cameraProtocolFactory).FetchMetaData,
+                // AutoTrackMiddleware は ThumbnailUpdatedAction を次へ渡さないため、InformationMiddleware より後に置く
+                new AutoTrackMiddleware(_cameraProtocolFactory).FetchAutoTrack,
+                new AutoLoopMiddleware(_cameraProtocolFactory).FetchAutoLoop,
+                FrameRateMiddleware.CountFrameRate);
         }
 
         /// <summary>

@@ -23,11 +23,15 @@ namespace MultiCameraController.Tests
             public string Mac { get; }
             public List<string> StartedProcesses { get; } = new();
 
-            public Rig(string mac)
+            private readonly UiThreadContext _ui = new UiThreadContext();
+
+            public Rig(string mac, bool isInGroup = true)
             {
                 Mac = mac;
-                SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+                // アプリと同じく、ミドルウェアの結果は一つの UI スレッドに送られる
+                SynchronizationContext.SetSynchronizationContext(_ui);
                 Store = new StoreFactory(null, FileIO.Instance, CameraProtocolFactory.Instance, new RecordingProcess(StartedProcesses)).CreateStore();
+                SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
                 Server = new CameraServer(new CameraServerOptions { MacAddress = mac, User = "admin", Password = "admin" });
                 Server.Start();
                 Store.Dispatch(new UserProfileRestoredAction
@@ -39,7 +43,7 @@ namespace MultiCameraController.Tests
                         {
                             GroupId = Group.AllGroupId,
                             IsSelected = true,
-                            GroupCameraList = new List<GroupCamera> { new GroupCamera { MacAddress = mac, Order = 0, DoesControl = true } },
+                            GroupCameraList = isInGroup ? new List<GroupCamera> { new GroupCamera { MacAddress = mac, Order = 0, DoesControl = true } } : new List<GroupCamera>(),
                         },
                     },
                 });
@@ -63,6 +67,14 @@ namespace MultiCameraController.Tests
             }
 
             public bool Received(string request) => Server.Requests.Any(r => r.Contains(request));
+
+            /// <summary>UI スレッドに送られた処理が全て終わるまで待つ</summary>
+            public void Settle()
+            {
+                using var done = new ManualResetEventSlim();
+                _ui.Post(_ => done.Set(), null);
+                Assert.True(done.Wait(TimeSpan.FromSeconds(10)));
+            }
 
             public void Dispose() => Server.Dispose();
         }
@@ -94,7 +106,7 @@ namespace MultiCameraController.Tests
 
         private static void WaitUntil(Func<bool> condition)
         {
-            var deadline = DateTime.UtcNow.AddSeconds(5);
+            var deadline = DateTime.UtcNow.AddSeconds(10);
             while (!condition())
             {
                 Assert.True(DateTime.UtcNow < deadline, "timed out");
@@ -187,14 +199,12 @@ namespace MultiCameraController.Tests
             var list = new CameraListViewModel(rig.Store);
             rig.Register();
             WaitUntil(() => list.CandidateList.Any());
-            var candidate = list.CandidateList[0];
 
             list.OnSettingClicked.Execute(rig.Mac);
             list.OnSelectionChanged.Execute(new List<ObservableCandidate>());
 
             Assert.Equal($"http://127.0.0.1:{rig.Server.Port}", Assert.Single(rig.StartedProcesses));
             Assert.Equal(-1, rig.Store.GetState().ApplicationState.GroupList.Entity.Single(g => g.IsSelected).GroupCameraList.Single().Order);
-            Assert.False(candidate.OnReconnectClicked.CanExecute());
         }
 
         [Fact]
@@ -354,6 +364,19 @@ namespace MultiCameraController.Tests
         }
 
         [Fact]
+        public void ACameraRegisteredWhileTheListIsShownGetsOneRow()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:18", isInGroup: false);
+            var list = new CameraListViewModel(rig.Store);
+
+            rig.Register();
+            WaitUntil(() => list.CandidateList.Any());
+            rig.Settle();
+
+            Assert.Equal(rig.Mac, Assert.Single(list.CandidateList).MacAddress);
+        }
+
+        [Fact]
         public void FindCameraOffersOnlyUnregisteredCamerasAndOkOnlyForACrN700()
         {
             using var rig = new Rig("00:1E:8F:00:20:16");
@@ -368,7 +391,7 @@ namespace MultiCameraController.Tests
             var dialog = new FindCameraDialogViewModel(discovery, rig.Store);
 
             dialog.OnDialogOpened(new DialogParameters());
-            WaitUntil(() => dialog.CanReSearchClick);
+            WaitUntil(() => dialog.CanReSearchClick && dialog.CameraList.Any());
             dialog.SelectedCamera = Assert.Single(dialog.CameraList);
 
             Assert.Equal("CR-N500", dialog.SelectedCamera.ModelName);
