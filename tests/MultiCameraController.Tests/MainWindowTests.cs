@@ -129,6 +129,20 @@ namespace MultiCameraController.Tests
         }
 
         [Fact]
+        public void ShellShowsTheCameraListAndTheOperationAreaAsTheStateSays()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:00");
+            var shell = new MainWindowViewModel(rig.Store);
+            Assert.True(shell.IsCameraListAreaVisible && shell.IsCameraOperationAreaVisible);
+
+            shell.OnCameraListAreaVisibilityClicked.Execute();
+            shell.OnCameraOperationAreaVisibilityClicked.Execute();
+
+            Assert.False(rig.Store.GetState().ApplicationState.CameraListAreaVisibility.Entity);
+            Assert.False(shell.IsCameraListAreaVisible || shell.IsCameraOperationAreaVisible);
+        }
+
+        [Fact]
         public void PanButtonOfThePtzPanelMovesTheCameraAndReleaseStopsIt()
         {
             using var rig = new Rig("00:1E:8F:00:20:01");
