@@ -37,6 +37,9 @@ namespace Redux
         private TState _lastState;
         private event Action<TState>? _observers;
 
+        /// <summary>このスレッドで通知中の状態のうち、まだ知らせていないもの</summary>
+        private readonly ThreadLocal<Queue<TState>?> _pending = new ThreadLocal<Queue<TState>?>();
+
         public event Action? StateChanged;
 
         public Store(Reducer<TState> reducer, TState initialState, params Middleware<TState>[] middlewares)
@@ -70,8 +73,28 @@ namespace Redux
             {
                 state = _lastState = _reducer(_lastState, action);
             }
-            StateChanged?.Invoke();
-            _observers?.Invoke(state);
+
+            // 購読者の中からのディスパッチ: 今の通知を全員に終えてから、順に知らせる(古い状態が後から届かないように)
+            if (_pending.Value is { } pending)
+            {
+                pending.Enqueue(state);
+                return action;
+            }
+
+            pending = _pending.Value = new Queue<TState>();
+            try
+            {
+                pending.Enqueue(state);
+                while (pending.TryDequeue(out var next))
+                {
+                    StateChanged?.Invoke();
+                    _observers?.Invoke(next);
+                }
+            }
+            finally
+            {
+                _pending.Value = null;
+            }
             return action;
         }
 

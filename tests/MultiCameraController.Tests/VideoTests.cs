@@ -174,7 +174,7 @@ namespace MultiCameraController.Tests
     {
         private readonly BlockingCollection<(SendOrPostCallback Callback, object? State)> _queue = new();
 
-        private UiThreadContext()
+        internal UiThreadContext()
         {
             new Thread(() =>
             {
