@@ -17,5 +17,13 @@ namespace MultiCameraController.Views
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// カラーマッチング画面を開く
+        /// </summary>
+        private void ColorMatchingMenuItem_Click(object sender, RoutedEventArgs e)
+        {
+            new ColorMatching { Owner = Window.GetWindow(this) }.Show();
+        }
     }
 }
