@@ -910,6 +910,14 @@ namespace MultiCameraController.Models.Middlewares
             }
             finally
             {
+                lock (_tokenLock)
+                {
+                    if (_tokenTable.TryGetValue(macAddress, out var current) && current == tokenSource)
+                    {
+                        _tokenTable.Remove(macAddress);
+                    }
+                }
+
                 tokenSource.Dispose();
             }
         }
