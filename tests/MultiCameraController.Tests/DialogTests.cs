@@ -1,6 +1,8 @@
 using System.Collections.Concurrent;
+using System.Runtime.ExceptionServices;
 using CameraStandIn;
 using MultiCameraController.Actions;
+using MultiCameraController.Interactions;
 using MultiCameraController.Models.Middlewares;
 using MultiCameraController.Models.States;
 using MultiCameraController.Properties;
@@ -48,8 +50,22 @@ namespace MultiCameraController.Tests
             public override void Send(SendOrPostCallback d, object? state)
             {
                 using var done = new ManualResetEventSlim();
-                Post(s => { d(s); done.Set(); }, state);
+                ExceptionDispatchInfo? failure = null;
+                Post(s =>
+                {
+                    try
+                    {
+                        d(s);
+                    }
+                    catch (Exception e)
+                    {
+                        failure = ExceptionDispatchInfo.Capture(e);
+                    }
+
+                    done.Set();
+                }, state);
                 done.Wait();
+                failure?.Throw();
             }
         }
 
@@ -89,9 +105,9 @@ namespace MultiCameraController.Tests
             public string Mac(int camera) => Servers[camera].Get("s.hardware.address")!;
 
             /// <summary>Registers the camera and starts its information as showing it does.</summary>
-            public void RegisterAndPoll(int camera, string name)
+            public void RegisterAndPoll(int camera, string name, string host = "127.0.0.1")
             {
-                OnUi(() => Store.Dispatch(new ConnectButtonClickedAction { CameraName = name, IPv4Address = "127.0.0.1", UserName = User, Password = Password, Port = (uint)Servers[camera].Port }));
+                OnUi(() => Store.Dispatch(new ConnectButtonClickedAction { CameraName = name, IPv4Address = host, UserName = User, Password = Password, Port = (uint)Servers[camera].Port }));
                 WaitUntil(() => App.CameraList.Entity.Any(c => c.MacAddress == Mac(camera)));
                 CameraProtocolFactory.Instance.GetCameraProtocol(Mac(camera)).OpenSession().Wait();
                 OnUi(() =>
@@ -320,6 +336,265 @@ namespace MultiCameraController.Tests
             WaitUntil(() => dialog.ResultList.Count == 1);
             Assert.Equal($"camera: {Resources.saveSuccess}", dialog.ResultList.Single());
             Assert.Contains(rig.Servers[0].Requests, r => r.Contains("s.action=save"));
+        }
+
+        [Fact]
+        public void TheCameraFormNeedsAnAddressAndRoomForAnotherCameraAndFollowsSsl()
+        {
+            using var rig = new Rig();
+            var cameras = Enumerable.Range(1, Camera.MaxCameraCount).Select(n => new Camera { MacAddress = $"00:1E:8F:00:21:{n:X2}", HostName = $"camera{n}" }).ToList();
+            rig.OnUi(() =>
+            {
+                var dialog = new CameraManagementDialogViewModel(rig.Store, rig.Events);
+                dialog.OnDialogOpened(new DialogParameters());
+
+                Assert.False(dialog.OnConnectButtonClicked.CanExecute());
+                dialog.IPv4Address = "127.0.0.1";
+                Assert.True(dialog.OnConnectButtonClicked.CanExecute());
+                Assert.False(dialog.OnEditButtonClicked.CanExecute() || dialog.OnDeleteButtonClicked.CanExecute());
+
+                Assert.Equal(Camera.HttpPort, dialog.Port);
+                dialog.IsSSL = true;
+                Assert.Equal(Camera.HttpsPort, dialog.Port);
+                dialog.IsSSL = false;
+                Assert.Equal(Camera.HttpPort, dialog.Port);
+                dialog.OnDialogClosed();
+
+                // a start that restores the most cameras the program registers (their information as the camera list starts it)
+                rig.Store.Dispatch(new UserProfileRestoredAction { CameraList = cameras, GroupList = new List<Group> { new Group { IsSelected = true } } });
+                rig.Store.Dispatch(new CameraListRestoredAction { RestoredVideo = cameras.Select(c => new RestoredVideo { MacAddress = c.MacAddress }).ToList() });
+                dialog = new CameraManagementDialogViewModel(rig.Store, rig.Events);
+                dialog.OnDialogOpened(new DialogParameters());
+                dialog.IPv4Address = "127.0.0.1";
+
+                Assert.Equal(Camera.MaxCameraCount, dialog.Cameras.Count);
+                Assert.False(dialog.OnConnectButtonClicked.CanExecute());
+            });
+        }
+
+        [Fact]
+        public void AFailedConnectionIsShownInTheCameraManagementDialog()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:05");
+            CameraManagementDialogViewModel dialog = null!;
+            rig.OnUi(() =>
+            {
+                dialog = new CameraManagementDialogViewModel(rig.Store, rig.Events);
+                dialog.OnDialogOpened(new DialogParameters());
+                (dialog.IPv4Address, dialog.UserName, dialog.Password, dialog.Port) = ("127.0.0.1", User, "wrong", (uint)rig.Servers[0].Port);
+                dialog.OnConnectButtonClicked.Execute();
+            });
+
+            WaitUntil(() => dialog.Message == Resources.err_userAuthFailed);
+            Assert.Empty(dialog.Cameras);
+        }
+
+        [Fact]
+        public void AKeyAssignedToAnotherFunctionIsTakenFromItWhenTheFieldLosesFocus()
+        {
+            using var rig = new Rig();
+            rig.OnUi(() =>
+            {
+                var keys = new KeyAssignmentViewModel(rig.Store, rig.Events);
+                var home = keys.Assignments.Single(a => a.Function == ControllerFunction.ApplyPresetHome);
+                var zoomTele = keys.Assignments.Single(a => a.Function == ControllerFunction.ZoomTele);
+                Press(home, "Home");
+                home.NotifyFocusLost();
+
+                Press(zoomTele, "Home");
+
+                Assert.True(home.IsError && zoomTele.IsError);
+                Assert.Equal(string.Format(Resources.err_keyIsAssigned, home.FunctionText), zoomTele.Guidance);
+                Assert.Equal("Home+None", KeyText(rig.App, ControllerFunction.ApplyPresetHome));
+                Assert.Equal("None+None", KeyText(rig.App, ControllerFunction.ZoomTele));
+
+                zoomTele.NotifyFocusLost();
+
+                Assert.False(home.IsError || zoomTele.IsError);
+                Assert.Equal((string.Empty, "Home"), (home.GestureString, zoomTele.GestureString));
+                Assert.Equal("None+None", KeyText(rig.App, ControllerFunction.ApplyPresetHome));
+                Assert.Equal("Home+None", KeyText(rig.App, ControllerFunction.ZoomTele));
+            });
+        }
+
+        [Fact]
+        public void TheControlSettingWindowExportsTheUserSettingsAndImportsAChosenFile()
+        {
+            using var rig = new Rig();
+            var path = Path.Combine(TemporaryApplicationData.Root, $"export-{Guid.NewGuid():N}.json");
+            File.WriteAllText(path, """{"ExistUserConfig":true,"ExistPTDirection":true,"UserConfig":{"IsButtonPanDirectionForward":false}}""");
+            var dialogs = new DialogService();
+            rig.OnUi(() =>
+            {
+                var window = new ControlSettingWindowViewModel(rig.Store, rig.Events, dialogs, new FileChoice(path));
+
+                window.OnExportButtonClicked.Execute();
+                window.OnImportButtonClicked.Execute();
+            });
+
+            var (name, parameters) = Assert.Single(dialogs.Shown);
+            Assert.Equal("ExportDialog", name);
+            Assert.Equal((false, true, false),
+                (parameters.GetValue<bool>("DoesExportCameraList"), parameters.GetValue<bool>("DoesExportUserConfig"), parameters.GetValue<bool>("DoesExportApplicationConfig")));
+            Assert.Equal(ImportStatus.Loaded, rig.App.ImportConfig.Entity.Status);
+            Assert.True(rig.App.ImportConfig.Entity.ExistPTDirection);
+        }
+
+        [Fact]
+        public void ExportNeedsAFileAndAPartAndAFailureKeepsTheDialogOpen()
+        {
+            using var rig = new Rig();
+            var file = Path.Combine(TemporaryApplicationData.Root, $"file-{Guid.NewGuid():N}");
+            File.WriteAllText(file, string.Empty);
+            rig.OnUi(() =>
+            {
+                var export = new ExportDialogViewModel(rig.Store);
+                var closed = false;
+                export.RequestClose += _ => closed = true;
+                export.OnDialogOpened(new DialogParameters { { "DoesExportCameraList", true }, { "DoesExportUserConfig", false }, { "DoesExportApplicationConfig", false } });
+
+                Assert.False(export.OnExportButtonClicked.CanExecute());
+                export.FilePath = Path.Combine(file, "export.json");
+                Assert.True(export.OnExportButtonClicked.CanExecute());
+                export.DoesSaveCameraList = false;
+                Assert.False(export.OnExportButtonClicked.CanExecute());
+                export.DoesSaveCameraList = true;
+
+                export.OnExportButtonClicked.Execute();
+
+                Assert.Equal(Resources.err_failedSaveFile, export.Message);
+                Assert.False(closed);
+            });
+        }
+
+        [Fact]
+        public void ImportingTheCameraListReplacesTheRegisteredCameras()
+        {
+            using var rig = new Rig();
+            var path = Path.Combine(TemporaryApplicationData.Root, $"export-{Guid.NewGuid():N}.json");
+            File.WriteAllText(path, """{"ExistCameraList":true,"CameraList":{"Cameras":[{"MacAddress":"00:1E:8F:00:22:01","IpV4":"camera1","CameraName":"imported"}],"Groups":[{"GroupId":0,"IsSelected":true}]}}""");
+            rig.OnUi(() =>
+            {
+                rig.Store.Dispatch(new UserProfileRestoredAction
+                {
+                    CameraList = new List<Camera> { new Camera { MacAddress = "00:1E:8F:00:22:02", HostName = "camera2" } },
+                    GroupList = new List<Group> { new Group { IsSelected = true } },
+                });
+                rig.Store.Dispatch(new ImportFileSelectedAction { SelectedFilePath = path });
+                var import = new ImportDialogViewModel(rig.Store);
+                import.OnDialogOpened(new DialogParameters());
+                Assert.Equal((true, false), (import.DoesImportCameraList, import.DoesImportKeyAssignment));
+
+                import.OnImportButtonClicked.Execute();
+            });
+
+            Assert.Equal(new[] { "imported" }, rig.App.CameraList.Entity.Select(c => c.CameraName));
+        }
+
+        [Fact]
+        public void TraceCommandsFollowTheTraceStateAndWhetherTheTraceIsRecorded()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:06");
+            rig.RegisterAndPoll(0, "camera");
+            TraceConfigDialogViewModel dialog = null!;
+            bool[] Enabled() => new[] { dialog.OnStartRecordButtonClicked, dialog.OnStopRecordButtonClicked, dialog.OnCancelRecordButtonClicked, dialog.OnPrepareButtonClicked, dialog.OnPlayButtonClicked, dialog.OnCancelPlayButtonClicked, dialog.OnDeleteButtonClicked }
+                .Select(c => c.CanExecute()).ToArray();
+            rig.OnUi(() =>
+            {
+                dialog = new TraceConfigDialogViewModel(rig.Store);
+                dialog.OnDialogOpened(new DialogParameters());
+                Assert.All(Enabled(), Assert.False);
+
+                dialog.SelectedTrace = dialog.Traces.Single(t => t.Number == 3);
+                Assert.Equal(new[] { true, false, false, false, false, false, false }, Enabled());
+
+                dialog.SelectedTrace = dialog.Traces.Single(t => t.Number == 1);
+                Assert.Equal(new[] { true, false, false, true, false, false, true }, Enabled());
+                dialog.OnPrepareButtonClicked.Execute();
+            });
+            WaitUntil(() => dialog.TraceState == TraceState.Prepared);
+            Assert.Equal(new[] { false, false, false, true, true, false, true }, Enabled());
+
+            rig.OnUi(() => dialog.OnPlayButtonClicked.Execute());
+            WaitUntil(() => dialog.TraceState == TraceState.Playing);
+            Assert.Equal(new[] { false, false, false, false, false, true, true }, Enabled());
+
+            rig.OnUi(() => dialog.OnCancelPlayButtonClicked.Execute());
+            WaitUntil(() => dialog.TraceState == TraceState.Idle);
+        }
+
+        [Fact]
+        public void OnlyTheTargetCameraIsControlledWhileTheTraceDialogIsOpen()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:07", "00:1E:8F:00:20:08");
+            rig.RegisterAndPoll(0, "first");
+            rig.RegisterAndPoll(1, "second", "localhost");
+            rig.Servers[1].Set("t.1.name.utf8", "Other sweep");
+            string[] Controlled() => rig.App.GroupList.Entity.Single().GroupCameraList.Where(g => g.DoesControl).Select(g => g.MacAddress).ToArray();
+            TraceConfigDialogViewModel dialog = null!;
+            rig.OnUi(() =>
+            {
+                rig.Store.Dispatch(new SelectedCameraControlChangedAction { MacAddress = rig.Mac(0) });
+                rig.Store.Dispatch(new SelectedCameraControlChangedAction { MacAddress = rig.Mac(1) });
+                dialog = new TraceConfigDialogViewModel(rig.Store);
+                dialog.OnDialogOpened(new DialogParameters());
+            });
+            Assert.Equal(new[] { "first", "second" }, dialog.Cameras.Select(c => c.CameraName));
+            Assert.Equal(new[] { rig.Mac(0) }, Controlled());
+
+            rig.OnUi(() => dialog.TargetCamera = dialog.Cameras[1]);
+            Assert.Equal(new[] { rig.Mac(1) }, Controlled());
+            WaitUntil(() => dialog.Traces.Single(t => t.Number == 1).Name == "Other sweep");
+
+            rig.OnUi(() => dialog.OnDialogClosed());
+            Assert.Equal(new[] { rig.Mac(0), rig.Mac(1) }, Controlled());
+        }
+
+        [Fact]
+        public void OnlyCamerasThatCanSaveAreListedAndOneThatDoesNotAnswerIsReportedAsFailed()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:09", "00:1E:8F:00:20:0A");
+            rig.RegisterAndPoll(0, "camera");
+            rig.OnUi(() => rig.Store.Dispatch(new ConnectButtonClickedAction { CameraName = "not shown", IPv4Address = "localhost", UserName = User, Password = Password, Port = (uint)rig.Servers[1].Port }));
+            WaitUntil(() => rig.App.CameraList.Entity.Count == 2);
+            SaveSettingDialogViewModel dialog = null!;
+            rig.OnUi(() =>
+            {
+                dialog = new SaveSettingDialogViewModel(rig.Store);
+                dialog.OnDialogOpened(new DialogParameters());
+            });
+            Assert.Equal(new[] { "camera" }, dialog.Cameras.Select(c => c.CameraName));
+            Assert.False(dialog.OnSaveButtonClicked.CanExecute());
+
+            rig.Servers[0].Stop();
+            rig.OnUi(() =>
+            {
+                dialog.OnSelectionChanged.Execute(dialog.Cameras.ToList());
+                dialog.OnSaveButtonClicked.Execute();
+            });
+
+            WaitUntil(() => dialog.ResultList.Count == 1);
+            Assert.Equal($"camera: {Resources.saveFailure}", dialog.ResultList.Single());
+        }
+
+        /// <summary>Stands for the dialog service: notes which dialog was asked for and with what.</summary>
+        private sealed class DialogService : IDialogService
+        {
+            public List<(string Name, IDialogParameters Parameters)> Shown { get; } = new();
+
+            public void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback) => Shown.Add((name, parameters));
+
+            public void Show(string name, IDialogParameters parameters, Action<IDialogResult> callback) => Shown.Add((name, parameters));
+        }
+
+        /// <summary>Stands for the file dialog: the user chooses the given file.</summary>
+        private sealed class FileChoice(string path) : ICommonFileDialogService
+        {
+            public bool ShowDialog(OpenFileDialogSettings settings)
+            {
+                settings.FileName = path;
+                return true;
+            }
         }
     }
 }

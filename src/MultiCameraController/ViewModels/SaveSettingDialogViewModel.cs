@@ -18,6 +18,7 @@ namespace MultiCameraController.ViewModels
         private List<Camera> _cameras = new List<Camera>();
         private List<string> _selectedMacAddresses = new List<string>();
         private List<string> _savedMacAddresses = new List<string>();
+        private readonly Dictionary<string, string> _results = new Dictionary<string, string>();
         private ObservableCollection<string> _resultList = new ObservableCollection<string>();
         private DelegateCommand<IList>? _onSelectionChanged;
         private DelegateCommand? _onSaveButtonClicked;
@@ -73,6 +74,7 @@ namespace MultiCameraController.ViewModels
             _onSaveButtonClicked ?? (_onSaveButtonClicked = new DelegateCommand(() =>
                 {
                     _savedMacAddresses = SelectedMacAddresses;
+                    _results.Clear();
                     ResultList = new ObservableCollection<string>();
                     _store.Dispatch(new SaveSettingSaveButtonClickedAction { MacAddressList = SelectedMacAddresses });
                 },
@@ -107,13 +109,22 @@ namespace MultiCameraController.ViewModels
         private void StateChanged()
         {
             var state = _store.GetState();
-            var infos = _savedMacAddresses.Select(m => (Camera: state.ApplicationState.CameraList.Entity.Single(c => c.MacAddress == m), Info: state.InformationState.CameraInformationTable[m]));
+            var received = state.ApplicationState.CameraList.Entity
+                .Where(c => _savedMacAddresses.Contains(c.MacAddress)
+                    && state.InformationState.CameraInformationTable.TryGetValue(c.MacAddress, out var info)
+                    && info.CurrentResultSave.IsChanged
+                    && info.CurrentResultSave.Entity != ResultSave.None)
+                .ToList();
 
-            if (infos.Any(i => i.Info.CurrentResultSave.IsChanged))
+            foreach (var camera in received)
             {
-                ResultList = new ObservableCollection<string>(infos
-                    .Where(i => i.Info.CurrentResultSave.Entity != ResultSave.None)
-                    .Select(i => $"{i.Camera.CameraName}: {(i.Info.CurrentResultSave.Entity == ResultSave.Success ? Properties.Resources.saveSuccess : Properties.Resources.saveFailure)}"));
+                var result = state.InformationState.CameraInformationTable[camera.MacAddress].CurrentResultSave.Entity;
+                _results[camera.MacAddress] = $"{camera.CameraName}: {(result == ResultSave.Success ? Properties.Resources.saveSuccess : Properties.Resources.saveFailure)}";
+            }
+
+            if (received.Count > 0)
+            {
+                ResultList = new ObservableCollection<string>(_results.Values);
             }
         }
     }
