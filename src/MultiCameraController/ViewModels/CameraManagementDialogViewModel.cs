@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Reactive.Linq;
 using MultiCameraController.Actions;
 using MultiCameraController.Models.States;
 using Prism.Commands;
@@ -202,12 +203,15 @@ namespace MultiCameraController.ViewModels
         public bool CanCloseDialog() => true;
 
         /// <summary>
-        /// 状態はカメラ一覧(CameraListViewModel)の後に受け取る(追加されたカメラの情報ができてから一覧にする)
+        /// 状態はカメラ一覧(CameraListViewModel)の後に受け取る(追加されたカメラの情報ができてから一覧にする)。開いた後の変化だけを見る。
         /// </summary>
         public void OnDialogOpened(IDialogParameters parameters)
         {
             UpdateCameras();
-            _unsubscriber = _store.Subscribe(StateChanged);
+            _unsubscriber = _store
+                .DistinctUntilChanged(state => new { state.ApplicationState })
+                .Skip(1)
+                .Subscribe(StateChanged);
         }
 
         public void OnDialogClosed()

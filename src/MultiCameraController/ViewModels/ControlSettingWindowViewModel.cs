@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Reactive.Linq;
 using MultiCameraController.Actions;
 using MultiCameraController.Interactions;
 using MultiCameraController.Models.States;
@@ -25,6 +26,7 @@ namespace MultiCameraController.ViewModels
         private DelegateCommand? _onExportButtonClicked;
         private DelegateCommand? _onImportButtonClicked;
         private DelegateCommand? _onCloseButtonClicked;
+        private IDisposable? _unsubscriber;
 
         public ControlSettingWindowViewModel(IStore<State> store, IEventAggregator eventAggregator, IDialogService dialogService, ICommonFileDialogService commonFileDialogService)
         {
@@ -221,14 +223,16 @@ namespace MultiCameraController.ViewModels
 
         public void OnDialogOpened(IDialogParameters parameters)
         {
-            _store.StateChanged += StateChanged;
             _store.Dispatch(new ControlSettingWindowOpeningAction());
             UpdateJoystickKeyAssignments();
+            _unsubscriber = _store
+                .DistinctUntilChanged(state => new { state.ApplicationState })
+                .Subscribe(StateChanged);
         }
 
         public void OnDialogClosed()
         {
-            _store.StateChanged -= StateChanged;
+            _unsubscriber.Dispose();
             _store.Dispatch(new ControlSettingWindowClosingAction());
             _store.Dispatch(new ControlSetingWindowClosedAction());
             _eventAggregator.GetEvent<PubSubEvent<ControlSettingWindowEvent>>().Publish(new ControlSettingWindowEvent());
@@ -237,10 +241,10 @@ namespace MultiCameraController.ViewModels
         /// <summary>
         /// 状態が変わったら表示し直す(インポートで変わったときも)
         /// </summary>
-        private void StateChanged()
+        private void StateChanged(State changed)
         {
             RaisePropertyChanged(string.Empty);
-            if (AppState.FunctionJoystickKeyAssignmentList.IsChanged)
+            if (changed.ApplicationState.FunctionJoystickKeyAssignmentList.IsChanged)
             {
                 UpdateJoystickKeyAssignments();
             }

@@ -1,3 +1,4 @@
+using System.Reactive.Linq;
 using MultiCameraController.Actions;
 using MultiCameraController.Models.States;
 using Prism.Commands;
@@ -25,6 +26,7 @@ namespace MultiCameraController.ViewModels
         private string _message = string.Empty;
         private DelegateCommand? _onExportButtonClicked;
         private DelegateCommand? _onCancelButtonClicked;
+        private IDisposable? _unsubscriber;
 
         public ExportDialogViewModel(IStore<State> store)
         {
@@ -154,20 +156,23 @@ namespace MultiCameraController.ViewModels
             DoesSaveJoystickKeyAssignment = CanExportUserConfig;
             DoesSavePTDirection = CanExportUserConfig;
             DoesSaveApplicationConfig = CanExportApplicationConfig;
-            _store.StateChanged += StateChanged;
+            _unsubscriber = _store
+                .DistinctUntilChanged(state => new { state.ApplicationState })
+                .Skip(1)
+                .Subscribe(StateChanged);
         }
 
         public void OnDialogClosed()
         {
-            _store.StateChanged -= StateChanged;
+            _unsubscriber.Dispose();
         }
 
         /// <summary>
-        /// 書き出せたら閉じる、書き出せなかったらメッセージを出す
+        /// 書き出せたら閉じる、書き出せなかったらメッセージを出す(開いた後の変化だけを見る)
         /// </summary>
-        private void StateChanged()
+        private void StateChanged(State changed)
         {
-            var state = _store.GetState().ApplicationState;
+            var state = changed.ApplicationState;
 
             if (state.DoesExportSuccess.IsChanged)
             {

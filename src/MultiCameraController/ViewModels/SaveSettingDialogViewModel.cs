@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.ObjectModel;
+using System.Reactive.Linq;
 using MultiCameraController.Actions;
 using MultiCameraController.Models.States;
 using Prism.Commands;
@@ -23,6 +24,7 @@ namespace MultiCameraController.ViewModels
         private DelegateCommand<IList>? _onSelectionChanged;
         private DelegateCommand? _onSaveButtonClicked;
         private DelegateCommand? _onCloseButtonClicked;
+        private IDisposable? _unsubscriber;
 
         public SaveSettingDialogViewModel(IStore<State> store)
         {
@@ -95,20 +97,21 @@ namespace MultiCameraController.ViewModels
             Cameras = state.ApplicationState.CameraList.Entity
                 .Where(c => state.InformationState.CameraInformationTable.TryGetValue(c.MacAddress, out var info) && info.CanUseSaveSetting.Entity)
                 .ToList();
-            _store.StateChanged += StateChanged;
+            _unsubscriber = _store
+                .DistinctUntilChanged(state => new { state.InformationState })
+                .Subscribe(StateChanged);
         }
 
         public void OnDialogClosed()
         {
-            _store.StateChanged -= StateChanged;
+            _unsubscriber.Dispose();
         }
 
         /// <summary>
         /// 保存させたカメラの結果が届いたら結果を出す
         /// </summary>
-        private void StateChanged()
+        private void StateChanged(State state)
         {
-            var state = _store.GetState();
             var received = state.ApplicationState.CameraList.Entity
                 .Where(c => _savedMacAddresses.Contains(c.MacAddress)
                     && state.InformationState.CameraInformationTable.TryGetValue(c.MacAddress, out var info)

@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Reactive.Linq;
 using MultiCameraController.Actions;
 using MultiCameraController.Models.States;
 using Prism.Commands;
@@ -30,6 +31,7 @@ namespace MultiCameraController.ViewModels
         private DelegateCommand? _onPlayButtonClicked;
         private DelegateCommand? _onCancelPlayButtonClicked;
         private DelegateCommand? _onDeleteButtonClicked;
+        private IDisposable? _unsubscriber;
 
         public TraceConfigDialogViewModel(IStore<State> store)
         {
@@ -204,7 +206,9 @@ namespace MultiCameraController.ViewModels
             _targetCamera = Cameras.First();
             RaisePropertyChanged(nameof(TargetCamera));
             UpdateTraces();
-            _store.StateChanged += StateChanged;
+            _unsubscriber = _store
+                .DistinctUntilChanged(state => new { state.InformationState })
+                .Subscribe(StateChanged);
         }
 
         /// <summary>
@@ -212,18 +216,16 @@ namespace MultiCameraController.ViewModels
         /// </summary>
         public void OnDialogClosed()
         {
-            _store.StateChanged -= StateChanged;
+            _unsubscriber.Dispose();
             _store.Dispatch(new TraceConfigDialogClosingAction { MacAddressList = _controlledMacAddresses });
         }
 
-        private void StateChanged()
+        private void StateChanged(State changed)
         {
-            if (_store.GetState().InformationState.CameraInformationTable.TryGetValue(TargetCamera.MacAddress, out var info) && info.TraceList.IsChanged)
+            if (changed.InformationState.CameraInformationTable.TryGetValue(TargetCamera.MacAddress, out var info) && info.TraceList.IsChanged)
             {
                 UpdateTraces();
             }
-
-            RaisePropertyChanged(nameof(IsClickCentering));
         }
 
         /// <summary>
