@@ -441,17 +441,20 @@ namespace MultiCameraController.Tests
         }
 
         [Fact]
-        public void ExportNeedsAFileAndAPartAndAFailureKeepsTheDialogOpen()
+        public void ExportNeedsAFileAndAPartAndAFailureOrAnEarlierSuccessKeepsTheDialogOpen()
         {
             using var rig = new Rig();
             var file = Path.Combine(TemporaryApplicationData.Root, $"file-{Guid.NewGuid():N}");
             File.WriteAllText(file, string.Empty);
             rig.OnUi(() =>
             {
+                rig.Store.Dispatch(new ExportButtonClickedAction { FilePath = file + ".json", DoesSaveCameraList = true });
                 var export = new ExportDialogViewModel(rig.Store);
                 var closed = false;
                 export.RequestClose += _ => closed = true;
                 export.OnDialogOpened(new DialogParameters { { "DoesExportCameraList", true }, { "DoesExportUserConfig", false }, { "DoesExportApplicationConfig", false } });
+                Assert.True(rig.App.DoesExportSuccess.IsChanged);
+                Assert.False(closed);
 
                 Assert.False(export.OnExportButtonClicked.CanExecute());
                 export.FilePath = Path.Combine(file, "export.json");
