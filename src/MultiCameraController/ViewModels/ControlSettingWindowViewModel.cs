@@ -103,16 +103,16 @@ namespace MultiCameraController.ViewModels
         /// <summary>
         /// 選べるジョイスティックの機種と表示名
         /// </summary>
-        public IEnumerable<KeyValuePair<JoystickKeyAssignmentDeviceType, string>> DeviceTypes =>
+        public List<KeyValuePair<JoystickKeyAssignmentDeviceType, string>> DeviceTypes { get; } =
             Enum.GetValues<JoystickKeyAssignmentDeviceType>().Select(d => new KeyValuePair<JoystickKeyAssignmentDeviceType, string>(
-                d, Properties.Resources.ResourceManager.GetString($"joystickDeviceType{d}", Properties.Resources.Culture)));
+                d, Properties.Resources.ResourceManager.GetString($"joystickDeviceType{d}", Properties.Resources.Culture))).ToList();
 
         /// <summary>
         /// 割り当てに選べるジョイスティックの入力と表示名
         /// </summary>
-        public IEnumerable<KeyValuePair<JoystickControllerValue, string>> JoystickControllerValues =>
+        public List<KeyValuePair<JoystickControllerValue, string>> JoystickControllerValues { get; } =
             Enum.GetValues<JoystickControllerValue>().Select(v => new KeyValuePair<JoystickControllerValue, string>(
-                v, Properties.Resources.ResourceManager.GetString($"joystickValue{v}", Properties.Resources.Culture)));
+                v, Properties.Resources.ResourceManager.GetString($"joystickValue{v}", Properties.Resources.Culture))).ToList();
 
         /// <summary>
         /// ジョイスティックの機種(変えるとその機種の割り当てにする)
@@ -243,7 +243,17 @@ namespace MultiCameraController.ViewModels
         /// </summary>
         private void StateChanged(State changed)
         {
-            RaisePropertyChanged(string.Empty);
+            foreach (var name in new[]
+            {
+                nameof(IsButtonPanDirectionForward), nameof(IsButtonTiltDirectionForward), nameof(IsJoystickPanDirectionForward),
+                nameof(IsJoystickTiltDirectionForward), nameof(IsJoystickZoomDirectionForward), nameof(IsJoystickPtzSpeedDirectionForward),
+                nameof(IsVisiblePowerCondition), nameof(IsVisibleAudioLevelCondition),
+                nameof(SelectedDeviceType), nameof(IsButtonCustom), nameof(IsButtonCameraControl),
+            })
+            {
+                RaisePropertyChanged(name);
+            }
+
             if (changed.ApplicationState.FunctionJoystickKeyAssignmentList.IsChanged)
             {
                 UpdateJoystickKeyAssignments();

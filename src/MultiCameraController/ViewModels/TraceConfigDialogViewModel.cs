@@ -207,7 +207,7 @@ namespace MultiCameraController.ViewModels
             RaisePropertyChanged(nameof(TargetCamera));
             UpdateTraces();
             _unsubscriber = _store
-                .DistinctUntilChanged(state => new { state.InformationState })
+                .DistinctUntilChanged(changed => new { changed.InformationState })
                 .Subscribe(StateChanged);
         }
 

@@ -24,11 +24,12 @@ namespace MultiCameraController.Views
         }
 
         /// <summary>
-        /// 利用者が選んだPTの速度制御モードをその行のカメラへ(表示時の選択では送らない)
+        /// 利用者が選んだPTの速度制御モードをその行のカメラへ(表示時の選択や今と同じモードでは送らない)
         /// </summary>
         private void OnPtSpeedControlSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (e.RemovedItems.Count > 0 && sender is ComboBox comboBox && comboBox.DataContext is ObservableCamera camera)
+            if (e.RemovedItems.Count > 0 && sender is ComboBox comboBox && comboBox.DataContext is ObservableCamera camera
+                && (PtSpeedControlMode?)comboBox.SelectedValue != camera.CurrentPtSpeedControlMode)
             {
                 camera.OnPtSpeedControlSelectionChanged.Execute((PtSpeedControlMode?)comboBox.SelectedValue);
             }
