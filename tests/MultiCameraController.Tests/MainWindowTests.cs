@@ -131,7 +131,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void ShellShowsTheCameraListAndTheOperationAreaAsTheStateSays()
         {
-            using var rig = new Rig("00:1E:8F:00:20:00");
+            using var rig = new Rig("00:1E:8F:00:27:00");
             var shell = new MainWindowViewModel(rig.Store);
             Assert.True(shell.IsCameraListAreaVisible && shell.IsCameraOperationAreaVisible);
 
@@ -145,7 +145,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void PanButtonOfThePtzPanelMovesTheCameraAndReleaseStopsIt()
         {
-            using var rig = new Rig("00:1E:8F:00:20:01");
+            using var rig = new Rig("00:1E:8F:00:27:01");
             rig.RegisterAndPoll();
             var panel = new CameraOperationPTZFViewModel(rig.Store);
 
@@ -159,7 +159,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void FunctionKeyRunsTheAssignedFunctionOnTheCamera()
         {
-            using var rig = new Rig("00:1E:8F:00:20:02");
+            using var rig = new Rig("00:1E:8F:00:27:02");
             rig.RegisterAndPoll();
             var shell = new MainWindowViewModel(rig.Store);
 
@@ -176,7 +176,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void LayoutAndFullScreenFromTheMenuReachTheStateAndTheShell()
         {
-            using var rig = new Rig("00:1E:8F:00:20:03");
+            using var rig = new Rig("00:1E:8F:00:27:03");
             var menu = new UserAreaViewModel(rig.Store, new RecordingDialogService(), new FileDialog(null));
             var shell = new MainWindowViewModel(rig.Store);
 
@@ -194,7 +194,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void StandbyAndRecordingOfAllCamerasFromTheMenu()
         {
-            using var rig = new Rig("00:1E:8F:00:20:04");
+            using var rig = new Rig("00:1E:8F:00:27:04");
             var menu = new UserAreaViewModel(rig.Store, new RecordingDialogService(), new FileDialog(null));
             rig.RegisterAndPoll();
             WaitUntil(() => menu.CanClickAllStandby && menu.CanRecordStart);
@@ -209,7 +209,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void CameraListOpensTheSettingsPageAndSelectsCameras()
         {
-            using var rig = new Rig("00:1E:8F:00:20:05");
+            using var rig = new Rig("00:1E:8F:00:27:05");
             var list = new CameraListViewModel(rig.Store);
             rig.Register();
             WaitUntil(() => list.CandidateList.Any());
@@ -224,8 +224,8 @@ namespace MultiCameraController.Tests
         [Fact]
         public void FindCameraDialogFindsTheCameraAnsweringAtTheSetAddress()
         {
-            using var rig = new Rig("00:1E:8F:00:20:06");
-            using var camera = new CameraServer(new CameraServerOptions { MacAddress = "00:1E:8F:00:20:07", Settings = new Dictionary<string, string> { ["s.hardware"] = "Canon CR-N700" } });
+            using var rig = new Rig("00:1E:8F:00:27:06");
+            using var camera = new CameraServer(new CameraServerOptions { MacAddress = "00:1E:8F:00:27:07", Settings = new Dictionary<string, string> { ["s.hardware"] = "Canon CR-N700" } });
             camera.Start();
             var discovery = new StoreFactory(null, FileIO.Instance, CameraProtocolFactory.Instance, ExecuteProcess.Instance)
                 .CreateDiscoveryStore(new CameraDiscoveryCore.DiscoverySetting { Addresses = [$"127.0.0.1:{camera.Port}"] });
@@ -247,7 +247,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void AboutFromTheMenuShowsTheVersionDialogThatClosesWithOk()
         {
-            using var rig = new Rig("00:1E:8F:00:20:08");
+            using var rig = new Rig("00:1E:8F:00:27:08");
             var dialogs = new RecordingDialogService();
             var about = new VersionDialogViewModel();
             IDialogResult? result = null;
@@ -271,7 +271,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void OnlyAssignedKeysAreTakenAndAPtzfKeyStopsWhenReleasedWithoutItsModifier()
         {
-            using var rig = new Rig("00:1E:8F:00:20:10");
+            using var rig = new Rig("00:1E:8F:00:27:10");
             var shell = new MainWindowViewModel(rig.Store);
 
             rig.Store.Dispatch(new KeyAssignmentChangedAction { Assignment = KeyAssignment(ControllerFunction.PanLeft, "Left", "Control") });
@@ -286,7 +286,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void KeyFunctionsWaitForTheDependenciesAndControlTargetKeysForPermission()
         {
-            using var rig = new Rig("00:1E:8F:00:20:11");
+            using var rig = new Rig("00:1E:8F:00:27:11");
             rig.Register();
             var keys = new FunctionKeyAssignmentList(rig.Store, rig.Store.GetState().ApplicationState.FunctionKeyAssignmentList.Entity, false);
             bool DoesControl() => rig.Store.GetState().ApplicationState.GroupList.Entity.Single(g => g.IsSelected).GroupCameraList.Single().DoesControl;
@@ -305,7 +305,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void PtzPanelSpeedSlidersWaitForTheDependenciesOfTheControlledCameras()
         {
-            using var rig = new Rig("00:1E:8F:00:20:12");
+            using var rig = new Rig("00:1E:8F:00:27:12");
             var panel = new CameraOperationPTZFViewModel(rig.Store);
             Assert.False(panel.OnPtSliderValueChanged.CanExecute(10));
 
@@ -321,7 +321,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void PowerAndRecordingMenusFollowTheCamerasOfTheSelectedGroup()
         {
-            using var rig = new Rig("00:1E:8F:00:20:13");
+            using var rig = new Rig("00:1E:8F:00:27:13");
             var menu = new UserAreaViewModel(rig.Store, new RecordingDialogService(), new FileDialog(null));
             rig.RegisterAndPoll();
             WaitUntil(() => menu.CanClickAllStandby && menu.CanRecordStart);
@@ -340,7 +340,7 @@ namespace MultiCameraController.Tests
             var path = Path.Combine(Path.GetTempPath(), $"import-{Guid.NewGuid():N}.json");
             try
             {
-                using var rig = new Rig("00:1E:8F:00:20:14");
+                using var rig = new Rig("00:1E:8F:00:27:14");
                 rig.Store.Dispatch(new ExportButtonClickedAction { FilePath = path, DoesSaveKeyAssignment = true });
                 var dialogs = new RecordingDialogService();
                 var files = new FileDialog(null);
@@ -362,7 +362,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void ReconnectIsOfferedOnlyForAnUnconnectedCamera()
         {
-            using var rig = new Rig("00:1E:8F:00:20:15");
+            using var rig = new Rig("00:1E:8F:00:27:15");
             var list = new CameraListViewModel(rig.Store);
             rig.Register();
             WaitUntil(() => list.CandidateList.Any());
@@ -380,7 +380,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void ACameraRegisteredWhileTheListIsShownGetsOneRow()
         {
-            using var rig = new Rig("00:1E:8F:00:20:18", isInGroup: false);
+            using var rig = new Rig("00:1E:8F:00:27:18", isInGroup: false);
             var list = new CameraListViewModel(rig.Store);
 
             rig.Register();
@@ -393,9 +393,9 @@ namespace MultiCameraController.Tests
         [Fact]
         public void FindCameraOffersOnlyUnregisteredCamerasAndOkOnlyForACrN700()
         {
-            using var rig = new Rig("00:1E:8F:00:20:16");
+            using var rig = new Rig("00:1E:8F:00:27:16");
             rig.Register();
-            using var other = new CameraServer(new CameraServerOptions { MacAddress = "00:1E:8F:00:20:17" });
+            using var other = new CameraServer(new CameraServerOptions { MacAddress = "00:1E:8F:00:27:17" });
             other.Start();
             using var gone = new CameraServer();
             var gonePort = gone.Start();

@@ -16,7 +16,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void ExposurePanelShowsTheIrisAndItsSliderSetsTheCamera()
         {
-            using var rig = new Rig("00:1E:8F:00:20:01");
+            using var rig = new Rig("00:1E:8F:00:28:01");
             rig.RegisterAndPoll();
             var panel = new ExposureOperationViewModel(rig.Store);
 
@@ -35,7 +35,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void WhiteBalancePanelSetsKelvinAndTheColourTemperature()
         {
-            using var rig = new Rig("00:1E:8F:00:20:02");
+            using var rig = new Rig("00:1E:8F:00:28:02");
             rig.RegisterAndPoll();
             var panel = new WhiteBalanceOperationViewModel(rig.Store);
             Assert.Equal("5600", panel.ColorTemperatureDisplayValue);
@@ -52,7 +52,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void FocusPanelTurnsTheAutoFocusLockOn()
         {
-            using var rig = new Rig("00:1E:8F:00:20:03");
+            using var rig = new Rig("00:1E:8F:00:28:03");
             rig.RegisterAndPoll();
             var panel = new FocusOperationViewModel(rig.Store);
             WaitUntil(() => panel.CanUseAutoFocusLock);
@@ -66,7 +66,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void CustomPicturePanelListsThePicturesAndSelectsOneOnTheCamera()
         {
-            using var rig = new Rig("00:1E:8F:00:20:04");
+            using var rig = new Rig("00:1E:8F:00:28:04");
             rig.RegisterAndPoll();
             var panel = new CustomPictureOperationViewModel(rig.Store);
             WaitUntil(() => panel.CustomPictureList.Count == 5);
@@ -82,7 +82,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void OsdPanelTurnsTheOnScreenDisplayOfAnOutputOn()
         {
-            using var rig = new Rig("00:1E:8F:00:20:05");
+            using var rig = new Rig("00:1E:8F:00:28:05");
             rig.RegisterAndPoll();
             var panel = new OSDMenuOperationViewModel(rig.Store);
             WaitUntil(() => panel.OnScreenList.Count == 2);
@@ -96,7 +96,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void MediaRecordingPanelStartsAndStopsRecording()
         {
-            using var rig = new Rig("00:1E:8F:00:20:06");
+            using var rig = new Rig("00:1E:8F:00:28:06");
             rig.RegisterAndPoll();
             var panel = new MediaRecordingOperationViewModel(rig.Store);
             WaitUntil(() => panel.OnStartRecordClicked.CanExecute());
@@ -113,7 +113,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void AssignButtonPanelShowsTheCameraButtonsAndPressesOne()
         {
-            using var rig = new Rig("00:1E:8F:00:20:07");
+            using var rig = new Rig("00:1E:8F:00:28:07");
             rig.RegisterAndPoll();
             var panel = new AssignButtonOperationViewModel(rig.Store);
             WaitUntil(() => panel.AssignButtonList.Count == 4 && panel.OnAssignButtonClicked.CanExecute(2));
@@ -127,7 +127,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void PresetPanelCallsAPresetOfItsPageAndTracePanelPlaysThePreparedTrace()
         {
-            using var rig = new Rig("00:1E:8F:00:20:0B");
+            using var rig = new Rig("00:1E:8F:00:28:0B");
             rig.RegisterAndPoll();
             var preset = new PresetOperationViewModel(rig.Store);
             var trace = new TraceOperationViewModel(rig.Store);
@@ -148,7 +148,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void CropPanelShowsTheTargetFrameScaleAndSetsTheOutputSource()
         {
-            using var rig = new Rig("00:1E:8F:00:20:09");
+            using var rig = new Rig("00:1E:8F:00:28:09");
             rig.RegisterAndPoll();
             var panel = new CropOperationViewModel(rig.Store);
             WaitUntil(() => panel.CanUseCrop && panel.OutputSourceCropList.Count == 2);
@@ -169,7 +169,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void AddOnPanelsChangeTheTrackingSensitivityAndStartAndStopALoop()
         {
-            var mac = "00:1E:8F:00:20:0A";
+            var mac = "00:1E:8F:00:28:0A";
             using var rig = new Rig(mac, new CameraServerOptions { MacAddress = mac, AutoTracking = true, AutoLoop = true });
             rig.RegisterAndPoll();
             rig.Store.Dispatch(new AllControlCameraSelectionSelectedAction());
@@ -193,7 +193,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void CommandsFollowTheDependencyChecksOfTheCamera()
         {
-            using var rig = new Rig("00:1E:8F:00:20:08");
+            using var rig = new Rig("00:1E:8F:00:28:08");
             rig.RegisterAndPoll();
             var exposure = new ExposureOperationViewModel(rig.Store);
             var whiteBalance = new WhiteBalanceOperationViewModel(rig.Store);
@@ -216,7 +216,7 @@ namespace MultiCameraController.Tests
         [Fact]
         public void CropPanelOperatesOnlyASingleControlledCamera()
         {
-            using var rig = new Rig("00:1E:8F:00:20:0C");
+            using var rig = new Rig("00:1E:8F:00:28:0C");
             rig.RegisterAndPoll();
             var panel = new CropOperationViewModel(rig.Store);
             WaitUntil(() => panel.CanUseCrop && panel.OnScaleValueChanged.CanExecute());
@@ -233,7 +233,7 @@ namespace MultiCameraController.Tests
                         GroupCameraList = new List<GroupCamera>
                         {
                             new GroupCamera { MacAddress = rig.Mac, Order = 0, DoesControl = true },
-                            new GroupCamera { MacAddress = "00:1E:8F:00:20:0D", Order = 1, DoesControl = true },
+                            new GroupCamera { MacAddress = "00:1E:8F:00:28:0D", Order = 1, DoesControl = true },
                         },
                     },
                 },
