@@ -1,0 +1,265 @@
+using CameraStandIn;
+using MultiCameraController.Actions;
+using MultiCameraController.Models.States;
+using MultiCameraController.ViewModels;
+using Xunit;
+using static MultiCameraController.Models.States.Exposure;
+using static MultiCameraController.Tests.CameraMiddlewareTests;
+
+namespace MultiCameraController.Tests
+{
+    /// <summary>
+    /// カメラ操作欄の操作パネル: 各パネルのViewModelが操作対象のカメラ(スタンドイン)の値を表示し、変更がカメラに届くこと
+    /// </summary>
+    public class OperationPanelTests
+    {
+        [Fact]
+        public void ExposurePanelShowsTheIrisAndItsSliderSetsTheCamera()
+        {
+            using var rig = new Rig("00:1E:8F:00:28:01");
+            rig.RegisterAndPoll();
+            var panel = new ExposureOperationViewModel(rig.Store);
+
+            panel.ShootingMode = ShootingMode.Manual;
+            panel.IrisMode = IrisMode.Manual;
+            WaitUntil(() => panel.CanUseIris);
+            Assert.Equal("2.8", panel.IrisDisplayValue);
+
+            panel.IrisIndex = 6;
+            panel.OnIrisValueChanged.Execute();
+
+            WaitUntil(() => rig.Server.Get("c.1.me.diaphragm") == "560");
+            WaitUntil(() => panel.IrisDisplayValue == "5.6");
+        }
+
+        [Fact]
+        public void WhiteBalancePanelSetsKelvinAndTheColourTemperature()
+        {
+            using var rig = new Rig("00:1E:8F:00:28:02");
+            rig.RegisterAndPoll();
+            var panel = new WhiteBalanceOperationViewModel(rig.Store);
+            Assert.Equal("5600", panel.ColorTemperatureDisplayValue);
+
+            panel.WhiteBalanceMode = WhiteBalanceMode.Kelvin;
+            WaitUntil(() => panel.CanUseColorTemperature);
+            panel.ColorTemperatureIndex = 12;
+            panel.OnColorTemperatureValueChanged.Execute();
+
+            WaitUntil(() => rig.Server.Get("c.1.wb.kelvin") == "3200");
+            WaitUntil(() => panel.ColorTemperatureDisplayValue == "3200");
+        }
+
+        [Fact]
+        public void FocusPanelTurnsTheAutoFocusLockOn()
+        {
+            using var rig = new Rig("00:1E:8F:00:28:03");
+            rig.RegisterAndPoll();
+            var panel = new FocusOperationViewModel(rig.Store);
+            WaitUntil(() => panel.CanUseAutoFocusLock);
+
+            panel.IsAutoFocusLockOn = true;
+
+            WaitUntil(() => rig.Server.Get("c.1.focus.auto.lock") == "on");
+            WaitUntil(() => panel.IsAutoFocusLockOn);
+        }
+
+        [Fact]
+        public void CustomPicturePanelListsThePicturesAndSelectsOneOnTheCamera()
+        {
+            using var rig = new Rig("00:1E:8F:00:28:04");
+            rig.RegisterAndPoll();
+            var panel = new CustomPictureOperationViewModel(rig.Store);
+            WaitUntil(() => panel.CustomPictureList.Count == 5);
+            Assert.Equal("C3:Wide DR", panel.CustomPictureList[2].DisplayString);
+            Assert.True(panel.CustomPictureList[2].IsProtect);
+
+            panel.SelectedCustomPicture = panel.CustomPictureList[2];
+
+            WaitUntil(() => rig.Server.Get("u") == "3");
+            WaitUntil(() => panel.SelectedCustomPicture?.Number == 3);
+        }
+
+        [Fact]
+        public void OsdPanelTurnsTheOnScreenDisplayOfAnOutputOn()
+        {
+            using var rig = new Rig("00:1E:8F:00:28:05");
+            rig.RegisterAndPoll();
+            var panel = new OSDMenuOperationViewModel(rig.Store);
+            WaitUntil(() => panel.OnScreenList.Count == 2);
+
+            panel.OnOnScreenClicked.Execute(2);
+
+            WaitUntil(() => rig.Server.Get("m.output2.onscreen") == "on");
+            WaitUntil(() => panel.OnScreenList.Single(o => o.Key == 2).Value == OSD.OnScreen.On);
+        }
+
+        [Fact]
+        public void MediaRecordingPanelStartsAndStopsRecording()
+        {
+            using var rig = new Rig("00:1E:8F:00:28:06");
+            rig.RegisterAndPoll();
+            var panel = new MediaRecordingOperationViewModel(rig.Store);
+            WaitUntil(() => panel.OnStartRecordClicked.CanExecute());
+
+            panel.OnStartRecordClicked.Execute();
+            WaitUntil(() => panel.IsRecording && panel.OnStopRecordClicked.CanExecute());
+            Assert.Equal("on", rig.Server.Get("f.rec"));
+
+            panel.OnStopRecordClicked.Execute();
+            WaitUntil(() => !panel.IsRecording);
+            Assert.Equal("off", rig.Server.Get("f.rec"));
+        }
+
+        [Fact]
+        public void AssignButtonPanelShowsTheCameraButtonsAndPressesOne()
+        {
+            using var rig = new Rig("00:1E:8F:00:28:07");
+            rig.RegisterAndPoll();
+            var panel = new AssignButtonOperationViewModel(rig.Store);
+            WaitUntil(() => panel.AssignButtonList.Count == 4 && panel.OnAssignButtonClicked.CanExecute(2));
+            Assert.Equal("Assign 2", panel.AssignButtonList[1].Value);
+
+            panel.OnAssignButtonClicked.Execute(2);
+
+            WaitUntil(() => rig.Received("f.assign=2"));
+        }
+
+        [Fact]
+        public void PresetPanelCallsAPresetOfItsPageAndTracePanelPlaysThePreparedTrace()
+        {
+            using var rig = new Rig("00:1E:8F:00:28:0B");
+            rig.RegisterAndPoll();
+            var preset = new PresetOperationViewModel(rig.Store);
+            var trace = new TraceOperationViewModel(rig.Store);
+            WaitUntil(() => preset.Presets.Count == 10 && preset.Presets[1].DoesRegistered && trace.Traces.Any(t => t.IsRecord));
+            Assert.Equal((2, "Stage"), (preset.Presets[1].Number, preset.Presets[1].Name));
+
+            preset.OnPresetClicked.Execute(preset.Presets[1]);
+            preset.OnPresetPageClicked.Execute(2);
+            trace.OnPrepareTraceClicked.Execute(trace.Traces[0]);
+
+            Assert.Equal(Enumerable.Range(11, 10), preset.Presets.Select(p => p.Number));
+            WaitUntil(() => rig.Server.Get("c.1.pan") == "-4500");
+            WaitUntil(() => trace.OnPlayTraceClicked.CanExecute());
+            trace.OnPlayTraceClicked.Execute();
+            WaitUntil(() => rig.Received("trace/control?t=1&cmd=start"));
+        }
+
+        [Fact]
+        public void CropPanelShowsTheTargetFrameScaleAndSetsTheOutputSource()
+        {
+            using var rig = new Rig("00:1E:8F:00:28:09");
+            rig.RegisterAndPoll();
+            var panel = new CropOperationViewModel(rig.Store);
+            WaitUntil(() => panel.CanUseCrop && panel.OutputSourceCropList.Count == 2);
+            Assert.Equal((TargetCrop.Crop1, 2.0, 4.0), (panel.SelectedTargetCrop, panel.Scale, panel.MaxScale));
+
+            panel.SelectedTargetCrop = TargetCrop.Crop2;
+            Assert.Equal(2.5, panel.Scale);
+            panel.Scale = 3;
+            panel.OnScaleValueChanged.Execute();
+            Assert.Equal((TargetCrop.Crop2, 3.0, false), (rig.Store.GetState().ApplicationState.CurrentCropSliderOperation.Entity.SelectedTargetCrop,
+                rig.Store.GetState().ApplicationState.CurrentCropSliderOperation.Entity.Scale, rig.Store.GetState().ApplicationState.CurrentCropSliderOperation.Entity.IsChanging));
+            panel.OnOutputCrop2Clicked.Execute(1);
+
+            WaitUntil(() => rig.Server.Get("k.output1.crop") == "crop2");
+            WaitUntil(() => panel.OutputSourceCropList.Single(o => o.Key == 1).Value == OutputSourceCrop.Crop2);
+        }
+
+        [Fact]
+        public void AddOnPanelsChangeTheTrackingSensitivityAndStartAndStopALoop()
+        {
+            var mac = "00:1E:8F:00:28:0A";
+            using var rig = new Rig(mac, new CameraServerOptions { MacAddress = mac, AutoTracking = true, AutoLoop = true });
+            rig.RegisterAndPoll();
+            rig.Store.Dispatch(new AllControlCameraSelectionSelectedAction());
+            var tracking = new AutoTrackingOperationViewModel(rig.Store);
+            var loop = new AutoLoopOperationViewModel(rig.Store);
+            WaitUntil(() => tracking.CanUseSensitivity && tracking.Sensitivity == 3 && loop.CanUseAutoLoop && loop.LoopNumber == 1 && loop.LoopNameList.Count > 0);
+            Assert.Equal("Stage loop", loop.LoopNameList[1]);
+
+            tracking.Sensitivity = 5;
+            tracking.OnSensitivityValueChanged.Execute();
+            loop.LoopNumber = 2;
+            WaitUntil(() => rig.Store.GetState().AutoTrackConfigState.AutoTrackConfigTable[mac].Sensitivity.Entity == 5 && loop.LoopNumber == 2);
+            loop.OnStartLoopClicked.Execute();
+            WaitUntil(() => loop.IsRunning && loop.OnStopLoopClicked.CanExecute());
+            Assert.Equal(2, rig.Store.GetState().AutoLoopInfoState.AutoLoopInfoTable[mac].ExecuteLoopNo.Entity);
+            loop.OnStopLoopClicked.Execute();
+
+            WaitUntil(() => !loop.IsRunning);
+        }
+
+        [Fact]
+        public void CommandsFollowTheDependencyChecksOfTheCamera()
+        {
+            using var rig = new Rig("00:1E:8F:00:28:08");
+            rig.RegisterAndPoll();
+            var exposure = new ExposureOperationViewModel(rig.Store);
+            var whiteBalance = new WhiteBalanceOperationViewModel(rig.Store);
+
+            // 撮影モードがオート: アイリス・シャッター・ゲインは変えられず、露出補正は変えられる
+            Assert.False(exposure.OnIrisValueChanged.CanExecute());
+            Assert.False(exposure.OnShutterSpeedValueChanged.CanExecute());
+            Assert.False(exposure.OnGainValueChanged.CanExecute());
+            Assert.True(exposure.OnExposureCompensationValueChanged.CanExecute());
+            // ホワイトバランスがオート: 色温度は変えられない
+            Assert.True(whiteBalance.OnOneshotWhiteBalanceClicked.CanExecute());
+            Assert.False(whiteBalance.OnColorTemperatureValueChanged.CanExecute());
+
+            exposure.ShootingMode = ShootingMode.Manual;
+
+            WaitUntil(() => exposure.OnGainValueChanged.CanExecute() == false && !exposure.OnExposureCompensationValueChanged.CanExecute()
+                && exposure.CanUseIrisMode);
+        }
+
+        [Fact]
+        public void CropPanelOperatesOnlyASingleControlledCamera()
+        {
+            using var rig = new Rig("00:1E:8F:00:28:0C");
+            rig.RegisterAndPoll();
+            var panel = new CropOperationViewModel(rig.Store);
+            WaitUntil(() => panel.CanUseCrop && panel.OnScaleValueChanged.CanExecute());
+
+            rig.Store.Dispatch(new UserProfileRestoredAction
+            {
+                CameraList = new List<Camera>(rig.Store.GetState().ApplicationState.CameraList.Entity),
+                GroupList = new List<Group>
+                {
+                    new Group
+                    {
+                        GroupId = Group.AllGroupId,
+                        IsSelected = true,
+                        GroupCameraList = new List<GroupCamera>
+                        {
+                            new GroupCamera { MacAddress = rig.Mac, Order = 0, DoesControl = true },
+                            new GroupCamera { MacAddress = "00:1E:8F:00:28:0D", Order = 1, DoesControl = true },
+                        },
+                    },
+                },
+            });
+
+            Assert.False(panel.CanUseCrop || panel.CanUseCrop1 || panel.OnScaleValueChanged.CanExecute());
+        }
+
+        [Fact]
+        public void PanelsWithoutAControlledCameraAreDisabledAndOpenAndCloseThroughTheState()
+        {
+            var store = UiThreadContext.CreateStore();
+            var exposure = new ExposureOperationViewModel(store);
+            var other = new OtherFunctionOperationViewModel(store);
+            var ptzf = new PtzfOperationViewModel(store);
+            Assert.True(exposure.IsVisible && other.IsVisible && ptzf.IsVisible);
+            Assert.False(exposure.CanUseExposure || exposure.OnExposureCompensationValueChanged.CanExecute() || other.OnWiperClicked.CanExecute());
+
+            exposure.IsVisible = false;
+            ptzf.IsVisible = false;
+
+            var visibility = store.GetState().ApplicationState.CameraOperationVisibility.Entity;
+            Assert.False(visibility.IsExposureOperationVisible || visibility.IsPtzfOperationVisible);
+            Assert.True(visibility.IsOtherFunctionOperationVisible);
+            Assert.False(exposure.IsVisible || ptzf.IsVisible);
+            Assert.False(new ExposureOperationViewModel(store).IsVisible);
+        }
+    }
+}
