@@ -372,9 +372,17 @@ namespace MultiCameraController.Tests
             Assert.Equal(VideoStatus.Unconnected, candidate.VideoStatus);
             Assert.True(candidate.OnReconnectClicked.CanExecute());
 
+            // 再接続の失敗(ここでは映像をデコードできない)が続けて届くことがあるため、変化を記録して確かめる
+            var seen = new List<(VideoStatus Status, bool CanReconnect)>();
+            candidate.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(candidate.VideoStatus))
+                {
+                    seen.Add((candidate.VideoStatus, candidate.OnReconnectClicked.CanExecute()));
+                }
+            };
             candidate.OnReconnectClicked.Execute();
-            Assert.Equal(VideoStatus.Connecting, candidate.VideoStatus);
-            Assert.False(candidate.OnReconnectClicked.CanExecute());
+            Assert.Contains((VideoStatus.Connecting, false), seen);
         }
 
         [Fact]
