@@ -36,12 +36,6 @@ namespace MultiCameraController
             containerRegistry.RegisterSingleton<StoreFactory>();
             containerRegistry.RegisterSingleton<IStore<State>>(c => c.Resolve<StoreFactory>().CreateStore());
             containerRegistry.RegisterSingleton<IStore<ColorMatchingState>>(c => ColorMatching.AskMessages(c.Resolve<StoreFactory>().CreateColorMatchingStore(c.Resolve<IStore<State>>())));
-            containerRegistry.RegisterSingleton<ColorMatchingViewModel>();
-            containerRegistry.RegisterSingleton<ColorMatchingCameraListViewModel>();
-            containerRegistry.RegisterSingleton<ColorMatchingCameraManagerViewModel>();
-            containerRegistry.RegisterSingleton<LutSettingViewModel>();
-            containerRegistry.RegisterDialog<LUTSimulateWindow, LUTSimulateWindowViewModel>("LUTSimulateWindow");
-            containerRegistry.RegisterDialog<CameraLogin, CameraLoginViewModel>("CameraLogin");
             containerRegistry.RegisterSingleton<IStore<DiscoveryState>>(c => c.Resolve<StoreFactory>().CreateDiscoveryStore(new DiscoverySetting()));
             containerRegistry.RegisterSingleton<ICommonFileDialogService, CommonFileDialogService>();
             containerRegistry.RegisterDialog<VersionDialog, VersionDialogViewModel>("VersionDialog");
@@ -52,6 +46,12 @@ namespace MultiCameraController
             containerRegistry.RegisterDialog<ImportDialog, ImportDialogViewModel>("ImportDialog");
             containerRegistry.RegisterDialog<TraceConfigDialog, TraceConfigDialogViewModel>("TraceConfigDialog");
             containerRegistry.RegisterDialog<SaveSettingDialog, SaveSettingDialogViewModel>("SaveSettingDialog");
+            containerRegistry.RegisterSingleton<ColorMatchingViewModel>();
+            containerRegistry.RegisterSingleton<ColorMatchingCameraListViewModel>();
+            containerRegistry.RegisterSingleton<ColorMatchingCameraManagerViewModel>();
+            containerRegistry.RegisterSingleton<LutSettingViewModel>();
+            containerRegistry.RegisterDialog<LUTSimulateWindow, LUTSimulateWindowViewModel>("LUTSimulateWindow");
+            containerRegistry.RegisterDialog<CameraLogin, CameraLoginViewModel>("CameraLogin");
         }
     }
 }

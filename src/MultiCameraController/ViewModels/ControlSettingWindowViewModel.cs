@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Reactive.Linq;
 using MultiCameraController.Actions;
 using MultiCameraController.Interactions;
 using MultiCameraController.Models.States;
@@ -25,6 +26,7 @@ namespace MultiCameraController.ViewModels
         private DelegateCommand? _onExportButtonClicked;
         private DelegateCommand? _onImportButtonClicked;
         private DelegateCommand? _onCloseButtonClicked;
+        private IDisposable? _unsubscriber;
 
         public ControlSettingWindowViewModel(IStore<State> store, IEventAggregator eventAggregator, IDialogService dialogService, ICommonFileDialogService commonFileDialogService)
         {
@@ -101,16 +103,16 @@ namespace MultiCameraController.ViewModels
         /// <summary>
         /// 選べるジョイスティックの機種と表示名
         /// </summary>
-        public IEnumerable<KeyValuePair<JoystickKeyAssignmentDeviceType, string>> DeviceTypes =>
+        public List<KeyValuePair<JoystickKeyAssignmentDeviceType, string>> DeviceTypes { get; } =
             Enum.GetValues<JoystickKeyAssignmentDeviceType>().Select(d => new KeyValuePair<JoystickKeyAssignmentDeviceType, string>(
-                d, Properties.Resources.ResourceManager.GetString($"joystickDeviceType{d}", Properties.Resources.Culture)));
+                d, Properties.Resources.ResourceManager.GetString($"joystickDeviceType{d}", Properties.Resources.Culture))).ToList();
 
         /// <summary>
         /// 割り当てに選べるジョイスティックの入力と表示名
         /// </summary>
-        public IEnumerable<KeyValuePair<JoystickControllerValue, string>> JoystickControllerValues =>
+        public List<KeyValuePair<JoystickControllerValue, string>> JoystickControllerValues { get; } =
             Enum.GetValues<JoystickControllerValue>().Select(v => new KeyValuePair<JoystickControllerValue, string>(
-                v, Properties.Resources.ResourceManager.GetString($"joystickValue{v}", Properties.Resources.Culture)));
+                v, Properties.Resources.ResourceManager.GetString($"joystickValue{v}", Properties.Resources.Culture))).ToList();
 
         /// <summary>
         /// ジョイスティックの機種(変えるとその機種の割り当てにする)
@@ -221,14 +223,16 @@ namespace MultiCameraController.ViewModels
 
         public void OnDialogOpened(IDialogParameters parameters)
         {
-            _store.StateChanged += StateChanged;
             _store.Dispatch(new ControlSettingWindowOpeningAction());
             UpdateJoystickKeyAssignments();
+            _unsubscriber = _store
+                .DistinctUntilChanged(state => new { state.ApplicationState })
+                .Subscribe(StateChanged);
         }
 
         public void OnDialogClosed()
         {
-            _store.StateChanged -= StateChanged;
+            _unsubscriber.Dispose();
             _store.Dispatch(new ControlSettingWindowClosingAction());
             _store.Dispatch(new ControlSetingWindowClosedAction());
             _eventAggregator.GetEvent<PubSubEvent<ControlSettingWindowEvent>>().Publish(new ControlSettingWindowEvent());
@@ -237,10 +241,20 @@ namespace MultiCameraController.ViewModels
         /// <summary>
         /// 状態が変わったら表示し直す(インポートで変わったときも)
         /// </summary>
-        private void StateChanged()
+        private void StateChanged(State changed)
         {
-            RaisePropertyChanged(string.Empty);
-            if (AppState.FunctionJoystickKeyAssignmentList.IsChanged)
+            foreach (var name in new[]
+            {
+                nameof(IsButtonPanDirectionForward), nameof(IsButtonTiltDirectionForward), nameof(IsJoystickPanDirectionForward),
+                nameof(IsJoystickTiltDirectionForward), nameof(IsJoystickZoomDirectionForward), nameof(IsJoystickPtzSpeedDirectionForward),
+                nameof(IsVisiblePowerCondition), nameof(IsVisibleAudioLevelCondition),
+                nameof(SelectedDeviceType), nameof(IsButtonCustom), nameof(IsButtonCameraControl),
+            })
+            {
+                RaisePropertyChanged(name);
+            }
+
+            if (changed.ApplicationState.FunctionJoystickKeyAssignmentList.IsChanged)
             {
                 UpdateJoystickKeyAssignments();
             }

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.ObjectModel;
+using System.Reactive.Linq;
 using MultiCameraController.Actions;
 using MultiCameraController.Models.States;
 using Prism.Commands;
@@ -18,10 +19,12 @@ namespace MultiCameraController.ViewModels
         private List<Camera> _cameras = new List<Camera>();
         private List<string> _selectedMacAddresses = new List<string>();
         private List<string> _savedMacAddresses = new List<string>();
+        private readonly Dictionary<string, string> _results = new Dictionary<string, string>();
         private ObservableCollection<string> _resultList = new ObservableCollection<string>();
         private DelegateCommand<IList>? _onSelectionChanged;
         private DelegateCommand? _onSaveButtonClicked;
         private DelegateCommand? _onCloseButtonClicked;
+        private IDisposable? _unsubscriber;
 
         public SaveSettingDialogViewModel(IStore<State> store)
         {
@@ -73,6 +76,7 @@ namespace MultiCameraController.ViewModels
             _onSaveButtonClicked ?? (_onSaveButtonClicked = new DelegateCommand(() =>
                 {
                     _savedMacAddresses = SelectedMacAddresses;
+                    _results.Clear();
                     ResultList = new ObservableCollection<string>();
                     _store.Dispatch(new SaveSettingSaveButtonClickedAction { MacAddressList = SelectedMacAddresses });
                 },
@@ -93,27 +97,37 @@ namespace MultiCameraController.ViewModels
             Cameras = state.ApplicationState.CameraList.Entity
                 .Where(c => state.InformationState.CameraInformationTable.TryGetValue(c.MacAddress, out var info) && info.CanUseSaveSetting.Entity)
                 .ToList();
-            _store.StateChanged += StateChanged;
+            _unsubscriber = _store
+                .DistinctUntilChanged(state => new { state.InformationState })
+                .Subscribe(StateChanged);
         }
 
         public void OnDialogClosed()
         {
-            _store.StateChanged -= StateChanged;
+            _unsubscriber.Dispose();
         }
 
         /// <summary>
         /// 保存させたカメラの結果が届いたら結果を出す
         /// </summary>
-        private void StateChanged()
+        private void StateChanged(State state)
         {
-            var state = _store.GetState();
-            var infos = _savedMacAddresses.Select(m => (Camera: state.ApplicationState.CameraList.Entity.Single(c => c.MacAddress == m), Info: state.InformationState.CameraInformationTable[m]));
+            var received = state.ApplicationState.CameraList.Entity
+                .Where(c => _savedMacAddresses.Contains(c.MacAddress)
+                    && state.InformationState.CameraInformationTable.TryGetValue(c.MacAddress, out var info)
+                    && info.CurrentResultSave.IsChanged
+                    && info.CurrentResultSave.Entity != ResultSave.None)
+                .ToList();
 
-            if (infos.Any(i => i.Info.CurrentResultSave.IsChanged))
+            foreach (var camera in received)
             {
-                ResultList = new ObservableCollection<string>(infos
-                    .Where(i => i.Info.CurrentResultSave.Entity != ResultSave.None)
-                    .Select(i => $"{i.Camera.CameraName}: {(i.Info.CurrentResultSave.Entity == ResultSave.Success ? Properties.Resources.saveSuccess : Properties.Resources.saveFailure)}"));
+                var result = state.InformationState.CameraInformationTable[camera.MacAddress].CurrentResultSave.Entity;
+                _results[camera.MacAddress] = $"{camera.CameraName}: {(result == ResultSave.Success ? Properties.Resources.saveSuccess : Properties.Resources.saveFailure)}";
+            }
+
+            if (received.Count > 0)
+            {
+                ResultList = new ObservableCollection<string>(_results.Values);
             }
         }
     }
