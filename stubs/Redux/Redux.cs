@@ -28,6 +28,7 @@ namespace Redux
 
     /// <summary>
     /// アクションをミドルウェアに順に通し、最後にリデューサで状態を更新して購読者に知らせるストア
+    /// 購読者はそれぞれ状態を作られた順に受け取る。通知中の購読者に届いた状態はその通知が終わってから渡し、ほかの購読者は待たせない
     /// </summary>
     public class Store<TState> : IStore<TState>
     {
@@ -35,12 +36,32 @@ namespace Redux
         private readonly Dispatcher _dispatcher;
         private readonly Reducer<TState> _reducer;
         private TState _lastState;
-        private event Action<TState>? _observers;
 
-        /// <summary>このスレッドで通知中の状態のうち、まだ知らせていないもの</summary>
-        private readonly ThreadLocal<Queue<TState>?> _pending = new ThreadLocal<Queue<TState>?>();
+        /// <summary>購読者(IObserver と StateChanged のハンドラ)ごとの届け先</summary>
+        private readonly List<Subscription> _subscriptions = new List<Subscription>();
 
-        public event Action? StateChanged;
+        public event Action? StateChanged
+        {
+            add
+            {
+                if (value != null)
+                {
+                    Add(new Subscription(value, _ => value()), false);
+                }
+            }
+            remove
+            {
+                lock (_syncRoot)
+                {
+                    var index = _subscriptions.FindLastIndex(s => Equals(s.Key, value));
+                    if (index >= 0)
+                    {
+                        _subscriptions[index].Close();
+                        _subscriptions.RemoveAt(index);
+                    }
+                }
+            }
+        }
 
         public Store(Reducer<TState> reducer, TState initialState, params Middleware<TState>[] middlewares)
         {
@@ -60,42 +81,112 @@ namespace Redux
 
         public IDisposable Subscribe(IObserver<TState> observer)
         {
-            Action<TState> onNext = observer.OnNext;
-            _observers += onNext;
-            observer.OnNext(_lastState);
-            return new Unsubscriber(() => _observers -= onNext);
+            var subscription = new Subscription(observer, observer.OnNext);
+            Add(subscription, true);
+            return new Unsubscriber(() =>
+            {
+                lock (_syncRoot)
+                {
+                    _subscriptions.Remove(subscription);
+                }
+                subscription.Close();
+            });
+        }
+
+        private void Add(Subscription subscription, bool withCurrentState)
+        {
+            lock (_syncRoot)
+            {
+                _subscriptions.Add(subscription);
+                if (withCurrentState)
+                {
+                    subscription.Post(_lastState);
+                }
+            }
+            subscription.Deliver();
         }
 
         private IAction InnerDispatch(IAction action)
         {
-            TState state;
+            Subscription[] subscriptions;
             lock (_syncRoot)
             {
-                state = _lastState = _reducer(_lastState, action);
-            }
-
-            // 購読者の中からのディスパッチ: 今の通知を全員に終えてから、順に知らせる(古い状態が後から届かないように)
-            if (_pending.Value is { } pending)
-            {
-                pending.Enqueue(state);
-                return action;
-            }
-
-            pending = _pending.Value = new Queue<TState>();
-            try
-            {
-                pending.Enqueue(state);
-                while (pending.TryDequeue(out var next))
+                var state = _lastState = _reducer(_lastState, action);
+                subscriptions = _subscriptions.ToArray();
+                foreach (var subscription in subscriptions)
                 {
-                    StateChanged?.Invoke();
-                    _observers?.Invoke(next);
+                    subscription.Post(state);
                 }
             }
-            finally
+
+            foreach (var subscription in subscriptions)
             {
-                _pending.Value = null;
+                subscription.Deliver();
             }
             return action;
+        }
+
+        /// <summary>
+        /// 一人の購読者への届け先: 届いた状態を順に渡す。渡している間(入れ子の通知やモーダルの画面)に届いた状態は、それが終わってから渡す
+        /// </summary>
+        private sealed class Subscription
+        {
+            private readonly Queue<TState> _queue = new Queue<TState>();
+            private readonly Action<TState> _onNext;
+            private bool _isDelivering;
+            private bool _isClosed;
+
+            public Subscription(object key, Action<TState> onNext)
+            {
+                Key = key;
+                _onNext = onNext;
+            }
+
+            public object Key { get; }
+
+            public void Post(TState state)
+            {
+                lock (_queue)
+                {
+                    _queue.Enqueue(state);
+                }
+            }
+
+            public void Close()
+            {
+                lock (_queue)
+                {
+                    _isClosed = true;
+                    _queue.Clear();
+                }
+            }
+
+            public void Deliver()
+            {
+                while (true)
+                {
+                    TState next;
+                    lock (_queue)
+                    {
+                        if (_isDelivering || _isClosed || !_queue.TryDequeue(out next!))
+                        {
+                            return;
+                        }
+                        _isDelivering = true;
+                    }
+                    try
+                    {
+                        _onNext(next);
+                    }
+                    finally
+                    {
+                        lock (_queue)
+                        {
+                            _isDelivering = false;
+                        }
+                    }
+                }
+            }
         }
 
         private sealed class Unsubscriber : IDisposable
