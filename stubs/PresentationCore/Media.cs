@@ -28,3 +28,14 @@ namespace System.Windows.Media.Imaging
     {
     }
 }
+
+namespace System.Windows
+{
+    /// <summary>WPF's Visibility, which the live tiles' view model keeps for its overlays.</summary>
+    public enum Visibility
+    {
+        Visible,
+        Hidden,
+        Collapsed,
+    }
+}

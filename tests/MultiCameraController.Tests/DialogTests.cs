@@ -554,6 +554,43 @@ namespace MultiCameraController.Tests
         }
 
         [Fact]
+        public void TheTraceDialogOpensWithNoCameraAndForACameraWithoutInformationYet()
+        {
+            using var rig = new Rig("00:1E:8F:00:20:0B");
+            TraceConfigDialogViewModel dialog = null!;
+            rig.OnUi(() =>
+            {
+                dialog = new TraceConfigDialogViewModel(rig.Store);
+                dialog.OnDialogOpened(new DialogParameters());
+            });
+            Assert.Null(dialog.TargetCamera);
+            Assert.Empty(dialog.Traces);
+            Assert.False(dialog.OnStartRecordButtonClicked.CanExecute());
+            rig.OnUi(() => dialog.OnDialogClosed());
+
+            rig.OnUi(() => rig.Store.Dispatch(new ConnectButtonClickedAction { CameraName = "camera", IPv4Address = "127.0.0.1", UserName = User, Password = Password, Port = (uint)rig.Servers[0].Port }));
+            WaitUntil(() => rig.App.CameraList.Entity.Any());
+            Assert.False(rig.Store.GetState().InformationState.CameraInformationTable.ContainsKey(rig.Mac(0)));
+            rig.OnUi(() =>
+            {
+                dialog = new TraceConfigDialogViewModel(rig.Store);
+                dialog.OnDialogOpened(new DialogParameters());
+            });
+            Assert.Equal(rig.Mac(0), dialog.TargetCamera!.MacAddress);
+            Assert.Empty(dialog.Traces);
+
+            // 情報が届けばそのトレースを一覧にする
+            CameraProtocolFactory.Instance.GetCameraProtocol(rig.Mac(0)).OpenSession().Wait();
+            rig.OnUi(() =>
+            {
+                rig.Store.Dispatch(new CameraAddedAction { MacAddress = rig.Mac(0), CameraName = "camera" });
+                rig.Store.Dispatch(new ThumbnailUpdatedAction { MacAddress = rig.Mac(0) });
+            });
+            WaitUntil(() => dialog.Traces.Count > 0);
+            rig.OnUi(() => dialog.OnDialogClosed());
+        }
+
+        [Fact]
         public void OnlyCamerasThatCanSaveAreListedAndOneThatDoesNotAnswerIsReportedAsFailed()
         {
             using var rig = new Rig("00:1E:8F:00:20:09", "00:1E:8F:00:20:0A");

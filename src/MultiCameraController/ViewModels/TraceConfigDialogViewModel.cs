@@ -185,9 +185,9 @@ namespace MultiCameraController.ViewModels
                 .ObservesProperty(() => SelectedTrace));
 
         /// <summary>
-        /// 対象カメラのトレースリスト
+        /// 対象カメラのトレースリスト(対象カメラがない、またはまだ情報がない時は空)
         /// </summary>
-        private TraceList TargetTraceList => _store.GetState().InformationState.CameraInformationTable[TargetCamera.MacAddress].TraceList.Entity;
+        private TraceList TargetTraceList => TargetCamera != null && _store.GetState().InformationState.CameraInformationTable.TryGetValue(TargetCamera.MacAddress, out var info) ? info.TraceList.Entity : new TraceList();
 
         public bool CanCloseDialog() => true;
 
@@ -200,10 +200,14 @@ namespace MultiCameraController.ViewModels
             var groupCameras = state.GroupList.Entity.Single(g => g.IsSelected).GroupCameraList;
             _controlledMacAddresses = groupCameras.Where(g => g.DoesControl).Select(g => g.MacAddress).ToList();
 
-            _store.Dispatch(new TraceConfigDialogLoadedAction());
+            // 先頭のカメラを操作対象にする(カメラがない時は対象もない)
+            if (groupCameras.Any())
+            {
+                _store.Dispatch(new TraceConfigDialogLoadedAction());
+            }
 
             Cameras = groupCameras.Select(g => state.CameraList.Entity.Single(c => c.MacAddress == g.MacAddress)).ToList();
-            _targetCamera = Cameras.First();
+            _targetCamera = Cameras.FirstOrDefault();
             RaisePropertyChanged(nameof(TargetCamera));
             UpdateTraces();
             _unsubscriber = _store
@@ -222,7 +226,7 @@ namespace MultiCameraController.ViewModels
 
         private void StateChanged(State changed)
         {
-            if (changed.InformationState.CameraInformationTable.TryGetValue(TargetCamera.MacAddress, out var info) && info.TraceList.IsChanged)
+            if (TargetCamera != null && changed.InformationState.CameraInformationTable.TryGetValue(TargetCamera.MacAddress, out var info) && info.TraceList.IsChanged)
             {
                 UpdateTraces();
             }

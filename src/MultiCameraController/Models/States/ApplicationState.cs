@@ -14,9 +14,9 @@ namespace MultiCameraController.Models.States
         public DetectChanged<List<Camera>> CameraList { get; set; } = new DetectChanged<List<Camera>>() { Entity = new List<Camera>() };
 
         /// <summary>
-        /// グループリスト
+        /// グループリスト(ファイルがない時に復元されるのと同じく、選択された全カメラのグループ)
         /// </summary>
-        public DetectChanged<List<Group>> GroupList { get; set; } = new DetectChanged<List<Group>>() { Entity = new List<Group>() };
+        public DetectChanged<List<Group>> GroupList { get; set; } = new DetectChanged<List<Group>>() { Entity = new List<Group>() { new Group() { GroupId = Group.AllGroupId, IsSelected = true } } };
 
         /// <summary>
         /// カメラ管理リストの並び順
