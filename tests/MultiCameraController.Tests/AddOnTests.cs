@@ -214,7 +214,7 @@ namespace MultiCameraController.Tests
         }
 
         /// <summary>ブラウザを開く代わりに、開くよう頼まれた URL を記録する</summary>
-        private sealed class RecordingProcess : IExecuteProcess
+        internal sealed class RecordingProcess : IExecuteProcess
         {
             public List<string> Uris { get; } = [];
 

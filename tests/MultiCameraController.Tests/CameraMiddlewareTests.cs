@@ -23,12 +23,12 @@ namespace MultiCameraController.Tests
             public IStore<State> Store { get; }
             public string Mac { get; }
 
-            public Rig(string mac, CameraServerOptions? options = null)
+            public Rig(string mac, CameraServerOptions? options = null, IExecuteProcess? process = null)
             {
                 Mac = mac;
                 // ミドルウェアは作られたスレッドの同期コンテキストへ結果を送る (アプリでは UI スレッド)
                 SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-                Store = UiThreadContext.CreateStore();
+                Store = UiThreadContext.CreateStore(process);
                 options ??= new CameraServerOptions { MacAddress = mac };
                 options.User = User;
                 options.Password = Password;

@@ -261,5 +261,135 @@ namespace MultiCameraController.Tests
             Assert.False(exposure.IsVisible || ptzf.IsVisible);
             Assert.False(new ExposureOperationViewModel(store).IsVisible);
         }
+
+        [Fact]
+        public void PresetPanelRegistersRenamesAndDeletesAPreset()
+        {
+            using var rig = new Rig("00:1E:8F:00:28:0E");
+            rig.RegisterAndPoll();
+            var panel = new PresetOperationViewModel(rig.Store);
+            WaitUntil(() => panel.OnRegisterPresetClicked.CanExecute() && panel.Presets.Count == 10);
+            Assert.False(panel.Presets[3].DoesRegistered);
+
+            panel.PresetNumber = 4;
+            panel.PresetName = "Desk";
+            panel.OnRegisterPresetClicked.Execute();
+            WaitUntil(() => panel.Presets[3] is { DoesRegistered: true, Name: "Desk" });
+            Assert.Equal(("enabled", "disabled"), (rig.Server.Get("p.4.content.ptz"), rig.Server.Get("p.4.content.exp")));
+
+            panel.PresetName = "Desk left";
+            panel.OnRenamePresetClicked.Execute();
+            WaitUntil(() => panel.Presets[3].Name == "Desk left");
+
+            panel.OnDeletePresetClicked.Execute();
+            WaitUntil(() => !panel.Presets[3].DoesRegistered);
+            Assert.Equal("disabled", rig.Server.Get("p.4.content"));
+        }
+
+        [Fact]
+        public void PresetPanelShowsTheThumbnailFetchedAgainForAPresetRegisteredAgain()
+        {
+            using var rig = new Rig("00:1E:8F:00:28:0F");
+            rig.RegisterAndPoll();
+            WaitUntil(() => rig.Info.CanUsePresetThumbnail.Entity && rig.Info.CanUseTraceThumbnail.Entity && rig.Info.PresetList.Entity.Preset.Count == 100);
+            // 操作対象を選ぶとサムネイルを取る
+            rig.Store.Dispatch(new AllControlCameraSelectionSelectedAction());
+            var panel = new PresetOperationViewModel(rig.Store);
+            // サムネイル(WPF の BitmapImage、テストからは型を参照できない)を object として比べる
+            object Fetched() => ((dynamic)rig.Info.PresetList.Entity.Preset[1]).Thumbnail.Entity;
+            object Shown() => ((dynamic)panel.Presets[1]).Thumbnail;
+            WaitUntil(() => rig.Info.PresetList.Entity.Preset[1].ThumbnailStatus != PresetThumbnailStatus.Unacquires && panel.Presets.Count == 10
+                && ReferenceEquals(Shown(), Fetched()));
+            var shown = Shown();
+
+            panel.PresetNumber = 2;
+            panel.PresetName = "Stage";
+            panel.OnRegisterPresetClicked.Execute();
+
+            // 登録し直したプリセットのサムネイルを取り直し(名前・登録・サムネイルの状態は変わらない)、パネルはそれを表示する
+            WaitUntil(() => !ReferenceEquals(Fetched(), shown));
+            WaitUntil(() => ReferenceEquals(Shown(), Fetched()));
+        }
+
+        [Fact]
+        public void AddOnPanelsOpenTheSettingPagesOfTheAddOns()
+        {
+            var mac = "00:1E:8F:00:28:10";
+            var process = new AddOnTests.RecordingProcess();
+            using var rig = new Rig(mac, new CameraServerOptions { MacAddress = mac, AutoTracking = true, AutoLoop = true }, process);
+            rig.RegisterAndPoll();
+            rig.Store.Dispatch(new AllControlCameraSelectionSelectedAction());
+            var tracking = new AutoTrackingOperationViewModel(rig.Store);
+            var loop = new AutoLoopOperationViewModel(rig.Store);
+            WaitUntil(() => tracking.OnSettingPageClicked.CanExecute() && loop.OnSettingPageClicked.CanExecute());
+
+            tracking.OnSettingPageClicked.Execute();
+            loop.OnSettingPageClicked.Execute();
+
+            Assert.Equal([rig.Server.BaseUrl + "/addon/Auto_Tracking_RA-AT001", rig.Server.BaseUrl + "/addon/Auto_Loop_RA-AL001/index.html"], process.Uris);
+        }
+
+        [Fact]
+        public void GainSliderOffersTheGainListOfTheCameraOrHalfDecibelStepsWithoutAList()
+        {
+            // 手動のゲインにした露出パネル
+            static ExposureOperationViewModel ManualGain(Rig rig)
+            {
+                rig.RegisterAndPoll();
+                var panel = new ExposureOperationViewModel(rig.Store);
+                panel.ShootingMode = ShootingMode.Manual;
+                WaitUntil(() => panel.ShootingMode == ShootingMode.Manual);
+                panel.GainMode = GainMode.Manual;
+                WaitUntil(() => panel.CanUseGain);
+                return panel;
+            }
+
+            // ゲインのリスト(-6, -3, 0 ... 36 dB)を持つカメラ: リストの値を送る
+            using (var rig = new Rig("00:1E:8F:00:28:11"))
+            {
+                var panel = ManualGain(rig);
+                Assert.Equal((14, "0"), (panel.GainMaxIndex, panel.GainDisplayValue));
+                panel.GainIndex = 5;
+                panel.OnGainValueChanged.Execute();
+                WaitUntil(() => rig.Server.Get("c.1.me.gain") == "90");
+                WaitUntil(() => panel.GainDisplayValue == "9");
+            }
+
+            // ゲインのリストのないカメラ: 最小値から最大値まで 0.5dB 刻み
+            var settings = Path.Combine(Path.GetTempPath(), $"no-gain-list-{Guid.NewGuid():N}.txt");
+            File.WriteAllLines(settings, File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "camera-settings.txt"))
+                .Where(l => !l.StartsWith("c.1.me.gain.list")));
+            try
+            {
+                using var rig = new Rig("00:1E:8F:00:28:12", new CameraServerOptions { MacAddress = "00:1E:8F:00:28:12", SettingsFile = settings });
+                var panel = ManualGain(rig);
+                Assert.Equal(84, panel.GainMaxIndex);
+                panel.GainIndex = 21;
+                panel.OnGainValueChanged.Execute();
+                WaitUntil(() => rig.Server.Get("c.1.me.gain") == "45");
+            }
+            finally
+            {
+                File.Delete(settings);
+            }
+        }
+
+        [Fact]
+        public void OneShotAutoFocusIsRefusedWhileTheCameraIsInAutoFocus()
+        {
+            using var rig = new Rig("00:1E:8F:00:28:13");
+            rig.RegisterAndPoll();
+            var panel = new CameraOperationPTZFViewModel(rig.Store);
+            WaitUntil(() => panel.OnOneshotAutoFocusButtonClicked.CanExecute());
+            Assert.Equal(Focus.Mode.Auto, rig.Info.Focus.Entity.FocusMode);
+
+            panel.OnOneshotAutoFocusButtonClicked.Execute();
+            panel.OnChangeFocusModeClicked.Execute(false);
+            WaitUntil(() => rig.Info.Focus.Entity.FocusMode == Focus.Mode.Manual);
+            Assert.False(rig.Received("one_shot"));
+
+            panel.OnOneshotAutoFocusButtonClicked.Execute();
+            WaitUntil(() => rig.Received("focus.action=one_shot"));
+        }
     }
 }

@@ -189,11 +189,11 @@ namespace MultiCameraController.Tests
         public override void Post(SendOrPostCallback d, object? state) => _queue.Add((d, state));
 
         /// <summary>StoreFactory のストアを UI スレッドで作ったように作る (ミドルウェアは作られたスレッドの同期コンテキストへ結果を送る)</summary>
-        public static IStore<State> CreateStore()
+        public static IStore<State> CreateStore(IExecuteProcess? process = null)
         {
             var previous = Current;
             SetSynchronizationContext(new UiThreadContext());
-            var store = new StoreFactory(null, FileIO.Instance, CameraProtocolFactory.Instance, ExecuteProcess.Instance).CreateStore();
+            var store = new StoreFactory(null, FileIO.Instance, CameraProtocolFactory.Instance, process ?? ExecuteProcess.Instance).CreateStore();
             SetSynchronizationContext(previous);
             return store;
         }

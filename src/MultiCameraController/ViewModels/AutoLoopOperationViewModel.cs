@@ -41,6 +41,9 @@ namespace MultiCameraController.ViewModels
             OnStopLoopClicked = new DelegateCommand(
                 () => _store.Dispatch(new StopLoopButtonClickedAction()),
                 () => CanUseAutoLoop && IsRunning).ObservesProperty(() => CanUseAutoLoop).ObservesProperty(() => IsRunning);
+            OnSettingPageClicked = new DelegateCommand(
+                () => _store.Dispatch(new AutoLoopSettingPageLinkClickedAction { MacAddress = _macAddress }),
+                () => CanUseAutoLoop).ObservesProperty(() => CanUseAutoLoop);
 
             store.Select(s => new { s.ApplicationState, s.AutoLoopConfigState, s.AutoLoopInfoState }).DistinctUntilChanged()
                  .Subscribe(_ => StateChanged());
@@ -104,6 +107,11 @@ namespace MultiCameraController.ViewModels
         /// ループの停止のボタンを押した時
         /// </summary>
         public DelegateCommand OnStopLoopClicked { get; }
+
+        /// <summary>
+        /// アドオンの設定ページのリンクを押した時(表示しているカメラのアドオンの設定ページを開く)
+        /// </summary>
+        public DelegateCommand OnSettingPageClicked { get; }
 
         private void StateChanged()
         {

@@ -56,6 +56,9 @@ namespace MultiCameraController.ViewModels
             OnStartPositionClicked = new DelegateCommand(
                 () => _store.Dispatch(new AutoTrackingStartPositionButtonClickedAction()),
                 () => CanUseAutoTracking).ObservesProperty(() => CanUseAutoTracking);
+            OnSettingPageClicked = new DelegateCommand(
+                () => _store.Dispatch(new AutoTrackingSettingPageLinkClickedAction { MacAddress = _macAddress }),
+                () => CanUseAutoTracking).ObservesProperty(() => CanUseAutoTracking);
 
             store.Select(s => new { s.ApplicationState, s.AutoTrackConfigState }).DistinctUntilChanged()
                  .Subscribe(_ => StateChanged());
@@ -188,6 +191,11 @@ namespace MultiCameraController.ViewModels
         /// 開始位置のボタンを押した時
         /// </summary>
         public DelegateCommand OnStartPositionClicked { get; }
+
+        /// <summary>
+        /// アドオンの設定ページのリンクを押した時(表示しているカメラのアドオンの設定ページを開く)
+        /// </summary>
+        public DelegateCommand OnSettingPageClicked { get; }
 
         /// <summary>
         /// シルエットの表示を切り替えられるか

@@ -40,9 +40,8 @@ namespace MultiCameraController.ViewModels
         private double _shutterSpeedIndex;
         private GainMode _gainMode;
         private bool _canUseGain;
-        private double _gainValue;
-        private double _gainMinValue;
-        private double _gainMaxValue;
+        private List<double> _gainList = new List<double>();
+        private double _gainIndex;
         private IsoMode _isoMode;
         private bool _canUseIso;
         private List<int> _isoList = new List<int>();
@@ -62,7 +61,7 @@ namespace MultiCameraController.ViewModels
                 () => _store.Dispatch(new ExposureShutterSpeedChangedAction { ShutterSpeedValue = _shutterSpeedList[(int)ShutterSpeedIndex] }),
                 () => CanUseShutterSpeed).ObservesProperty(() => CanUseShutterSpeed);
             OnGainValueChanged = new DelegateCommand(
-                () => _store.Dispatch(new ExposureGainChangedAction { GainValue = GainValue }),
+                () => _store.Dispatch(new ExposureGainChangedAction { GainValue = _gainList[(int)GainIndex] }),
                 () => CanUseGain).ObservesProperty(() => CanUseGain);
             OnIsoValueChanged = new DelegateCommand(
                 () => _store.Dispatch(new ExposureIsoChangedAction { IsoValue = _isoList[(int)IsoIndex] }),
@@ -260,31 +259,27 @@ namespace MultiCameraController.ViewModels
         }
 
         /// <summary>
-        /// ゲインのスライダーの値
+        /// ゲインのスライダーの位置(ゲインのリストの番号)
         /// </summary>
-        public double GainValue
+        public double GainIndex
         {
-            get => _gainValue;
-            set => SetProperty(ref _gainValue, value);
+            get => _gainIndex;
+            set
+            {
+                SetProperty(ref _gainIndex, value);
+                RaisePropertyChanged(nameof(GainDisplayValue));
+            }
         }
 
         /// <summary>
-        /// ゲインの最小値
+        /// ゲインのスライダーの最大位置
         /// </summary>
-        public double GainMinValue
-        {
-            get => _gainMinValue;
-            private set => SetProperty(ref _gainMinValue, value);
-        }
+        public int GainMaxIndex => _gainList.Count - 1;
 
         /// <summary>
-        /// ゲインの最大値
+        /// 表示するゲイン
         /// </summary>
-        public double GainMaxValue
-        {
-            get => _gainMaxValue;
-            private set => SetProperty(ref _gainMaxValue, value);
-        }
+        public string GainDisplayValue => (int)GainIndex < _gainList.Count ? _gainList[(int)GainIndex].ToString() : string.Empty;
 
         /// <summary>
         /// ゲインのスライダーの値が決まった時
@@ -352,6 +347,7 @@ namespace MultiCameraController.ViewModels
                 + $"|{info.Exposure.Entity.CurrentIrisMode}|{info.Exposure.Entity.IrisValue}|{string.Join(",", info.Exposure.Entity.IrisList)}"
                 + $"|{info.Exposure.Entity.CurrentShutterSpeedMode}|{info.Exposure.Entity.ShutterSpeedValue}|{string.Join(",", info.Exposure.Entity.ShutterSpeedList)}"
                 + $"|{info.Exposure.Entity.CurrentGainMode}|{info.Exposure.Entity.GainMinValue}|{info.Exposure.Entity.GainValue}|{info.Exposure.Entity.GainMaxValue}"
+                + $"|{info.Exposure.Entity.CanUseGainIncrement}|{info.Exposure.Entity.CurrentGainIncrement}|{info.Exposure.Entity.CanUseGainList}|{string.Join(",", info.Exposure.Entity.GainList)}"
                 + $"|{info.Exposure.Entity.CurrentIsoMode}|{info.Exposure.Entity.IsoValue}|{string.Join(",", info.Exposure.Entity.IsoList)}";
             if (info is not null && shownValues != _shownValues)
             {
@@ -369,9 +365,12 @@ namespace MultiCameraController.ViewModels
                 RaisePropertyChanged(nameof(ShutterSpeedMaxIndex));
                 ShutterSpeedIndex = Math.Max(0, _shutterSpeedList.IndexOf(exposure.ShutterSpeedValue));
                 SetProperty(ref _gainMode, exposure.CurrentGainMode, nameof(GainMode));
-                GainMinValue = exposure.GainMinValue;
-                GainMaxValue = exposure.GainMaxValue;
-                GainValue = exposure.GainValue;
+                // ゲインのリストを選べる場合はカメラのリスト、それ以外は最小値から最大値までの0.5dB刻みの値
+                _gainList = exposure.CanUseGainIncrement && exposure.CurrentGainIncrement == GainIncrement.Normal && exposure.CanUseGainList
+                    ? exposure.GainList.ToList()
+                    : Enumerable.Range(0, (int)((exposure.GainMaxValue - exposure.GainMinValue) / 0.5) + 1).Select(i => exposure.GainMinValue + 0.5 * i).ToList();
+                RaisePropertyChanged(nameof(GainMaxIndex));
+                GainIndex = Math.Max(0, _gainList.IndexOf(exposure.GainValue));
                 SetProperty(ref _isoMode, exposure.CurrentIsoMode, nameof(IsoMode));
                 _isoList = exposure.IsoList.ToList();
                 RaisePropertyChanged(nameof(IsoMaxIndex));

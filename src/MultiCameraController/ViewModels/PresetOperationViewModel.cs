@@ -1,4 +1,5 @@
 using System.Reactive.Linq;
+using System.Runtime.CompilerServices;
 using MultiCameraController.Actions;
 using MultiCameraController.Models.States;
 using Prism.Commands;
@@ -8,7 +9,7 @@ using Redux;
 namespace MultiCameraController.ViewModels
 {
     /// <summary>
-    /// プリセットの操作パネル(ページ、プリセットの呼び出し・停止、ショット)のViewModel
+    /// プリセットの操作パネル(ページ、プリセットの呼び出し・停止、ショット、登録・名前の変更・削除)のViewModel
     /// 操作対象のカメラの先頭のプリセットを表示し、呼び出しは操作対象のカメラ全てに送る
     /// </summary>
     public class PresetOperationViewModel : BindableBase
@@ -19,6 +20,11 @@ namespace MultiCameraController.ViewModels
         private const int PresetNumberCount = 10;
 
         private readonly IStore<State> _store;
+
+        /// <summary>
+        /// 値を表示しているカメラ
+        /// </summary>
+        private string _macAddress = string.Empty;
 
         /// <summary>
         /// 表示しているカメラと値(カメラか値が変わった時だけ表示し直す)
@@ -35,6 +41,10 @@ namespace MultiCameraController.ViewModels
         private double _shotTime;
         private double _shotSpeed;
         private PresetShotMinMax _shotMinMax = new PresetShotMinMax();
+        private int _presetNumber = 1;
+        private string _presetName = string.Empty;
+        private bool _isPtzf = true;
+        private bool _isCameraSetting;
 
         public PresetOperationViewModel(IStore<State> store)
         {
@@ -47,6 +57,13 @@ namespace MultiCameraController.ViewModels
                 () => CanUsePreset).ObservesProperty(() => CanUsePreset);
             OnShotTimeValueChanged = new DelegateCommand(DispatchShot, () => CanUseShot).ObservesProperty(() => CanUseShot);
             OnShotSpeedValueChanged = new DelegateCommand(DispatchShot, () => CanUseShot).ObservesProperty(() => CanUseShot);
+            OnRegisterPresetClicked = new DelegateCommand(RegisterPreset, () => CanUsePreset).ObservesProperty(() => CanUsePreset);
+            OnRenamePresetClicked = new DelegateCommand(
+                () => _store.Dispatch(new ChangePresetNameClickedAction { PresetNumber = PresetNumber.ToString(), PresetName = PresetName }),
+                () => CanUsePreset).ObservesProperty(() => CanUsePreset);
+            OnDeletePresetClicked = new DelegateCommand(
+                () => _store.Dispatch(new DeletePresetAction { PresetNumber = PresetNumber.ToString(), CanSetPresetName = TargetPreset()?.CanSetPresetName ?? false }),
+                () => CanUsePreset).ObservesProperty(() => CanUsePreset);
 
             store.Select(s => new { s.ApplicationState, s.InformationState }).DistinctUntilChanged()
                  .Subscribe(_ => StateChanged());
@@ -176,6 +193,84 @@ namespace MultiCameraController.ViewModels
         /// </summary>
         public DelegateCommand OnShotSpeedValueChanged { get; }
 
+        /// <summary>
+        /// 登録・名前の変更・削除するプリセットの番号
+        /// </summary>
+        public int PresetNumber
+        {
+            get => _presetNumber;
+            set => SetProperty(ref _presetNumber, value);
+        }
+
+        /// <summary>
+        /// 登録・名前の変更するプリセットの名前
+        /// </summary>
+        public string PresetName
+        {
+            get => _presetName;
+            set => SetProperty(ref _presetName, value);
+        }
+
+        /// <summary>
+        /// パン・チルト・ズーム・フォーカスを登録するか
+        /// </summary>
+        public bool IsPtzf
+        {
+            get => _isPtzf;
+            set => SetProperty(ref _isPtzf, value);
+        }
+
+        /// <summary>
+        /// カメラの設定(露出、ホワイトバランス、手ブレ補正、カスタムピクチャー)を登録するか
+        /// </summary>
+        public bool IsCameraSetting
+        {
+            get => _isCameraSetting;
+            set => SetProperty(ref _isCameraSetting, value);
+        }
+
+        /// <summary>
+        /// プリセットの登録のボタンを押した時
+        /// </summary>
+        public DelegateCommand OnRegisterPresetClicked { get; }
+
+        /// <summary>
+        /// プリセットの名前の変更のボタンを押した時
+        /// </summary>
+        public DelegateCommand OnRenamePresetClicked { get; }
+
+        /// <summary>
+        /// プリセットの削除のボタンを押した時
+        /// </summary>
+        public DelegateCommand OnDeletePresetClicked { get; }
+
+        /// <summary>
+        /// 操作対象のカメラに、番号・名前・登録する内容を指定してプリセットを登録する(パン・チルト速度はカメラのそのプリセットの値)
+        /// </summary>
+        private void RegisterPreset()
+        {
+            var preset = TargetPreset();
+            _store.Dispatch(new CreatePresetSettingClickedAction
+            {
+                PresetNumber = PresetNumber.ToString(),
+                PresetName = PresetName,
+                IsPTZF = IsPtzf,
+                PtzSpeed = preset?.PtzSpeed ?? string.Empty,
+                IsCameraSetting = IsCameraSetting,
+                CanSetPresetName = preset?.CanSetPresetName ?? false,
+                CanSetLensCorrect = preset?.CanSetLensCorrect ?? false,
+            });
+        }
+
+        /// <summary>
+        /// 表示しているカメラの、登録・名前の変更・削除する番号のプリセット
+        /// </summary>
+        private Preset? TargetPreset()
+        {
+            return _store.GetState().InformationState.CameraInformationTable.GetValueOrDefault(_macAddress)?.PresetList.Entity.Preset
+                .FirstOrDefault(p => p.PresetNumber == PresetNumber);
+        }
+
         private void DispatchShot()
         {
             _store.Dispatch(new PresetShotChangedAction { ShotMode = ShotMode, Time = (int)ShotTime, Speed = (int)ShotSpeed });
@@ -229,11 +324,12 @@ namespace MultiCameraController.ViewModels
             var macAddress = appState.GroupList.Entity.FirstOrDefault(g => g.IsSelected)?.GroupCameraList
                 .FirstOrDefault(c => c.DoesControl && state.InformationState.CameraInformationTable.ContainsKey(c.MacAddress))?.MacAddress;
             var info = macAddress is null ? null : state.InformationState.CameraInformationTable[macAddress];
+            _macAddress = macAddress ?? string.Empty;
 
-            // 表示するカメラ・ページ、カメラのプリセットが変わった時に表示し直す
+            // 表示するカメラ・ページ、カメラのプリセット(サムネイルを含む)が変わった時に表示し直す
             var shownValues = info is null ? string.Empty : $"{macAddress}|{appState.PresetPageNumber.Entity}|{info.ShotMinMax.Entity.MinimumTime}:{info.ShotMinMax.Entity.MaximumTime}"
                 + $"|{info.ShotMinMax.Entity.MinimumSpeed}:{info.ShotMinMax.Entity.MaximumSpeed}|"
-                + string.Join("|", info.PresetList.Entity.Preset.Select(p => $"{p.PresetNumber}:{p.PresetName}:{p.DoesRegistered}:{p.ThumbnailStatus}"));
+                + string.Join("|", info.PresetList.Entity.Preset.Select(p => $"{p.PresetNumber}:{p.PresetName}:{p.DoesRegistered}:{p.ThumbnailStatus}:{RuntimeHelpers.GetHashCode(p.Thumbnail.Entity)}"));
             if (info is not null && shownValues != _shownValues)
             {
                 PageNumber = appState.PresetPageNumber.Entity;

@@ -123,7 +123,7 @@ namespace MultiCameraController.Models.Middlewares
         internal Task ExecuteOneshotAutoFocus(CameraProtocol p) => Run(p, pr =>
         {
             if (!store.GetState().InformationState.CameraInformationTable.TryGetValue(pr.MacAddress, out var ci)) return;
-            if (InformationViewDependencyList.Instance.CheckDependency(ci, ViewDependencyFunction.Focus) != CanUseStatus.Enable)
+            if (InformationViewDependencyList.Instance.CheckDependency(ci, ViewDependencyFunction.OneShotAF) != CanUseStatus.Enable)
                 return;
 
             cqe.ExecuteCommand(pr, pr.CreateOneshotAutoFocueQuery());
