@@ -138,7 +138,7 @@ namespace MultiCameraController.Tests
             preset.OnPresetPageClicked.Execute(2);
             trace.OnPrepareTraceClicked.Execute(trace.Traces[0]);
 
-            Assert.Equal(Enumerable.Range(11, 10), preset.Presets.Select(p => p.Number));
+            WaitUntil(() => preset.Presets.Select(p => p.Number).SequenceEqual(Enumerable.Range(11, 10)));
             WaitUntil(() => rig.Server.Get("c.1.pan") == "-4500");
             WaitUntil(() => trace.OnPlayTraceClicked.CanExecute());
             trace.OnPlayTraceClicked.Execute();
