@@ -1,5 +1,6 @@
 // Stand-in for WPF's PresentationCore (tests only, see PresentationCore.csproj): the colour and image types that
-// the program's colour-matching states hold, with only the members the program's tested paths call.
+// the program's colour-matching states hold, and the brush that its LUT settings and patch rectangles make, with
+// only the members the program's tested paths call.
 namespace System.Windows.Media
 {
     public struct Color
@@ -26,5 +27,19 @@ namespace System.Windows.Media.Imaging
 {
     public abstract class BitmapSource : System.Windows.Media.ImageSource
     {
+    }
+}
+
+namespace System.Windows.Media
+{
+    public abstract class Brush
+    {
+    }
+
+    public sealed class SolidColorBrush : Brush
+    {
+        public SolidColorBrush(Color color) => Color = color;
+
+        public Color Color { get; set; }
     }
 }

@@ -1,9 +1,12 @@
 using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
 using System.Text;
 using MultiCameraController.Actions;
 using MultiCameraController.Models.Middlewares;
 using MultiCameraController.Models.States;
 using MultiCameraController.Properties;
+using MultiCameraController.ViewModels;
+using Prism.Services.Dialogs;
 using Redux;
 using Xunit;
 using Point = System.Drawing.Point;
@@ -11,7 +14,7 @@ using Point = System.Drawing.Point;
 namespace MultiCameraController.Tests
 {
     /// <summary>
-    /// カラーマッチングのストア(ColorMatchingMiddleware、LutMiddleware)を StoreFactory の組み立てで動かす
+    /// カラーマッチングのストア(ColorMatchingMiddleware、LutMiddleware)を StoreFactory の組み立てで、画面の ViewModel からも動かす
     /// 画像は WPF の画像を作らず、BGRA の画素配列から作る
     /// </summary>
     public class ColorMatchingTests : IDisposable
@@ -178,10 +181,143 @@ namespace MultiCameraController.Tests
             Assert.Null(_store.GetState().ReadLUTFileData.Entity.OriginalGridData);
         }
 
+        [Fact]
+        public void LutSettingsSeeTheLocatedChartAndGenerateTheLut()
+        {
+            var window = new ColorMatchingWindow(_directory);
+            window.ReadAndChoose(ChartImage(100, 100), ChartImage(60, 140, 1, 0.9, 0.75));
+
+            window.OnUi(() => window.LutSetting.AutoChartTakingCommand.Execute());
+
+            var before = window.Store.GetState().DeltaEData.Entity.Before;
+            Assert.NotEqual("---", before.MaxDeltaE);
+            Assert.Equal(before.MaxDeltaE, window.OnUi(() => window.LutSetting.BeforeDeltaEMaxResult));
+            Assert.Equal(before.AverageDeltaE, window.LutSetting.BeforeDeltaEAverageResult);
+            Assert.True(window.OnUi(() => window.LutSetting.LutGenCommand.CanExecute()));
+
+            window.OnUi(() => window.LutSetting.LutGenCommand.Execute());
+
+            Assert.Equal(new[] { "LUTSimulateWindow" }, window.Dialogs.Shown);
+            Assert.Equal(33 * 33 * 33, window.Store.GetState().ReadLUTFileData.Entity.OriginalGridData.Length);
+        }
+
+        [Fact]
+        public void DeltaELogHasOneBlockPerMeasurementOfTheChosenPair()
+        {
+            var window = new ColorMatchingWindow(_directory);
+            window.ReadAndChoose(ChartImage(100, 100), ChartImage(60, 140, 1, 0.9, 0.75));
+            window.OnUi(() => window.LutSetting.AutoChartTakingCommand.Execute());
+            // 同じ画像を同じ矩形で測り直しても新しい測定ではなく、新しい組を前の組の矩形のまま測っても組の測定ではない
+            window.OnUi(() => window.ViewModel.AveragePixelValueCommand.Execute());
+            window.ReadAndChoose(ChartImage(20, 60, 0.8, 0.8, 0.8), ChartImage(150, 130));
+            window.OnUi(() => window.ViewModel.AveragePixelValueCommand.Execute());
+
+            window.OnUi(() => window.LutSetting.AutoChartTakingCommand.Execute());
+
+            var log = File.ReadAllLines(Directory.GetFiles(_directory, "DeltaE_*.csv").Single());
+            var blocks = log.Where(line => line.StartsWith("# ")).ToArray();
+            Assert.Equal(2, blocks.Length);
+            Assert.Equal(2 * (2 + 24), log.Length);
+            var before = window.Store.GetState().DeltaEData.Entity.Before;
+            Assert.EndsWith($"Before Max={before.MaxDeltaE} Average={before.AverageDeltaE}", blocks[1]);
+        }
+
+        /// <summary>
+        /// カラーマッチング画面の ViewModel を、App と画面が作る順(カメラ管理部、カメラリスト部、LUT生成・シミュレーション設定、画面)に、
+        /// StoreFactory のストアで、UI スレッドのようなスレッドで作ったもの
+        /// (ストアのメッセージを表示する ColorMatching.AskMessages は WPF のメッセージボックスを使うので購読しない)
+        /// </summary>
+        private sealed class ColorMatchingWindow
+        {
+            private readonly UiThreadContext _ui = new UiThreadContext();
+
+            public ColorMatchingWindow(string logDirectory)
+            {
+                OnUi(() =>
+                {
+                    var factory = new StoreFactory(null, FileIO.Instance, CameraProtocolFactory.Instance, ExecuteProcess.Instance);
+                    Store = factory.CreateColorMatchingStore(factory.CreateStore());
+                    Store.Dispatch(new LogDirectoryFetchedAction { LogDirectory = logDirectory });
+                    new ColorMatchingCameraManagerViewModel(Store);
+                    new ColorMatchingCameraListViewModel(Store);
+                    LutSetting = new LutSettingViewModel(Store, Dialogs);
+                    ViewModel = new ColorMatchingViewModel(Store);
+                    LutSetting.LoadCommand.Execute();
+                });
+            }
+
+            public IStore<ColorMatchingState> Store { get; private set; }
+
+            public LutSettingViewModel LutSetting { get; private set; }
+
+            public ColorMatchingViewModel ViewModel { get; private set; }
+
+            public RecordingDialogService Dialogs { get; } = new RecordingDialogService();
+
+            /// <summary>
+            /// 2枚の画像を読み込み、リファレンスとターゲットに選ぶ(WPF の画像の読み込みと変換はここでは動かないので、
+            /// 読み込みと選択でミドルウェアが送るアクションを送る。画像は WPF の型の名前を出さずに作る)
+            /// </summary>
+            public void ReadAndChoose(ColorMatchingImage reference, ColorMatchingImage target)
+            {
+                OnUi(() =>
+                {
+                    foreach (var (image, name) in new[] { (reference, "reference.png"), (target, "target.png") })
+                    {
+                        var bitmap = Activator.CreateInstance(Type.GetType("System.Windows.Media.Imaging.BitmapImage, PresentationCore"));
+                        typeof(ColorMatchingImage).GetProperty("Image").SetValue(image, bitmap);
+                        image.FileName = name;
+                        var read = new AddColorMatchingCameraAction { HostName = name };
+                        typeof(AddColorMatchingCameraAction).GetProperty("Image").SetValue(read, bitmap);
+                        Store.Dispatch(read);
+                    }
+                    Store.Dispatch(new ColorMatchingDataFetchedAction { ColorMatchingData = new ColorMatchingData { Source = reference, Target = target } });
+                });
+            }
+
+            /// <summary>UI スレッドで実行し、それまでに UI スレッドに送られた処理も終えて結果を返す</summary>
+            public T OnUi<T>(Func<T> func)
+            {
+                T result = default;
+                ExceptionDispatchInfo? error = null;
+                using var done = new ManualResetEventSlim();
+                _ui.Post(_ =>
+                {
+                    try
+                    {
+                        result = func();
+                    }
+                    catch (Exception e)
+                    {
+                        error = ExceptionDispatchInfo.Capture(e);
+                    }
+                    done.Set();
+                }, null);
+                Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
+                error?.Throw();
+                return result;
+            }
+
+            public void OnUi(Action action) => OnUi(() =>
+            {
+                action();
+                return 0;
+            });
+        }
+
+        private sealed class RecordingDialogService : IDialogService
+        {
+            public List<string> Shown { get; } = new();
+
+            public void Show(string name, IDialogParameters parameters, Action<IDialogResult> callback) => Shown.Add(name);
+
+            public void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback) => Shown.Add(name);
+        }
+
         /// <summary>
         /// 背景(30,30,30)に50画素の色パッチを70画素間隔で6×4並べたチャート画像(640×480)
         /// </summary>
-        private static ColorMatchingImage ChartImage(int left, int top)
+        private static ColorMatchingImage ChartImage(int left, int top, double red = 1, double green = 1, double blue = 1)
         {
             return Image(640, 480, (x, y) =>
             {
@@ -192,7 +328,7 @@ namespace MultiCameraController.Tests
                     return (30, 30, 30);
                 }
                 int i = row * 6 + column;
-                return (Chart[i, 0], Chart[i, 1], Chart[i, 2]);
+                return ((int)(Chart[i, 0] * red), (int)(Chart[i, 1] * green), (int)(Chart[i, 2] * blue));
             });
         }
 

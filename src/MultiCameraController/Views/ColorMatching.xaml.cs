@@ -1,6 +1,7 @@
 using System.Windows;
 using MultiCameraController.Models.States;
 using MultiCameraController.ViewModels;
+using Prism.Mvvm;
 using Redux;
 
 namespace MultiCameraController.Views
@@ -13,6 +14,10 @@ namespace MultiCameraController.Views
         public ColorMatching()
         {
             InitializeComponent();
+            // 画面の ViewModel は各部(カメラ管理部、カメラリスト部、LUT生成・シミュレーション設定)の ViewModel の後に作る:
+            // ColorMatchingViewModel は状態の通知の中でディスパッチするので、後から購読した ViewModel が GetState で読むときには
+            // 次の状態になっていて、通知された状態の変更(IsChanged)を取りこぼす
+            ViewModelLocator.SetAutoWireViewModel(this, true);
         }
 
         /// <summary>

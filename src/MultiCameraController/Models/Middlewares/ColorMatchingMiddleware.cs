@@ -49,6 +49,11 @@ namespace MultiCameraController.Models.Middlewares
         private readonly IStore<State> _cameraStore;
 
         /// <summary>
+        /// 側(true: リファレンス、false: ターゲット)ごとの、最後に色パッチを測った画像と矩形、それが選んだ画像の組に置いた矩形での測定か
+        /// </summary>
+        private readonly Dictionary<bool, (ColorMatchingImage Image, RectangleControl[] Rectangles, bool IsPairMeasurement)> _lastMeasurements = new Dictionary<bool, (ColorMatchingImage Image, RectangleControl[] Rectangles, bool IsPairMeasurement)>();
+
+        /// <summary>
         /// カラーマッチング画面のミドルウェアを作成する
         /// </summary>
         /// <param name="cameraProtocolFactory">接続中のカメラのプロトコル</param>
@@ -96,7 +101,7 @@ namespace MultiCameraController.Models.Middlewares
                     case RequestAveragePixelValueAction average:
                         next(CalcRGBList(state, average));
                         var measured = store.GetState();
-                        ShowDeltaEBefore(next, measured);
+                        ShowDeltaEBefore(next, measured, RecordMeasurement(measured, average));
                         return action;
 
                     case RequestPredictWhereCornerAction:
@@ -525,9 +530,22 @@ namespace MultiCameraController.Models.Middlewares
         }
 
         /// <summary>
-        /// リファレンスとターゲットの両方を測り終えていれば、現在の画像の色パッチの適用前の色差を求める
+        /// 色パッチの測定を覚え、選んだ画像の組の新しい測定がリファレンスとターゲットで揃ったか(色差のログを1件書くか)を返す
+        /// 同じ画像を同じ矩形で測り直したものは新しい測定ではなく、前の画像の矩形のまま新しい画像を測ったものは組の測定ではない
         /// </summary>
-        private static void ShowDeltaEBefore(Dispatcher next, ColorMatchingState state)
+        private bool RecordMeasurement(ColorMatchingState state, RequestAveragePixelValueAction average)
+        {
+            bool isReference = average.IsSelectedReference;
+            bool isSameRectangles = _lastMeasurements.TryGetValue(isReference, out var last) && last.Rectangles == average.RectangleControls;
+            _lastMeasurements[isReference] = (average.Image, average.RectangleControls, !isSameRectangles || (last.IsPairMeasurement && last.Image == average.Image));
+            var pairImage = isReference ? state.ColorMatchingData.Entity.Target : state.ColorMatchingData.Entity.Source;
+            return !isSameRectangles && _lastMeasurements.TryGetValue(!isReference, out var other) && other.IsPairMeasurement && other.Image == pairImage;
+        }
+
+        /// <summary>
+        /// リファレンスとターゲットの両方を測り終えていれば、現在の画像の色パッチの適用前の色差を求める(ログは組の新しい測定の時だけ書く)
+        /// </summary>
+        private static void ShowDeltaEBefore(Dispatcher next, ColorMatchingState state, bool writesLog)
         {
             var reference = state.RGBList.Entity.Reference;
             var target = state.RGBList.Entity.BeforeTarget;
@@ -537,7 +555,7 @@ namespace MultiCameraController.Models.Middlewares
             }
 
             int carriedOver = state.RectanglesCount.Entity.AllCount;
-            ShowDeltaE(next, reference.Skip(carriedOver).ToList(), target.Skip(carriedOver).ToList(), TargetImageState.Before, state.LogDirectory.Entity);
+            ShowDeltaE(next, reference.Skip(carriedOver).ToList(), target.Skip(carriedOver).ToList(), TargetImageState.Before, writesLog ? state.LogDirectory.Entity : null);
         }
 
         /// <summary>
