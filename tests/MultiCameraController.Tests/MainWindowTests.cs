@@ -369,20 +369,20 @@ namespace MultiCameraController.Tests
             var candidate = list.CandidateList[0];
 
             rig.Store.Dispatch(new CameraDisconnectedAction { MacAddress = rig.Mac });
-            Assert.Equal(VideoStatus.Unconnected, candidate.VideoStatus);
+            WaitUntil(() => candidate.VideoStatus == VideoStatus.Unconnected);
             Assert.True(candidate.OnReconnectClicked.CanExecute());
 
             // 再接続の失敗(ここでは映像をデコードできない)が続けて届くことがあるため、変化を記録して確かめる
-            var seen = new List<(VideoStatus Status, bool CanReconnect)>();
+            var seen = new System.Collections.Concurrent.ConcurrentQueue<(VideoStatus Status, bool CanReconnect)>();
             candidate.PropertyChanged += (s, e) =>
             {
                 if (e.PropertyName == nameof(candidate.VideoStatus))
                 {
-                    seen.Add((candidate.VideoStatus, candidate.OnReconnectClicked.CanExecute()));
+                    seen.Enqueue((candidate.VideoStatus, candidate.OnReconnectClicked.CanExecute()));
                 }
             };
             candidate.OnReconnectClicked.Execute();
-            Assert.Contains((VideoStatus.Connecting, false), seen);
+            WaitUntil(() => seen.Contains((VideoStatus.Connecting, false)));
         }
 
         [Fact]
