@@ -239,7 +239,7 @@ namespace MultiCameraController.Tests
                 },
             });
 
-            Assert.False(panel.CanUseCrop || panel.CanUseCrop1 || panel.OnScaleValueChanged.CanExecute());
+            WaitUntil(() => !(panel.CanUseCrop || panel.CanUseCrop1 || panel.OnScaleValueChanged.CanExecute()));
         }
 
         [Fact]
