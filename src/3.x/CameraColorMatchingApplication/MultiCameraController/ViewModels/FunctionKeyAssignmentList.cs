@@ -475,7 +475,7 @@ namespace MultiCameraController.ViewModels
 
                 if (canControlCamera != null)
                 {
-                    var camera = _store.GetState().ApplicationState.CameraList.Entity.Single(c => c.MacAddress == canControlCamera.MacAddress);
+                    var camera = _store.GetState().ApplicationState.CameraList.Entity.SingleOrDefault(c => c.MacAddress == canControlCamera.MacAddress);
                     // カメラが制御不可状態になっていたらコントロールターゲットを変えさせない
                     if (camera is not null)
                     {
