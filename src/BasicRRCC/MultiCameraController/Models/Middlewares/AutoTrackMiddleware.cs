@@ -768,6 +768,14 @@ public class AutoTrackMiddleware
 		}
 		finally
 		{
+			lock (_tokenLock)
+			{
+				if (_tokenTable.TryGetValue(macAddress, out var current) && current == tokenSource)
+				{
+					_tokenTable.Remove(macAddress);
+				}
+			}
+			tokenSource.Cancel();
 			tokenSource.Dispose();
 		}
 	}
