@@ -1006,6 +1006,11 @@ namespace MultiCameraController.Views
                 return;
             }
 
+            if (RectangleRow <= 0 || RectangleColumn <= 0)
+            {
+                return;
+            }
+
             _limitMovingRange = Math.Min((RectangleOutlinePoints.TopRight.X - RectangleOutlinePoints.TopLeft.X) / RectangleRow, (RectangleOutlinePoints.BottomLeft.Y - RectangleOutlinePoints.TopLeft.Y) / RectangleColumn);
         }
 
