@@ -859,7 +859,7 @@ namespace MultiCameraController.Models.Middlewares
                 if (index == 0 || this._dumpFactorMean <= beforeMean)
                 {
                     beforeMean = this._dumpFactorMean;
-                    minYParam = this._rgbGradientMatrix.Clone();
+                    minYParam = dlsMatrix.Clone();
                 }
 
                 if (this._dumpFactorMean < 0.0d)
@@ -870,7 +870,7 @@ namespace MultiCameraController.Models.Middlewares
 
             this._rgbGradientMatrix = minYParam.Clone();
 
-            return dlsMatrix;
+            return minYParam;
         }
 
         /// <summary>
