@@ -74,9 +74,9 @@ namespace MultiCameraController.Models.Reducers
             Video nextVideo = new Video
             {
                 MacAddress = action.MacAddress,
-                Image = current.Find(c => c.MacAddress == action.MacAddress).Image,
+                Image = current.Find(c => c.MacAddress == action.MacAddress)?.Image,
                 State = FetchState.Fetching,
-                CameraName = current.Find(c => c.MacAddress == action.MacAddress).CameraName
+                CameraName = current.Find(c => c.MacAddress == action.MacAddress)?.CameraName
             };
 
             return ReplaceVideo(current, action.MacAddress, nextVideo);
@@ -92,7 +92,8 @@ namespace MultiCameraController.Models.Reducers
             {
                 MacAddress = action.MacAddress,
                 Image = action.Image,
-                State = FetchState.Fetched
+                State = FetchState.Fetched,
+                CameraName = current.Find(c => c.MacAddress == action.MacAddress)?.CameraName
             };
             return ReplaceVideo(current, action.MacAddress, nextVideo);
         }
@@ -105,7 +106,8 @@ namespace MultiCameraController.Models.Reducers
             {
                 MacAddress = action.MacAddress,
                 Image = null,
-                State = FetchState.Unconnected
+                State = FetchState.Unconnected,
+                CameraName = current.Find(c => c.MacAddress == action.MacAddress)?.CameraName
             };
 
             return ReplaceVideo(current, action.MacAddress, nextVideo);
@@ -118,7 +120,8 @@ namespace MultiCameraController.Models.Reducers
             {
                 MacAddress = action.MacAddress,
                 Image = null,
-                State = FetchState.Connecting
+                State = FetchState.Connecting,
+                CameraName = current.Find(c => c.MacAddress == action.MacAddress)?.CameraName
             };
 
             return ReplaceVideo(current, action.MacAddress, nextVideo);
@@ -141,7 +144,8 @@ namespace MultiCameraController.Models.Reducers
             {
                 MacAddress = action.MacAddress,
                 Image = null,
-                State = action.State
+                State = action.State,
+                CameraName = current.Find(c => c.MacAddress == action.MacAddress)?.CameraName
             };
 
             return ReplaceVideo(current, action.MacAddress, nextVideo);
