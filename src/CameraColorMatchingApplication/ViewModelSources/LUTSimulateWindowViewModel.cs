@@ -1172,10 +1172,15 @@ namespace MultiCameraController.ViewModels
             this._originalTargetImage = null;
             TargetImage = null;
 
-            this._simulatedTargetImage.RGBElement.Red = null;
-            this._simulatedTargetImage.RGBElement.Green = null;
-            this._simulatedTargetImage.RGBElement.Blue = null;
-            this._simulatedTargetImage.RGBElement.OriginalPixels = null;
+            var sharedImages = this._store.GetState().ColorMatchingData.Entity;
+            if (!ReferenceEquals(this._simulatedTargetImage.RGBElement, sharedImages.Source?.RGBElement)
+                && !ReferenceEquals(this._simulatedTargetImage.RGBElement, sharedImages.Target?.RGBElement))
+            {
+                this._simulatedTargetImage.RGBElement.Red = null;
+                this._simulatedTargetImage.RGBElement.Green = null;
+                this._simulatedTargetImage.RGBElement.Blue = null;
+                this._simulatedTargetImage.RGBElement.OriginalPixels = null;
+            }
             this._simulatedTargetImage = null;
 
             this._editedTargetImage.RGBElement.Red = null;
