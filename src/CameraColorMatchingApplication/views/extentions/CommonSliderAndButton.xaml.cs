@@ -150,7 +150,7 @@ namespace MultiCameraController.Views.Extentions
             if (MaxValue > CurrentValue)
             {
                 CurrentValue = CurrentValue + TicksValue;
-                ValueChangedCommand.Execute();
+                ValueChangedCommand?.Execute();
             }
         }
 
@@ -164,7 +164,7 @@ namespace MultiCameraController.Views.Extentions
             if (MinValue < CurrentValue)
             {
                 CurrentValue = CurrentValue - TicksValue;
-                ValueChangedCommand.Execute();
+                ValueChangedCommand?.Execute();
             }
         }
 
