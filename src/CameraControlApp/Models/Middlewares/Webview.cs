@@ -240,7 +240,7 @@ namespace MultiCameraController.Models.Middlewares
                 Command = "image",
                 Parameters = new Dictionary<string, string>()
                 {
-                    { "s", _session },
+                    { "s", session },
                     { "sec", R.Next().ToString() }
                 }
             }, WvHttpProtocol));
