@@ -1,3 +1,4 @@
+using System;
 using Prism.Mvvm;
 
 namespace MultiCameraController.ViewModels
@@ -125,7 +126,7 @@ namespace MultiCameraController.ViewModels
         {
             get
             {
-                return $"F1 M {Width * 0.500},{Height * 0.015} C {Width * 0.605},{Height * 0.015} {Width * 0.690},{Height * 0.045} {Width * 0.690},{Height * 0.081} C {Width * 0.690},{Height * 0.117} {Width * 0.605},{Height * 0.146} {Width * 0.500},{Height * 0.146} C {Width * 0.394},{Height * 0.146} {Width * 0.309},{Height * 0.117} {Width * 0.309},{Height * 0.081} C {Width * 0.309},{Height * 0.045} {Width * 0.394},{Height * 0.015} {Width * 0.500},{Height * 0.015} Z";
+                return FormattableString.Invariant($"F1 M {Width * 0.500},{Height * 0.015} C {Width * 0.605},{Height * 0.015} {Width * 0.690},{Height * 0.045} {Width * 0.690},{Height * 0.081} C {Width * 0.690},{Height * 0.117} {Width * 0.605},{Height * 0.146} {Width * 0.500},{Height * 0.146} C {Width * 0.394},{Height * 0.146} {Width * 0.309},{Height * 0.117} {Width * 0.309},{Height * 0.081} C {Width * 0.309},{Height * 0.045} {Width * 0.394},{Height * 0.015} {Width * 0.500},{Height * 0.015} Z");
             }
         }
 
@@ -133,7 +134,7 @@ namespace MultiCameraController.ViewModels
         {
             get
             {
-                return $"F1 M {Width * 0.500},{Height * 0.015} C {Width * 0.605},{Height * 0.015} {Width * 0.690},{Height * 0.045} {Width * 0.690},{Height * 0.081} C {Width * 0.690},{Height * 0.117} {Width * 0.605},{Height * 0.146} {Width * 0.500},{Height * 0.146} C {Width * 0.394},{Height * 0.146} {Width * 0.309},{Height * 0.117} {Width * 0.309},{Height * 0.081} C {Width * 0.309},{Height * 0.045} {Width * 0.394},{Height * 0.015} {Width * 0.500},{Height * 0.015} Z";
+                return FormattableString.Invariant($"F1 M {Width * 0.500},{Height * 0.015} C {Width * 0.605},{Height * 0.015} {Width * 0.690},{Height * 0.045} {Width * 0.690},{Height * 0.081} C {Width * 0.690},{Height * 0.117} {Width * 0.605},{Height * 0.146} {Width * 0.500},{Height * 0.146} C {Width * 0.394},{Height * 0.146} {Width * 0.309},{Height * 0.117} {Width * 0.309},{Height * 0.081} C {Width * 0.309},{Height * 0.045} {Width * 0.394},{Height * 0.015} {Width * 0.500},{Height * 0.015} Z");
             }
         }
 
@@ -142,7 +143,7 @@ namespace MultiCameraController.ViewModels
         {
             get
             {
-                return $"F1 M {Width * 0.913},{Height * 0.566} L {Width * 0.950},{Height * 0.279} C {Width * 0.950},{Height * 0.225} {Width * 0.748},{Height * 0.180} {Width * 0.500},{Height * 0.180} C {Width * 0.251},{Height * 0.180} {Width * 0.050},{Height * 0.225} {Width * 0.050},{Height * 0.279} L {Width * 0.086},{Height * 0.566} L {Width * 0.276},{Height * 0.566} L {Width * 0.313},{Height * 0.984} L {Width * 0.686},{Height * 0.984} L {Width * 0.723},{Height * 0.566} C {Width * 0.723},{Height * 0.566} {Width * 0.913},{Height * 0.566} {Width * 0.913},{Height * 0.566} Z";
+                return FormattableString.Invariant($"F1 M {Width * 0.913},{Height * 0.566} L {Width * 0.950},{Height * 0.279} C {Width * 0.950},{Height * 0.225} {Width * 0.748},{Height * 0.180} {Width * 0.500},{Height * 0.180} C {Width * 0.251},{Height * 0.180} {Width * 0.050},{Height * 0.225} {Width * 0.050},{Height * 0.279} L {Width * 0.086},{Height * 0.566} L {Width * 0.276},{Height * 0.566} L {Width * 0.313},{Height * 0.984} L {Width * 0.686},{Height * 0.984} L {Width * 0.723},{Height * 0.566} C {Width * 0.723},{Height * 0.566} {Width * 0.913},{Height * 0.566} {Width * 0.913},{Height * 0.566} Z");
             }
         }
 
@@ -150,7 +151,7 @@ namespace MultiCameraController.ViewModels
         {
             get
             {
-                return $"F1 M {Width * 0.913},{Height * 0.566} L {Width * 0.950},{Height * 0.279} C {Width * 0.950},{Height * 0.225} {Width * 0.748},{Height * 0.180} {Width * 0.500},{Height * 0.180} C {Width * 0.251},{Height * 0.180} {Width * 0.050},{Height * 0.225} {Width * 0.050},{Height * 0.279} L {Width * 0.086},{Height * 0.566} L {Width * 0.276},{Height * 0.566} L {Width * 0.313},{Height * 0.984} L {Width * 0.686},{Height * 0.984} L {Width * 0.723},{Height * 0.566} C {Width * 0.723},{Height * 0.566} {Width * 0.913},{Height * 0.566} {Width * 0.913},{Height * 0.566} Z";
+                return FormattableString.Invariant($"F1 M {Width * 0.913},{Height * 0.566} L {Width * 0.950},{Height * 0.279} C {Width * 0.950},{Height * 0.225} {Width * 0.748},{Height * 0.180} {Width * 0.500},{Height * 0.180} C {Width * 0.251},{Height * 0.180} {Width * 0.050},{Height * 0.225} {Width * 0.050},{Height * 0.279} L {Width * 0.086},{Height * 0.566} L {Width * 0.276},{Height * 0.566} L {Width * 0.313},{Height * 0.984} L {Width * 0.686},{Height * 0.984} L {Width * 0.723},{Height * 0.566} C {Width * 0.723},{Height * 0.566} {Width * 0.913},{Height * 0.566} {Width * 0.913},{Height * 0.566} Z");
             }
         }
 
@@ -158,7 +159,7 @@ namespace MultiCameraController.ViewModels
         {
             get
             {
-                return $"F1 M {Width * 0.525},{Height * 0.078} L {Width * 0.508},{Height * 0.078} L {Width * 0.508},{Height * 0.073} L {Width * 0.491},{Height * 0.073} L {Width * 0.491},{Height * 0.078} L {Width * 0.475},{Height * 0.078} L {Width * 0.475},{Height * 0.083} L {Width * 0.491},{Height * 0.083} L {Width * 0.491},{Height * 0.089} L {Width * 0.508},{Height * 0.089} L {Width * 0.508},{Height * 0.083} L {Width * 0.525},{Height * 0.083} L {Width * 0.525},{Height * 0.078} Z";
+                return FormattableString.Invariant($"F1 M {Width * 0.525},{Height * 0.078} L {Width * 0.508},{Height * 0.078} L {Width * 0.508},{Height * 0.073} L {Width * 0.491},{Height * 0.073} L {Width * 0.491},{Height * 0.078} L {Width * 0.475},{Height * 0.078} L {Width * 0.475},{Height * 0.083} L {Width * 0.491},{Height * 0.083} L {Width * 0.491},{Height * 0.089} L {Width * 0.508},{Height * 0.089} L {Width * 0.508},{Height * 0.083} L {Width * 0.525},{Height * 0.083} L {Width * 0.525},{Height * 0.078} Z");
             }
         }
 
@@ -166,7 +167,7 @@ namespace MultiCameraController.ViewModels
         {
             get
             {
-                return $"F1 M {Width * 0.519},{Height * 0.080} L {Width * 0.502},{Height * 0.080} L {Width * 0.502},{Height * 0.075} L {Width * 0.497},{Height * 0.075} L {Width * 0.497},{Height * 0.080} L {Width * 0.480},{Height * 0.080} L {Width * 0.480},{Height * 0.082} L {Width * 0.497},{Height * 0.082} L {Width * 0.497},{Height * 0.087} L {Width * 0.502},{Height * 0.087} L {Width * 0.502},{Height * 0.082} L {Width * 0.519},{Height * 0.082} L {Width * 0.519},{Height * 0.080} Z";
+                return FormattableString.Invariant($"F1 M {Width * 0.519},{Height * 0.080} L {Width * 0.502},{Height * 0.080} L {Width * 0.502},{Height * 0.075} L {Width * 0.497},{Height * 0.075} L {Width * 0.497},{Height * 0.080} L {Width * 0.480},{Height * 0.080} L {Width * 0.480},{Height * 0.082} L {Width * 0.497},{Height * 0.082} L {Width * 0.497},{Height * 0.087} L {Width * 0.502},{Height * 0.087} L {Width * 0.502},{Height * 0.082} L {Width * 0.519},{Height * 0.082} L {Width * 0.519},{Height * 0.080} Z");
             }
         }
 
