@@ -238,6 +238,8 @@ namespace MultiCameraController.Models.Reducers
                 HostName = action.HostName,
                 IPv6Address = action.IPv6Address,
                 IsSsl = action.IsSsl,
+                IsIPv6 = action.IsIPv6,
+                IsControlEnabled = c.IsControlEnabled,
                 MacAddress = action.MacAddress,
                 ModelName = action.ModelName,
                 Password = action.Password,
@@ -520,11 +522,12 @@ namespace MultiCameraController.Models.Reducers
             IEnumerable<string> macAddresses)
         {
             var target = current.Single(c => c.IsSelected).GroupCameraList;
-            var currentOrder = target.Where(gc => gc.Order >= 0).Select(s => s.Order);
+            var currentOrder = target.Where(gc => gc.Order >= 0).Select(s => s.Order).ToList();
             var updated = current.Single(c => c.IsSelected).GroupCameraList.Select(gc =>
             {
                 var isMatch = macAddresses.Contains(gc.MacAddress);
                 var nextOrder = isMatch ? GetMinimumBlankOrder(currentOrder, type, gc.Order) : -1;
+                currentOrder.Add(nextOrder);
 
                 return new GroupCamera
                 {
