@@ -66,15 +66,15 @@ namespace MultiCameraController.Models
 
         public override int GetHashCode()
         {
-            return CameraName.GetHashCode() +
-                FirmVersion.GetHashCode() +
-                IpV4.GetHashCode() +
-                IpV6.GetHashCode() +
-                MacAddress.GetHashCode() +
-                ModelName.GetHashCode() +
-                Password.GetHashCode() +
+            return (CameraName?.GetHashCode() ?? 0) +
+                (FirmVersion?.GetHashCode() ?? 0) +
+                (IpV4?.GetHashCode() ?? 0) +
+                (IpV6?.GetHashCode() ?? 0) +
+                (MacAddress?.GetHashCode() ?? 0) +
+                (ModelName?.GetHashCode() ?? 0) +
+                (Password?.GetHashCode() ?? 0) +
                 Port.GetHashCode() +
-                UserName.GetHashCode() +
+                (UserName?.GetHashCode() ?? 0) +
                 Protocol.GetHashCode() +
                 IsSsl.GetHashCode() +
                 IsGuest.GetHashCode() +
