@@ -345,8 +345,9 @@ namespace MultiCameraController.Models.Middlewares
             if (h2pri < 0) { h2pri = h2pri + 360; }
             double h = h1pri - h2pri;
             double h_sum = h1pri + h2pri;
-            if (h > 180) { h -= 360; h_sum -= 360; }
-            else if (h < -180) { h += 360; h_sum -= 360; }
+            if (Math.Abs(h) > 180) { h_sum += h_sum < 360 ? 360 : -360; }
+            if (h > 180) { h -= 360; }
+            else if (h < -180) { h += 360; }
             double c2 = 2 * (Math.Sqrt(c1pri * c2pri) * Math.Sin(AngletoRadian(h / 2)));
 
             /*** returns of L / C / H pri & mean ***/
