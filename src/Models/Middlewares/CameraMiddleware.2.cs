@@ -71,12 +71,12 @@ namespace MultiCameraController.Models.Middlewares
 
     public class ControlResult : ICameraAccessResult
     {
-        public bool IsSuccess { get; }
+        public bool IsSuccess { get; set; }
     }
 
     public class ImageResult : ICameraAccessResult
     {
-        public bool IsSuccess { get; }
-        public BitmapImage Image { get; }
+        public bool IsSuccess { get; set; }
+        public BitmapImage Image { get; set; }
     }
 }
