@@ -222,8 +222,8 @@ namespace MultiCameraController.Models.Middlewares
                         MacAddressesToProtocol(canExecuteListWithShot).ForEach(p =>
                         {
                             var freezeState = appState.ApplicationState.GroupList.Entity.Single(g => g.IsSelected).GroupCameraList.Where(i => i.DoesControl).ToList().Count == 1 ?
-                                appState.InformationState.CameraInformationTable[p.MacAddress] != null ?
-                                appState.InformationState.CameraInformationTable[p.MacAddress].PresetFreezeState.Entity : PresetFreezeStatus.Run : PresetFreezeStatus.Run;
+                                appState.InformationState.CameraInformationTable.TryGetValue(p.MacAddress, out var cameraInformation) && cameraInformation != null ?
+                                cameraInformation.PresetFreezeState.Entity : PresetFreezeStatus.Run : PresetFreezeStatus.Run;
 
                             ExecuteCommand(
                                 p, p.CreateCallPresetQueryWithSpeed(
@@ -240,8 +240,8 @@ namespace MultiCameraController.Models.Middlewares
                         MacAddressesToProtocol(canExecuteListWithShot).ForEach(p =>
                         {
                             var freezeState = appState.ApplicationState.GroupList.Entity.Single(g => g.IsSelected).GroupCameraList.Where(i => i.DoesControl).ToList().Count == 1 ?
-                                appState.InformationState.CameraInformationTable[p.MacAddress] != null ?
-                                appState.InformationState.CameraInformationTable[p.MacAddress].PresetFreezeState.Entity : PresetFreezeStatus.Run : PresetFreezeStatus.Run;
+                                appState.InformationState.CameraInformationTable.TryGetValue(p.MacAddress, out var cameraInformation) && cameraInformation != null ?
+                                cameraInformation.PresetFreezeState.Entity : PresetFreezeStatus.Run : PresetFreezeStatus.Run;
 
                             ExecuteCommand(p, p.CreateCallPresetQueryWithTime(
                                     prc.Number.ToString(),
