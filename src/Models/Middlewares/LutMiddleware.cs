@@ -1878,12 +1878,12 @@ namespace MultiCameraController.Models.Middlewares
             // round()は丸め処理 floatで誤差で4.99999とかになりかねないから四捨五入に含ませてる
             int gridNum = (int)Math.Round(Math.Pow(lutGridData.Length, (1.0 / 3.0)));
 
-            int RIndex = (int)(Math.Floor(originalPixel.Red * gridNum));
-            if (RIndex == gridNum) RIndex = gridNum - 1;
-            int GIndex = (int)(Math.Floor(originalPixel.Green * gridNum));
-            if (GIndex == gridNum) GIndex = gridNum - 1;
-            int BIndex = (int)(Math.Floor(originalPixel.Blue * gridNum));
-            if (BIndex == gridNum) BIndex = gridNum - 1;
+            int RIndex = (int)(Math.Floor(originalPixel.Red * (gridNum - 1)));
+            if (RIndex >= gridNum - 1) RIndex = gridNum - 2;
+            int GIndex = (int)(Math.Floor(originalPixel.Green * (gridNum - 1)));
+            if (GIndex >= gridNum - 1) GIndex = gridNum - 2;
+            int BIndex = (int)(Math.Floor(originalPixel.Blue * (gridNum - 1)));
+            if (BIndex >= gridNum - 1) BIndex = gridNum - 2;
 
             // 周囲8個のグリッドポイント
             GridRGBIndex[] gridIndex = new GridRGBIndex[]{
@@ -2743,6 +2743,7 @@ namespace MultiCameraController.Models.Middlewares
                 while (targets.Peek() != -1)
                 {
                     string readLines = targets.ReadLine();
+                    if (readLines.Length == 0) continue;
 
                     // ヘッダーのみ処理
                     if (!readLines.Split(' ').All(value => double.TryParse(value, culture, out _)))
@@ -2803,10 +2804,11 @@ namespace MultiCameraController.Models.Middlewares
                             };
                         }
 
-                        // 各値は10文字の固定幅で空白区切り
-                        double gridData00 = Convert.ToDouble(readLines.Substring(0, 10), culture);
-                        double gridData10 = Convert.ToDouble(readLines.Substring(11, 10), culture);
-                        double gridData20 = Convert.ToDouble(readLines.Substring(22, 10), culture);
+                        // 各値は空白区切り
+                        string[] gridValues = readLines.Split(' ');
+                        double gridData00 = Convert.ToDouble(gridValues[0], culture);
+                        double gridData10 = Convert.ToDouble(gridValues[1], culture);
+                        double gridData20 = Convert.ToDouble(gridValues[2], culture);
 
 
                         lutGrid[arrayIndex] = new GridRGBData
