@@ -946,7 +946,7 @@ namespace MultiCameraController.Models.Middlewares
         private async Task TrySettingWebApp(Dispatcher next, string macAddress)
         {
             var p = _cameraProtocolFactory.GetCameraProtocol(macAddress);
-            if (await p.TrySettingWebApp())
+            if (p != null && await p.TrySettingWebApp())
             {
                 next(new ChangeCanUseSettingWebAppAction {
                     MacAddress = p.MacAddress,
