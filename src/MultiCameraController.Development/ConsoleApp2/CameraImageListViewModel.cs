@@ -2586,7 +2586,7 @@ namespace MultiCameraController.ViewModels
             }
 
             var trgt = ImageAreas.SingleOrDefault(i => i.MacAddress == target);
-            if (ImageAreas.Count > 0 && trgt.IsTouchFocus == true)
+            if (ImageAreas.Count > 0 && trgt?.IsTouchFocus == true)
             {
                 trgt?.UpdateTargetCoordinate(focusframe.XPosition, focusframe.YPosition);
 
