@@ -71,6 +71,7 @@ namespace MultiCameraController.Models.Middlewares
         private async void FetchMetaData(Dispatcher next, string macAddress, CancellationToken token)
         {
             var protocol = _cameraProtocolFactory.GetCameraProtocol(macAddress);
+            if (protocol is null) return;
             var cameraStateResult = await protocol.GetCameraState();
             if (protocol is not null && cameraStateResult.CameraState == CameraState.Connectable)
             {
@@ -158,6 +159,7 @@ namespace MultiCameraController.Models.Middlewares
             var token = tokenSource.Token;
 
             var protocol = _cameraProtocolFactory.GetCameraProtocol(mac);
+            if (protocol is null) return;
             var cameraStateResult = await protocol.GetCameraState();
             if (protocol is not null && cameraStateResult.CameraState == CameraState.Connectable)
             {
