@@ -142,7 +142,8 @@ namespace MultiCameraController.Models.Middlewares
                             // remove token
                             lock (_tokenLock)
                             {
-                                _tokenTable.Remove(macAddress);
+                                if (_tokenTable.TryGetValue(macAddress, out var owner) && owner == source)
+                                    _tokenTable.Remove(macAddress);
                             }
 
                             _context.Post(_ =>
@@ -159,7 +160,8 @@ namespace MultiCameraController.Models.Middlewares
                             // remove token
                             lock (_tokenLock)
                             {
-                                _tokenTable.Remove(macAddress);
+                                if (_tokenTable.TryGetValue(macAddress, out var owner) && owner == source)
+                                    _tokenTable.Remove(macAddress);
                             }
 
                             _context.Post(_ =>
@@ -196,7 +198,8 @@ namespace MultiCameraController.Models.Middlewares
                             // remove token
                             lock (_tokenLock)
                             {
-                                _tokenTable.Remove(macAddress);
+                                if (_tokenTable.TryGetValue(macAddress, out var owner) && owner == source)
+                                    _tokenTable.Remove(macAddress);
                             }
 
                             _context.Post(_ =>
@@ -231,7 +234,8 @@ namespace MultiCameraController.Models.Middlewares
                             // remove token
                             lock (_tokenLock)
                             {
-                                _tokenTable.Remove(macAddress);
+                                if (_tokenTable.TryGetValue(macAddress, out var owner) && owner == source)
+                                    _tokenTable.Remove(macAddress);
                             }
 
                             _context.Post(_ =>
