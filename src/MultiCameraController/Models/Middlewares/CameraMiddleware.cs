@@ -180,7 +180,8 @@ namespace MultiCameraController.Models.Middlewares
             if (CanSelectGainList(exposure))
             {
                 var index = exposure.GainList.Select((item, index) => new { Index = index, Item = item })
-                    .FirstOrDefault(item => item.Item == exposure.GainValue).Index;
+                    .FirstOrDefault(item => item.Item == exposure.GainValue)?.Index ?? -1;
+                if (index < 0 || index + n < 0 || index + n >= exposure.GainList.Count()) return;
                 ExecuteCommand(p, p.CreateChangeExposureGainQuery(exposure.GainList[index + n]));
             }
             else
@@ -203,7 +204,8 @@ namespace MultiCameraController.Models.Middlewares
         private void ExecuteIsoCommand(CameraProtocol p, CameraInformation info, int n)
         {
             var index = info.Exposure.Entity.IsoList.Select((item, index) => new { Index = index, Item = item })
-                .FirstOrDefault(item => item.Item == info.Exposure.Entity.IsoValue).Index;
+                .FirstOrDefault(item => item.Item == info.Exposure.Entity.IsoValue)?.Index ?? -1;
+            if (index < 0 || index + n < 0 || index + n >= info.Exposure.Entity.IsoList.Count()) return;
             ExecuteCommand(p, p.CreateChangeExposureIsoQuery(info.Exposure.Entity.IsoList[index + n]));
         }
 
