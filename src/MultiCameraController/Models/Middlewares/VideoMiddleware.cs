@@ -564,6 +564,16 @@ namespace MultiCameraController.Models.Middlewares
                                 {
                                     Logger.Error(e);
 
+                                    lock (_tokenLock)
+                                    {
+                                        if (_tokenTable.ContainsKey(macAddress))
+                                        {
+                                            _tokenTable[macAddress].Cancel();
+                                            _tokenTable[macAddress].Dispose();
+                                            _tokenTable.Remove(macAddress);
+                                        }
+                                    }
+
                                     _context.Post(_ =>
                                     {
                                         next(new CameraDisconnectedAction { MacAddress = macAddress });
