@@ -700,6 +700,7 @@ namespace MultiCameraController.Models.Middlewares
             }
             else
             {
+                result.Add("shooting", this._shootingMode[ShootingMode.Manual]);
                 result.Add("exp", this._shootingMode[mode]);
             }
 
