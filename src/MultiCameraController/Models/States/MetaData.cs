@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Controls;
 
 namespace MultiCameraController.Models.States
@@ -55,7 +56,7 @@ namespace MultiCameraController.Models.States
                                     && Equals(RectanglCoordinate, info.RectanglCoordinate)
                                     && IsMainTarget == info.IsMainTarget
                                     && IsTracking == info.IsTracking
-                                    && Disp == info.Disp;
+                                    && Equals(Disp, info.Disp);
             }
 
             public override int GetHashCode()
@@ -246,13 +247,13 @@ namespace MultiCameraController.Models.States
         public override bool Equals(object? obj)
         {
             return obj is MetaData data &&
-                   DetectObjects.Equals(data.DetectObjects) &&
-                   FGuideObjects.Equals(data.FGuideObjects);
+                   DetectObjects.SequenceEqual(data.DetectObjects) &&
+                   FGuideObjects.SequenceEqual(data.FGuideObjects);
         }
 
         public override int GetHashCode()
         {
-            return HashCode.Combine(DetectObjects.GetHashCode(), FGuideObjects.GetHashCode());
+            return HashCode.Combine(DetectObjects.Count, FGuideObjects.Count);
         }
     }
 }
