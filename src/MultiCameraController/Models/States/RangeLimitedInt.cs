@@ -18,10 +18,7 @@ namespace MultiCameraController.Models.States
             {
                 _maxValue = value;
 
-                if (RawValue <= value)
-                {
-                    _value = RawValue;
-                }
+                Value = RawValue;
             }
         }
 
@@ -35,10 +32,7 @@ namespace MultiCameraController.Models.States
             {
                 _minValue = value;
 
-                if (RawValue >= _minValue)
-                {
-                    _value = RawValue;
-                }
+                Value = RawValue;
             }
         }
 
