@@ -48,16 +48,19 @@ namespace MultiCameraController.Models.States
         public bool Equals(WhiteBalance? other)
         {
             return other != null && this.WhiteBalanceMode == other.WhiteBalanceMode &&
-                   this.WhiteBalanceModeList.Equals(other.WhiteBalanceModeList) &&
-                   this.ColorTemperatureValueList.Equals(other.ColorTemperatureValueList) &&
+                   this.AWBLockValue == other.AWBLockValue &&
+                   this.WhiteBalanceModeList.SequenceEqual(other.WhiteBalanceModeList) &&
+                   this.ColorTemperatureValueList.SequenceEqual(other.ColorTemperatureValueList) &&
                    this.ColorTemperatureValue == other.ColorTemperatureValue &&
+                   this.KelvinCCValue.Equals(other.KelvinCCValue) &&
                    this.RGain.Equals(other.RGain) &&
-                   this.BGain.Equals(other.BGain);
+                   this.BGain.Equals(other.BGain) &&
+                   this.CanUseRBGain == other.CanUseRBGain;
         }
 
         public override int GetHashCode()
         {
-            return HashCode.Combine(WhiteBalanceMode, WhiteBalanceModeList, ColorTemperatureValueList, ColorTemperatureValue, RGain, BGain);
+            return HashCode.Combine(WhiteBalanceMode, WhiteBalanceModeList.Count, ColorTemperatureValueList.Count, ColorTemperatureValue, RGain, BGain);
         }
     }
 }
