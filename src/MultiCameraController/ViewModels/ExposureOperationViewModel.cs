@@ -385,7 +385,7 @@ namespace MultiCameraController.ViewModels
             CanUseIrisMode = info is not null && CanUse(info, ViewDependencyFunction.IrisMode);
             CanUseIris = info is not null && CanUse(info, ViewDependencyFunction.Iris) && info.Exposure.Entity.IrisList.Count > 0;
             CanUseShutterSpeed = info is not null && CanUse(info, ViewDependencyFunction.ShutterSpeed) && info.Exposure.Entity.ShutterSpeedList.Count > 0;
-            CanUseGain = info is not null && CanUse(info, ViewDependencyFunction.Gain);
+            CanUseGain = info is not null && CanUse(info, ViewDependencyFunction.Gain) && _gainList.Count > 0;
             CanUseIso = info is not null && CanUse(info, ViewDependencyFunction.Iso) && info.Exposure.Entity.IsoList.Count > 0;
         }
 
