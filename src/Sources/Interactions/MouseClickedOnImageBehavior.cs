@@ -62,6 +62,7 @@ public class MouseClickedOnImageBehavior : Behavior<Image>
     }
 
     private Point _startPoint;
+    private Point _downPoint;
 
     public static readonly DependencyProperty OnMouseDownCommandProperty =
         DependencyProperty.Register("OnMouseDownCommand", typeof(DelegateCommand<MouseDragMoveOnSilhouetteBehavior.SilhouetteMouseDownInfo>), typeof(MouseClickedOnImageBehavior));
@@ -87,14 +88,14 @@ public class MouseClickedOnImageBehavior : Behavior<Image>
     internal void OnMouseUp(object sender, MouseButtonEventArgs e)
     {
         var currentPosition = e.GetPosition(AssociatedObject);
-        var delta = currentPosition - _startPoint;
+        var delta = currentPosition - _downPoint;
 
         // ドラッグでなくクリックの場合
         if (SystemParameters.MinimumHorizontalDragDistance >= Math.Abs(delta.X) &&
             SystemParameters.MinimumVerticalDragDistance >= Math.Abs(delta.Y))
         {
             var info = new ClickedInfo();
-            info.Position = new Point(Math.Floor(_startPoint.X), Math.Floor(_startPoint.Y));
+            info.Position = new Point(Math.Floor(_downPoint.X), Math.Floor(_downPoint.Y));
             info.ImageSize = new Size(Math.Floor(AssociatedObject.ActualWidth), Math.Floor(AssociatedObject.ActualHeight));
             info.MacAddress = MacAddress;
             if (OnMouseUpCommand.CanExecute(info))
@@ -140,6 +141,7 @@ public class MouseClickedOnImageBehavior : Behavior<Image>
     private void OnMouseDown(object sender, MouseButtonEventArgs e)
     {
         _startPoint = e.GetPosition(AssociatedObject);
+        _downPoint = _startPoint;
 
         if (!DoesControl || !IsSilhouetteMode)
             return;
