@@ -68,7 +68,6 @@ namespace MultiCameraController
                 new GeneralMiddleware(_executeProcess).OpenSettingPageLinkMiddleware,
                 // InformationMiddleware が次へ送る Preset/TraceThumbnailIdUpdateAction を受けるため、サムネイルは情報の後に置く
                 // VideoMiddleware が次へ送る CameraDisconnectedAction で MetaDataMiddleware がストリームを止めるため、映像の後にメタデータを置く
-                // FrameRateMiddleware は MainWindowLoadedAction を次へ渡さないため、最後に置く
                 new VideoMiddleware(_cameraProtocolFactory).FetchImage,
                 new ThumbnailMiddleware(_cameraProtocolFactory).FetchThumbnail,
                 new MetaDataMiddleware(_cameraProtocolFactory).FetchMetaData,

@@ -16,7 +16,7 @@ public class FrameRateMiddleware
                     {
                         case MainWindowLoadedAction:
                             FrameRateRecorder.Instance.StartTimer();
-                            return action;
+                            break;
                         case CameraListRestoredAction cameraListRestored:
                             cameraListRestored.RestoredVideo.Select(r => r.MacAddress).ToList().ForEach(FrameRateRecorder.Instance.AddHost);
                             break;
