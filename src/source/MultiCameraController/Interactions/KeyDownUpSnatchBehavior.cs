@@ -73,7 +73,7 @@ public class KeyDownUpSnatchBehavior : Behavior<TextBox>
                 var textBox = sender as TextBox;
                 var s = textBox.SelectionStart;
                 // Capital処理
-                textBox.Text = textBox.Text.Insert(s,
+                textBox.Text = textBox.Text.Remove(s, textBox.SelectionLength).Insert(s,
                     ApplyCapital(_keyToChar[e.Key], e.KeyboardDevice.Modifiers,
                     System.Console.CapsLock));
                 textBox.Select(s + 1, 0);
