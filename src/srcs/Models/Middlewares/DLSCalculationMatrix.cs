@@ -364,25 +364,25 @@ namespace MultiCameraController.Models.Middlewares {
         public WeightMatrix BMatrix { get; set; }
 
         public static bool operator <(DLSCalculationMatrix dlsMatrix, double value) {
-            if (dlsMatrix.RMatrix >= value) {
+            if (!(dlsMatrix.RMatrix < value)) {
                 return false;
             }
-            if (dlsMatrix.GMatrix >= value) {
+            if (!(dlsMatrix.GMatrix < value)) {
                 return false;
             }
-            if (dlsMatrix.BMatrix >= value) {
+            if (!(dlsMatrix.BMatrix < value)) {
                 return false;
             }
             return true;
         }
         public static bool operator >(DLSCalculationMatrix dlsMatrix, double value) {
-            if (dlsMatrix.RMatrix <= value) {
+            if (!(dlsMatrix.RMatrix > value)) {
                 return false;
             }
-            if (dlsMatrix.GMatrix <= value) {
+            if (!(dlsMatrix.GMatrix > value)) {
                 return false;
             }
-            if (dlsMatrix.BMatrix <= value) {
+            if (!(dlsMatrix.BMatrix > value)) {
                 return false;
             }
             return true;
