@@ -195,6 +195,25 @@ namespace MultiCameraController.Tests
         }
 
         [Fact]
+        public async Task PollingStartsAgainForACameraRegisteredAgainAfterAnImportedCameraList()
+        {
+            using var camera = StartCamera("00:1E:8F:05:00:52");
+            var (store, mac) = await ConnectAsync(camera);
+            await FirstFrameAsync(store, camera, mac);
+            await WaitUntil(() => Count(camera, Tracking + "get_limitation_info.cgi") > 0);
+
+            // 読み込むカメラ一覧の前に全カメラが閉じられ、制限情報の取得(3 秒おき)も終わる
+            store.Dispatch(new ImportButtonClickedAction { DoesImportCameraList = true });
+            await Task.Delay(3500);
+
+            await RegisterAsync(store, camera);
+            var before = Count(camera, Tracking + "get_config.cgi");
+            await FirstFrameAsync(store, camera, mac);
+            await WaitUntil(() => Count(camera, Tracking + "get_config.cgi") > before);
+            Disconnect(store, mac);
+        }
+
+        [Fact]
         public async Task AddOnSettingPageLinksOpenTheAddOnPagesOfTheCamera()
         {
             using var camera = StartCamera("00:1E:8F:05:00:61");

@@ -166,6 +166,18 @@ namespace MultiCameraController.Tests
             Assert.Equal(0.7, lut.EditedGridData[1 + 1 * 3 + 1 * 9].Red, 6);
             Assert.Equal(0.5, lut.OriginalGridData[1 + 1 * 3 + 1 * 9].Red);
             Assert.Equal(lut.OriginalGridData[0].Red, lut.EditedGridData[0].Red);
+
+            // 白の画素は一番上の格子点に寄る
+            _store.Dispatch(new PixelPickedAction { BeforeColorValue = new GridRGBData { Red = 1, Green = 1, Blue = 1 }, AfterColorValue = new GridRGBData { Red = 1, Green = 1, Blue = 1 } });
+            Assert.Equal(2, _store.GetState().GridInfo.Entity.RGBIndex.BlueIndex);
+        }
+
+        [Fact]
+        public void CubeWithABlankLineAfterTheHeaderLoads()
+        {
+            _store.Dispatch(new LUTFileNameReadAction { LUTFileName = WriteCube("blank.cube", "LUT_3D_SIZE 3", new[] { "" }.Concat(IdentityLines(3))) });
+
+            Assert.Equal(27, _store.GetState().ReadLUTFileData.Entity.OriginalGridData.Length);
         }
 
         [Theory]

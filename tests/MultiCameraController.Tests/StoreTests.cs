@@ -37,5 +37,24 @@ namespace MultiCameraController.Tests
             Assert.Same(before.AutoLoopConfigState, after.AutoLoopConfigState);
             Assert.Same(before.AutoLoopInfoState, after.AutoLoopInfoState);
         }
+
+        [Fact]
+        public void CamerasShownTogetherEachGetTheirOwnTile()
+        {
+            var store = new StoreFactory(null, FileIO.Instance, CameraProtocolFactory.Instance, ExecuteProcess.Instance).CreateStore();
+            var macAddresses = new List<string> { "00:1E:8F:00:30:01", "00:1E:8F:00:30:02" };
+            store.Dispatch(new UserProfileRestoredAction
+            {
+                CameraList = new List<Camera>(),
+                GroupList = new List<Group>
+                {
+                    new Group { GroupId = Group.AllGroupId, IsSelected = true, GroupCameraList = macAddresses.Select(mac => new GroupCamera { MacAddress = mac, Order = -1 }).ToList() },
+                },
+            });
+
+            store.Dispatch(new SelectionMonitoredListChangedAction { SelectedMacAddresses = macAddresses });
+
+            Assert.Equal(new[] { 0, 1 }, store.GetState().ApplicationState.GroupList.Entity.Single(g => g.IsSelected).GroupCameraList.Select(c => c.Order));
+        }
     }
 }

@@ -46,11 +46,13 @@ namespace MultiCameraController.Tests
             // 接続できる状態になるまで状態の確認を 1 秒おきに 3 回試してから、その状態とする
             await WaitUntil(() => Video(store, protocol.MacAddress).State == expected, seconds: 8);
             Assert.DoesNotContain(camera.Requests, r => r.StartsWith("/-wvhttp-01-/video"));
+            Assert.Equal("camera", Video(store, protocol.MacAddress).CameraName);
 
             camera.Set("f.standby", "idle");
             store.Dispatch(new ReconnectClickedAction { MacAddress = protocol.MacAddress });
 
             Assert.Equal(FetchState.Connecting, Video(store, protocol.MacAddress).State);
+            Assert.Equal("camera", Video(store, protocol.MacAddress).CameraName);
             await WaitUntil(() => camera.Requests.Contains("/-wvhttp-01-/video?w=3&w.3.frate=15000"));
         }
 
@@ -65,6 +67,7 @@ namespace MultiCameraController.Tests
 
             // 状態の確認を 1 秒おきに 3 回試してから切断とする
             await WaitUntil(() => Video(store, protocol.MacAddress).State == FetchState.Unconnected, seconds: 8);
+            Assert.Equal("camera", Video(store, protocol.MacAddress).CameraName);
         }
 
         [Fact]
