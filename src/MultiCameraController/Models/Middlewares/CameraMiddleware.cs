@@ -1,382 +1,571 @@
 using MultiCameraController.Actions;
-using MultiCameraController.Dependency;
 using MultiCameraController.Models.States;
-using MultiCameraController.Service;
+using MultiCameraController.Properties;
+using NLog;
 using Redux;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading.Tasks;
+using System.Windows;
+using System.Threading;
+using MultiCameraController.Models;
 
 namespace MultiCameraController.Models.Middlewares
 {
-    /// <summary>
-    /// カメラ制御ミドルウェアのサービス部分
-    /// Middleware の各caseから呼ばれ、カメラ1台分のクエリ送信をハンドラ(Handle*)、または既存の送信処理に渡す
-    /// </summary>
-    public partial class CameraMiddleware : CameraControlMiddlewareService
+    public partial class CameraMiddleware
     {
-        /// <summary>
-        /// Middleware が呼ぶカメラ制御のサービス(このミドルウェア自身)
-        /// </summary>
-        private CameraMiddleware _cameraControlMiddlewareService => this;
+        private readonly ICameraProtocolFactory _cameraProtocolFactory;
+        private readonly SynchronizationContext _context = SynchronizationContext.Current;
+        private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
+        private readonly TimeSpan _saveSettingTimeout = TimeSpan.FromSeconds(20);
 
-        /// <summary>
-        /// ハンドラがクエリを送信する実行者(このミドルウェア自身)
-        /// </summary>
-        private CameraMiddleware cqe => this;
-
-        #region PTZ
-        /// <summary>
-        /// ボタン・スライダーによるパン・チルト操作のクエリ送信をカメラに送ります。
-        /// </summary>
-        internal void ExecutePanTiltControl(CameraProtocol p, PtParameters ptParameters, int ptSliderValue)
+        public CameraMiddleware(ICameraProtocolFactory cameraProtocolFactory)
         {
-            if (!store.GetState().InformationState.CameraInformationTable.TryGetValue(p.MacAddress, out var ci)) return;
-            if (InformationViewDependencyList.Instance.CheckDependency(ci, ViewDependencyFunction.PTControl) != CanUseStatus.Enable) return;
-
-            var camera = store.GetState().ApplicationState.CameraList.Entity.SingleOrDefault(c => c.MacAddress == p.MacAddress);
-            cqe.ExecuteCommand(p, p.CreateControlPtQuery(ptParameters, ptSliderValue, camera.PtSpeedControlMode));
+            _cameraProtocolFactory = cameraProtocolFactory;
         }
 
         /// <summary>
-        /// ジョイスティックによるパン・チルト操作のクエリ送信をカメラに送ります。
+        /// 「接続」、「編集対象のカメラ選択」の際にDispatcherから呼ばれ、
+        /// カメラへのプロトコル初期化処理及びPTZ制御リクエストの作成に遷移する。
+        /// 状態遷移を行う場合、case内で__Actionを遷移先へdispatchする関数を呼ぶ。
+        ///
+        /// all -> ConnectButtonClickedAction        -> ConnectedResultAction
+        /// 編集対象のカメラ                           -> EditedResultAction
+        /// 全て                                      -> DeleteCameraButtonClickedAction -> CameraProtocolがnullの場合は処理なし
+        /// 全て -> SelectedCameraControlChangedAction   -> PtzControlRequestCreatedAction
+        /// （False -> True）
+        /// 全て                                      -> ControlCameraSelectionChangedAction
+        /// True  -> True                            -> PtzControlRequestCreatedAction
+        /// True  -> False                           -> PtzControlRequestCreatedAction
+        /// True  -> Clear                           -> PtzControlRequestCreatedAction
+        /// Clear                                    -> PtzControlRequestCreatedAction
         /// </summary>
-        internal void ExecutePanTiltControl(CameraProtocol p, PtParameters ptParameters) => HandleJoystickPtOperation(p);
-
-        /// <summary>
-        /// ズーム操作のクエリ送信をカメラに送ります。(ズームボタン・スライダー・ジョイスティック・停止)
-        /// </summary>
-        internal void ExecuteZoomControl(CameraProtocol p, ZoomParameter zoomParameter)
+        public Func<Dispatcher, Dispatcher> ManageConnect(IStore<State> store)
         {
-            zoomButtonUpDownAction = new ZoomButtonUpDownAction { Parameter = zoomParameter };
-            protocols = MacAddressesToProtocol(ExtractControlledMacAddresses(store));
-            HandleMoveControlZoomCommand(p);
-        }
-
-        /// <summary>
-        /// ズームボタンの操作から、ズームの向きの設定を反映したズームのパラメータを返します。
-        /// </summary>
-        internal ZoomParameter AssetsActionButton(ZoomButtonUpDownAction action, bool isForward) => ApplyZoomDirectionConfig(action.Parameter, isForward);
-
-        internal Task ExecuteZoomStop(CameraProtocol p) => Run(p, pr => ExecuteZoomControl(pr, ZoomParameter.Stop));
-        #endregion
-
-        #region 電源・録画・ワイパー
-        internal void ExecutePowerOn(CameraProtocol p) => HandleSendCameraStartCommand(p);
-
-        internal void ExecuteStandByAndThreadExecuteCancel(CameraProtocol p) => HandleSendCameraStopCommand(p);
-
-        internal Task ExecuteRecStart(CameraProtocol p) => Run(p, HandleStartMediaRecordingCommand);
-
-        /// <summary>
-        /// 録画停止のクエリをカメラに送ります。
-        /// 録画中、もしくはフレーム記録モードの場合で、録画のオン・オフの両方に対応しているカメラのみが対象です。
-        /// </summary>
-        internal Task ExecuteRecStop(CameraProtocol p) => Run(p, pr =>
-        {
-            var state = store.GetState();
-            var cameraList = state.ApplicationState.CameraList.Entity;
-            if (!cameraList.Where(c => c.State == CameraState.Connectable && c.IsControlEnabled == true).Any(c => c.MacAddress == pr.MacAddress)) return;
-
-            if (!state.InformationState.CameraInformationTable.TryGetValue(pr.MacAddress, out var ci)) return;
-            if (!ci.CanUseMediaRecording.Entity) return;
-
-            var mediaRecording = ci.MediaRecording.Entity;
-            if (mediaRecording.CurrentRecState != RecState.On && ci.RecordingMode.Entity != MediaRecordingMode.Frame) return;
-
-            if (!mediaRecording.RecStateList.Any(m => m == RecState.On)) return;
-            if (!mediaRecording.RecStateList.Any(m => m == RecState.Off)) return;
-
-            cqe.ExecuteCommand(pr, pr.CreateChangeStopRecordQuery());
-        });
-
-        internal Task ExecuteRecCommandChangedAction(CameraProtocol p, MediaRecordingCommand mode) => Run(p, HandleRecordingCommandChanged);
-
-        internal Task ExecuteWiper(CameraProtocol p) => Run(p, pr => cqe.ExecuteCommand(pr, pr.CreateChangeWiperExecuteQuery()));
-        #endregion
-
-        #region ホワイトバランス
-        internal Task ExecuteOneshotWhiteBalance(CameraProtocol p) => Run(p, HandleOneshotWhiteBalanceButtonClicked);
-
-        internal Task ExecuteWhiteBalanceMode(CameraProtocol p, WhiteBalanceMode mode) => Run(p, HandleWhiteBalanceModeChanged);
-
-        internal Task ExecuteColorTemperatureChange(CameraProtocol p, int value) => Run(p, HandleColorTemperatureChanged);
-
-        internal Task ExecuteWhiteBalanceRBGainChange(CameraProtocol p, int rGain, int bGain) => Run(p, HandleWhiteBalanceRBGainChanged);
-
-        internal Task ExecuteWhiteBalanceCCChange(CameraProtocol p, int value) => Run(p, HandleWBCCChanged);
-
-        internal Task ExecuteAWBLockChange(CameraProtocol p, WhiteBalance.AWBLock value) => Run(p, HandleAWBLockChanged);
-
-        internal Task ExecuteWBColorMatrixWhiteBalanceRGainChange(CameraProtocol p, int value) => Run(p, HandleWBColorMatrixWhiteBalanceRGainChanged);
-
-        internal Task ExecuteWBColorMatrixWhiteBalanceGGainChange(CameraProtocol p, int value) => Run(p, HandleWBColorMatrixWhiteBalanceGGainChanged);
-
-        internal Task ExecuteWBColorMatrixWhiteBalanceBGainChange(CameraProtocol p, int value) => Run(p, HandleWBColorMatrixWhiteBalanceBGainChanged);
-        #endregion
-
-        #region フォーカス
-        /// <summary>
-        /// ワンショットAFのクエリ送信をカメラに送ります。
-        /// </summary>
-        internal Task ExecuteOneshotAutoFocus(CameraProtocol p) => Run(p, pr =>
-        {
-            if (!store.GetState().InformationState.CameraInformationTable.TryGetValue(pr.MacAddress, out var ci)) return;
-            if (InformationViewDependencyList.Instance.CheckDependency(ci, ViewDependencyFunction.OneShotAF) != CanUseStatus.Enable)
-                return;
-
-            cqe.ExecuteCommand(pr, pr.CreateOneshotAutoFocueQuery());
-        });
-
-        /// <summary>
-        /// フォーカスNEARのクエリ送信をカメラに送ります。速度の指定が無い場合は停止を送ります。
-        /// </summary>
-        internal Task ExecuteFocusNear(CameraProtocol p, FocusSpeedParameter parameter) =>
-            Run(p, parameter == FocusSpeedParameter.None ? ExecuteFocusStop : HandleFocusNearButtonDown);
-
-        /// <summary>
-        /// フォーカスFARのクエリ送信をカメラに送ります。速度の指定が無い場合は停止を送ります。
-        /// </summary>
-        internal Task ExecuteFocusFar(CameraProtocol p, FocusSpeedParameter parameter) =>
-            Run(p, parameter == FocusSpeedParameter.None ? ExecuteFocusStop : HandleFocusFarButtonDown);
-
-        private void ExecuteFocusStop(CameraProtocol p) => cqe.ExecuteCommand(p, p.CreateControlFocusStopQuery());
-
-        internal Task ExecuteFocusMode(CameraProtocol p, Focus.Mode mode) => Run(p, HandleFocusModeToggleButtonClicked);
-
-        internal Task ExecuteFocusDetectFaceae(CameraProtocol p, FocusDetectFaceaeState mode) => Run(p, HandleFocusDetectFaceaeChanged);
-
-        internal Task ExecuteFocusDetectEye(CameraProtocol p, FocusDetectEyeState mode) => Run(p, pr => cqe.ExecuteCommand(pr, pr.CreateChangeFocusDetectEyeQuery(mode)));
-
-        internal Task ExecuteFocusTarget(CameraProtocol p, FocusTargetAction value) => Run(p, pr => cqe.ExecuteCommand(pr, pr.CreateFocusTargetActionQuery(value)));
-
-        internal Task ExecuteAutoFocusLock(CameraProtocol p, AutoFocusLockState mode) => Run(p, pr => cqe.ExecuteCommand(pr, pr.CreateChangeAutoFocusLockQuery(mode)));
-
-        /// <summary>
-        /// 顔検出のためにAFへ切り替えるポップアップが押された際、フォーカスモードをAFにするクエリ送信をカメラに送ります。
-        /// </summary>
-        internal Task ExecuteAFChangePopup(CameraProtocol p) => Run(p, pr => cqe.ExecuteCommand(pr, pr.CreateChangeFocusModeQuery(Focus.Mode.Auto)));
-        #endregion
-
-        #region 露出
-        internal Task ExecuteShootingMode(CameraProtocol p, Exposure.ShootingMode mode) => Run(p, HandleShootingModeChanged);
-
-        internal Task ExecuteExposureCompensationValue(CameraProtocol p, double value) => Run(p, HandleExposureCompensationChanged);
-
-        internal Task ExecuteExposureGainValue(CameraProtocol p, double value) => Run(p, HandleExposureGainChanged);
-
-        internal Task ExecuteExposureGainUp(CameraProtocol p) => RunWithInformation(p, (pr, info) => ExecuteGainCommand(pr, info, 1));
-
-        internal Task ExecuteExposureGainDown(CameraProtocol p) => RunWithInformation(p, (pr, info) => ExecuteGainCommand(pr, info, -1));
-
-        /// <summary>
-        /// ゲインを一段階変更するクエリ送信をカメラに送ります。
-        /// ゲインのリストを選べる場合はリストの隣の値、それ以外は0.5dB刻みの値を送ります。
-        /// </summary>
-        private void ExecuteGainCommand(CameraProtocol p, CameraInformation info, int n)
-        {
-            var exposure = info.Exposure.Entity;
-            if (CanSelectGainList(exposure))
+            return next => action =>
             {
-                var index = exposure.GainList.Select((item, index) => new { Index = index, Item = item })
-                    .FirstOrDefault(item => item.Item == exposure.GainValue)?.Index ?? -1;
-                if (index < 0 || index + n < 0 || index + n >= exposure.GainList.Count()) return;
-                ExecuteCommand(p, p.CreateChangeExposureGainQuery(exposure.GainList[index + n]));
+                switch (action)
+                {
+                    case ConnectButtonClickedAction connectButtonClickedAction:
+                        //押されたボタンがカメラ追加時の「接続」だった場合
+                        TryConnect(next,
+                            store.GetState().ApplicationState.CameraList.Entity,
+                            connectButtonClickedAction.CameraName,
+                            connectButtonClickedAction.IPv4Address,
+                            connectButtonClickedAction.UserName,
+                            connectButtonClickedAction.Password,
+                            connectButtonClickedAction.IsSSL,
+                            connectButtonClickedAction.Port,
+                            connectButtonClickedAction.IsGuest);
+                        return action;
+
+                    //押されたボタンが編集時の「接続」だった場合
+                    case EditDialogConnectButtonClickedAction editDialogConnectButtonClickedAction:
+                        TryConnectEditedCamera(next,
+                            store.GetState().ApplicationState.CameraList.Entity,
+                            editDialogConnectButtonClickedAction.CameraName,
+                            editDialogConnectButtonClickedAction.IPv4Address,
+                            editDialogConnectButtonClickedAction.UserName,
+                            editDialogConnectButtonClickedAction.Password,
+                            editDialogConnectButtonClickedAction.IsSSL,
+                            editDialogConnectButtonClickedAction.Port,
+                            editDialogConnectButtonClickedAction.IsGuest,
+                            editDialogConnectButtonClickedAction.MacAddress,
+                            editDialogConnectButtonClickedAction.PtSpeedMode);
+                        return next(action);
+
+                    //押されたボタンが「カメラ削除」だった場合
+                    case DeleteCameraButtonClickedAction deleteCameraButtonClickedAction:
+                        var closeProtocol = _cameraProtocolFactory.GetCameraProtocol(deleteCameraButtonClickedAction.MacAddress);
+                        if (closeProtocol == null) break;
+                        _cameraProtocolFactory.RemoveCameraProtocol(deleteCameraButtonClickedAction.MacAddress);
+                        CloseSession(closeProtocol);
+                        break;
+
+                    //Lockカメラを選択変更した場合、PTZ停止コマンドを送信する
+                    case SelectedCameraControlChangedAction selectedCameraControlChangedAction:
+                        var controlFlg = store.GetState().ApplicationState.GroupList.Entity
+                        .Single(g => g.IsSelected).GroupCameraList
+                        .SingleOrDefault(gc => gc.MacAddress == selectedCameraControlChangedAction.MacAddress)?.DoesControl;
+                        if (controlFlg.HasValue && controlFlg.Value)
+                        {
+                            var selectedMacAddress = new List<string> { selectedCameraControlChangedAction.MacAddress };
+                            var isReleaseAll = ExtractControlledMacAddresses(store).Count() - selectedMacAddress.Count == 0;
+                            SendPtzStopRequest(store.GetState().ApplicationState.PtzControlStatus.Entity, selectedMacAddress, isReleaseAll, next);
+                        }
+                        return next(action);
+
+                    //操作権に関わるActionが起こると呼ばれる。
+                    case ControlCameraSelectionChangedAction controlCameraSelectionChangedAction:
+                        var state = store.GetState();
+                        var groupCameraList = state.ApplicationState.GroupList.Entity.Single(g => g.IsSelected).GroupCameraList;
+
+                        var target = state.ApplicationState.GroupList.Entity.Single(e => e.IsSelected).GroupCameraList.SingleOrDefault(e => e.Order == controlCameraSelectionChangedAction.ChangeControlNumber)?.MacAddress;
+                        var doesControlFlg = groupCameraList.SingleOrDefault(c => c.MacAddress == target)?.DoesControl;
+
+                        if (doesControlFlg.HasValue)
+                        {
+                            // 除外カメラを操作状態へ変更する場合
+                            if (controlCameraSelectionChangedAction.IsSingleSelectionChanged == true)
+                            {
+                                var releaseMacAddresses = groupCameraList.Where(c => c.Order != -1).Where(c => c.DoesControl).Select(c => c.MacAddress);
+                                SendPtzStopRequest(state.ApplicationState.PtzControlStatus.Entity, releaseMacAddresses, isClearAllSelection: false, next);
+                            }
+                            // 操作カメラを除外カメラへ変更する場合
+                            else if (controlCameraSelectionChangedAction.IsSingleSelectionChanged == false && doesControlFlg.Value)
+                            {
+                                var selectedMacAddress = new List<string> { target };
+                                var isReleaseAll = ExtractControlledMacAddresses(store).Count() - selectedMacAddress.Count() == 0;
+                                SendPtzStopRequest(state.ApplicationState.PtzControlStatus.Entity, selectedMacAddress, isReleaseAll, next);
+                            }
+                        }
+                        return next(action);
+
+                    //全てへの切り替え
+                    case IControlCameraSelectionClearedAction x:
+                        SendPtzStopRequest(store.GetState().ApplicationState.PtzControlStatus.Entity, ExtractControlledMacAddresses(store), true, next);
+                        return next(action);
+                }
+                return next(action);
+            };
+        }
+
+        /// <summary>
+        /// カメラにコマンドを送信するための関数
+        /// ※Actionはコマンドリクエストの作成及び取消で使用する
+        /// </summary>
+        public Func<Dispatcher, Dispatcher> ExecuteCommand(IStore<State> store)
+        {
+            return next => action =>
+            {
+                switch (action)
+                {
+                    case CancelPtzControlButtonClickedAction cancelPtzControlCommandAction:
+                        // Lockの際には対象のみ、Unlockの際には全てが対象
+                        var macAddresses = cancelPtzControlCommandAction.Lock ? new List<string> { cancelPtzControlCommandAction.MacAddress } : ExtractControlledMacAddresses(store);
+                        SendPtzStopRequest(store.GetState().ApplicationState.PtzControlStatus.Entity, macAddresses, !cancelPtzControlCommandAction.Lock, next);
+                        break;
+
+                    case OnTouchFocusWithStopTrackingAction onTouchFocusWithStopTrackingAction:
+                        CameraProtocol p4 = MacAddressToProtocol(onTouchFocusWithStopTrackingAction.MacAddress);
+                        ExecuteTouchFocusWithStopTracking(p4, onTouchFocusWithStopTrackingAction.XPosition, onTouchFocusWithStopTrackingAction.YPosition);
+                        break;
+
+                    case OnTouchFocusAction onTouchFocusAction:
+                        CameraProtocol p3 = MacAddressToProtocol(onTouchFocusAction.MacAddress);
+                        ExecuteTouchFocus(p3, onTouchFocusAction.XPosition, onTouchFocusAction.YPosition);
+                        break;
+
+                    case ClickCenteringAction clickCenteringAction:
+                        CameraProtocol p2 = MacAddressToProtocol(clickCenteringAction.MacAddress);
+                        string homePosPan = clickCenteringAction.CameraInfo.Ptz.Entity.HomePositionPan.ToString();
+                        string homePosTilt = clickCenteringAction.CameraInfo.Ptz.Entity.HomePositionTilt.ToString();
+                        string homePosZoom = clickCenteringAction.CameraInfo.Ptz.Entity.HomePositionZoom.ToString();
+                        ExecuteClickCentering(p2, clickCenteringAction.Position, clickCenteringAction.ImageSize, clickCenteringAction.CameraInfo.ImageAreaSize, homePosPan, homePosTilt, homePosZoom);
+                        break;
+                }
+
+                return next(action);
+            };
+        }
+
+        /// <summary>
+        /// 操作対象を抽出し、macAddressのリストを返す
+        /// </summary>
+        public IEnumerable<string> ExtractControlledMacAddresses(IStore<State> store)
+        {
+            return store.GetState().ApplicationState.GroupList.Entity
+                .Single(g => g.IsSelected).GroupCameraList
+                .Where(c => c.DoesControl)
+                .Select(c => c.MacAddress);
+        }
+
+        public IEnumerable<string> ExtractSelectedMacAddresses(IStore<State> store)
+        {
+            return store.GetState().ApplicationState.GroupList.Entity.Single(g => g.IsSelected).GroupCameraList.Where(c => c.Order != -1).Select(c => c.MacAddress);
+        }
+
+        /// <summary>
+        /// MacAddressのリストからCameraProtocolのリストに変換する
+        /// </summary>
+        internal List<CameraProtocol> MacAddressesToProtocol(IEnumerable<string> macAddresses)
+        {
+            return macAddresses.Select(h => _cameraProtocolFactory.GetCameraProtocol(h)).ToList();
+        }
+
+        internal CameraProtocol MacAddressToProtocol(string macAddress)
+        {
+            return _cameraProtocolFactory.GetCameraProtocol(macAddress);
+        }
+
+        private async void TryConnect(Redux.Dispatcher next, List<Camera> cameraList, string name, string host, string user, string pass, bool isSsl, uint port, bool isGuest)
+        {
+            var result = await _cameraProtocolFactory.CreateCameraProtocol(host, user, pass, isSsl, port, isGuest, false);
+            next(CreateConnectedResultActionByAddedCamera(
+                cameraList,
+                name, host, user, pass, isGuest,
+                result.IsSuccess, result.Protocol, result.ConnectError));
+            if (result.Protocol != null)
+            {
+                next(new ChangeIsSupportFocusGuideAction
+                {
+                    IsSupportFocusGuide = result.IsSupportFocusGuide,
+                    MacAddress = result.Protocol.MacAddress,
+                });
+            }
+        }
+
+        private Redux.IAction CreateConnectedResultActionByAddedCamera(List<Camera> cameraList, string name, string host, string user, string pass, bool isGuest, bool isSuccess, CameraProtocol protocol, ConnectError error)
+        {
+            //カメラへの到達確認及び共通化カメラ認証処理の結果が成功且つ、ステートのカメラリストに同じMACアドレスの登録カメラがあった場合
+            if (isSuccess && cameraList.Select(c => c).Any(c => c.MacAddress == protocol.MacAddress))
+            {
+                //エラーが出力される
+                return CreateOnFailureAction(Resources.err_registeredCamera);
+            }
+            //カメラへの到達確認及び共通化カメラ認証処理の結果が成功且つ、ステートのカメラリストに同じMACアドレスの登録カメラが無かった場合
+            if (isSuccess)
+            {
+                //ステート更新
+                return new CameraConnectedAction
+                {
+                    CameraName = name,
+                    HostName = host,
+                    ModelName = protocol.ModelName,
+                    FirmVersion = protocol.FirmwareVersion,
+                    MacAddress = protocol.MacAddress,
+                    IsIPv6 = protocol.IsIPv6,
+                    IPv6Address = protocol.IpAddressV6,
+                    IsSsl = protocol.IsSsl,
+                    PortNo = protocol.PortNo,
+                    UserName = user,
+                    Password = pass,
+                    IsGuest = isGuest
+                };
+            }
+            //カメラへの到達確認及び共通化カメラ認証処理の結果が失敗の場合、エラーが出力される
+            return CreateConnectErrorAction(error);
+        }
+
+        private async void TryConnectEditedCamera(Redux.Dispatcher next, List<Camera> cameraList, string name, string host, string user, string pass, bool isSsl, uint port, bool isGuest, string macAddress, PtSpeedControlMode mode)
+        {
+            var result = await _cameraProtocolFactory.CreateCameraProtocol(host, user, pass, isSsl, port, isGuest, true);
+            next(CreateConnectedResultActionByEditedCamera(cameraList,
+                name, host, user, pass, isGuest, macAddress, mode,
+                result.IsSuccess, result.Protocol, result.ConnectError));
+            if (result.Protocol != null)
+            {
+                if (await result.Protocol.TrySettingWebApp())
+                {
+                    next(new ChangeCanUseSettingWebAppAction
+                    {
+                        MacAddress = result.Protocol.MacAddress,
+                        IsSupport = true,
+                    });
+                }
+                next(new ChangeIsSupportFocusGuideAction
+                {
+                    IsSupportFocusGuide = result.IsSupportFocusGuide,
+                    MacAddress = result.Protocol.MacAddress,
+                });
+            }
+        }
+
+        private Redux.IAction CreateConnectedResultActionByEditedCamera(List<Camera> cameraList, string name, string host, string user, string pass, bool isGuest, string macAddress, PtSpeedControlMode mode, bool isSuccess, CameraProtocol protocol, ConnectError error)
+        {
+            //カメラへの到達確認及び共通化カメラ認証処理の結果が成功且つ、編集対象となったカメラと同じカメラに接続した場合
+            if (isSuccess && protocol.MacAddress == macAddress)
+            {
+                //ステート更新
+                return new EditedCameraInfomationAction
+                {
+                    CameraName = name,
+                    HostName = host,
+                    ModelName = protocol.ModelName,
+                    FirmVersion = protocol.FirmwareVersion,
+                    MacAddress = protocol.MacAddress,
+                    IsIPv6 = protocol.IsIPv6,
+                    IPv6Address = protocol.IpAddressV6,
+                    IsSsl = protocol.IsSsl,
+                    PortNo = protocol.PortNo,
+                    UserName = user,
+                    Password = pass,
+                    IsGuest = isGuest,
+                    EditedMacAddress = macAddress,
+                    PtSpeedMode = mode
+                };
+            }
+            //カメラへの到達確認及び共通化カメラ認証処理の結果が成功且つ、ステートのカメラリストにて編集対象となったカメラの情報以外を編集した場合
+            if (isSuccess && protocol.MacAddress != macAddress)
+            {
+                //エラーが出力される
+                return CreateOnFailureAction(Resources.err_notEditedCamera);
+            }
+            //カメラへの到達確認及び共通化カメラ認証処理の結果が失敗の場合、エラーが出力される
+            return CreateConnectErrorAction(error);
+        }
+
+        private OnFailureAction CreateConnectErrorAction(ConnectError connectError)
+        {
+            return connectError switch
+            {
+                ConnectError.DoNotConnectGuestUser => CreateOnFailureAction(Resources.err_canNotConnectGuestUser),
+                ConnectError.AuthenticationError => CreateOnFailureAction(Resources.err_userAuthFailed),
+                ConnectError.NotTargetCamera => CreateOnFailureAction(Resources.err_notConnectTargetCamera),
+                _ => CreateOnFailureAction(Resources.err_couldNotConnectCamera)
+            };
+        }
+
+        private OnFailureAction CreateOnFailureAction(string sentance)
+        {
+            return new OnFailureAction
+            {
+                Message = new Message
+                {
+                    MessageType = MessageType.Error,
+                    Sentence = sentance
+                }
+            };
+        }
+
+        private void ExecuteShutterIncrementCommand(CameraProtocol p, CameraInformation info)
+        {
+            var index = info.Exposure.Entity.ShutterSpeedList.Select((item, index) => new { Index = index, Item = item })
+                            .FirstOrDefault(item => item.Item == info.Exposure.Entity.ShutterSpeedValue).Index;
+            var query = p.CreateChangeExposureShutterSpeedQuery(info.Exposure.Entity.ShutterSpeedList[index + 1]);
+            ExecuteCommand(p, query);
+        }
+
+        private void ExecuteShutterDecrementCommand(CameraProtocol p, CameraInformation info)
+        {
+            var index = info.Exposure.Entity.ShutterSpeedList.Select((item, index) => new { Index = index, Item = item })
+                           .FirstOrDefault(item => item.Item == info.Exposure.Entity.ShutterSpeedValue).Index;
+            var query = p.CreateChangeExposureShutterSpeedQuery(info.Exposure.Entity.ShutterSpeedList[index - 1]);
+            ExecuteCommand(p, query);
+        }
+
+        private void ExecuteAngleIncrementCommand(CameraProtocol p, CameraInformation info)
+        {
+            var index = info.Exposure.Entity.AngleList.Select((item, index) => new { Index = index, Item = item })
+                .FirstOrDefault(item => item.Item == info.Exposure.Entity.AngleValue).Index;
+            var query = p.CreateChangeExposureAngleQuery(info.Exposure.Entity.AngleList[index + 1]);
+            ExecuteCommand(p, query);
+        }
+
+        private void ExecuteAngleDecrementCommand(CameraProtocol p, CameraInformation info)
+        {
+            var index = info.Exposure.Entity.AngleList.Select((item, index) => new { Index = index, Item = item })
+                .FirstOrDefault(item => item.Item == info.Exposure.Entity.AngleValue).Index;
+            var query = p.CreateChangeExposureAngleQuery(info.Exposure.Entity.AngleList[index - 1]);
+            ExecuteCommand(p, query);
+        }
+
+        private void ExecuteClearScanIncrementCommand(CameraProtocol p, CameraInformation info)
+        {
+            if (info.CanUseClearScanShift.Entity)
+            {
+                var query = p.CreateChangeExposureClearScanShiftQuery(1);
+                ExecuteCommand(p, query);
             }
             else
             {
-                ExecuteCommand(p, p.CreateChangeExposureGainQuery(exposure.GainValue + 0.5 * n));
+                var query = p.CreateChangeExposureClearScanQuery(info.Exposure.Entity.ClearScanValue + 0.01);
+                ExecuteCommand(p, query);
             }
         }
 
-        internal Task ExecuteExposureGainMode(CameraProtocol p, Exposure.GainMode mode) => Run(p, HandleExposureGainModeChanged);
-
-        internal Task ExecuteExposureisoValue(CameraProtocol p, int value) => Run(p, HandleExposureIsoChanged);
-
-        internal Task ExecuteExposureisoUp(CameraProtocol p) => RunWithInformation(p, (pr, info) => ExecuteIsoCommand(pr, info, 1));
-
-        internal Task ExecuteExposureisoDown(CameraProtocol p) => RunWithInformation(p, (pr, info) => ExecuteIsoCommand(pr, info, -1));
-
-        /// <summary>
-        /// ISOをリストの隣の値へ変更するクエリ送信をカメラに送ります。
-        /// </summary>
-        private void ExecuteIsoCommand(CameraProtocol p, CameraInformation info, int n)
+        private void ExecuteClearScanDecrementCommand(CameraProtocol p, CameraInformation info)
         {
-            var index = info.Exposure.Entity.IsoList.Select((item, index) => new { Index = index, Item = item })
-                .FirstOrDefault(item => item.Item == info.Exposure.Entity.IsoValue)?.Index ?? -1;
-            if (index < 0 || index + n < 0 || index + n >= info.Exposure.Entity.IsoList.Count()) return;
-            ExecuteCommand(p, p.CreateChangeExposureIsoQuery(info.Exposure.Entity.IsoList[index + n]));
-        }
-
-        internal Task ExecuteExposureisoMode(CameraProtocol p, Exposure.IsoMode mode) => Run(p, HandleExposureIsoModeChanged);
-
-        internal Task ExecuteExposureBaseisoValue(CameraProtocol p, string value) => Run(p, HandleExposureBaseIsoChanged);
-
-        internal Task ExecuteExposureIrisValue(CameraProtocol p, double value) => Run(p, HandleExposureIrisChanged);
-
-        internal Task ExecuteExposureIrisUp(CameraProtocol p) => RunWithInformation(p, ExecuteIrisIncrementCommand);
-
-        internal Task ExecuteExposureIrisDown(CameraProtocol p) => RunWithInformation(p, ExecuteIrisDecrementCommand);
-
-        internal Task ExecuteExposureIrisMode(CameraProtocol p, Exposure.IrisMode mode) => Run(p, HandleExposureIrisModeChanged);
-
-        internal Task ExecuteExposureNdFilter(CameraProtocol p, int value) => Run(p, HandleExposureNdFilterChanged);
-
-        internal Task ExecuteExposureNdFilterMode(CameraProtocol p, Exposure.NdFilterMode mode) => Run(p, HandleExposureNdFilterModeChanged);
-
-        internal Task ExecuteExposureShutterSpeedMode(CameraProtocol p, Exposure.ShutterSpeedMode mode) => Run(p, HandleExposureShutterSpeedModeChanged);
-
-        internal Task ExecuteExposureShutterSpeed(CameraProtocol p, int value) => Run(p, HandleExposureShutterSpeedChanged);
-
-        internal Task ExecuteExposureShutterSpeedUp(CameraProtocol p) => RunWithInformation(p, ExecuteShutterIncrementCommand);
-
-        internal Task ExecuteExposureShutterSpeedDown(CameraProtocol p) => RunWithInformation(p, ExecuteShutterDecrementCommand);
-
-        internal Task ExecuteExposureAngle(CameraProtocol p, double value) => Run(p, HandleExposureAngleChanged);
-
-        internal Task ExecuteExposureAngleUp(CameraProtocol p) => RunWithInformation(p, ExecuteAngleIncrementCommand);
-
-        internal Task ExecuteExposureAngleDown(CameraProtocol p) => RunWithInformation(p, ExecuteAngleDecrementCommand);
-
-        internal Task ExecuteExposureClearScan(CameraProtocol p, double value) => Run(p, HandleExposureClearScanChanged);
-
-        internal Task ExecuteExposureClearScanUp(CameraProtocol p) => RunWithInformation(p, ExecuteClearScanIncrementCommand);
-
-        internal Task ExecuteExposureClearScanDown(CameraProtocol p) => RunWithInformation(p, ExecuteClearScanDecrementCommand);
-
-        internal Task ExecuteExposureInfraredMode(CameraProtocol p, InfraredState mode) => Run(p, HandleExposureInfraredModeChanged);
-
-        internal Task ExecuteExposureEnhancedNdFilter(CameraProtocol p, int value) => Run(p, HandleExposureEnhancedNdFilterChanged);
-        #endregion
-
-        #region トレース・プリセット
-        internal Task ExecuteStartTrace(CameraProtocol p, string number) => Run(p, HandleStartTraceRecordClicked);
-
-        internal Task ExecuteStopTrace(CameraProtocol p) => Run(p, pr => cqe.ExecuteCommand(pr, pr.CreateStopTraceRecordQuery()));
-
-        internal Task ExecutePlayTrace(CameraProtocol p, string number) => Run(p, HandleSinglePlayTraceClicked);
-
-        internal Task ExecuteCancelTracePlay(CameraProtocol p) => Run(p, pr => cqe.ExecuteCommand(pr, pr.CreateCancelTracePlayQuery()));
-
-        internal Task ExecuteCancelTraceRecord(CameraProtocol p) => Run(p, pr => cqe.ExecuteCommand(pr, pr.CreateCancelTraceRecordQuery()));
-
-        internal Task ExecuteDeleteTrace(CameraProtocol p, string number) => Run(p, HandleDeleteTrace);
-
-        internal Task ExecuteChangeTraceName(CameraProtocol p, string number, string name) => Run(p, HandleTraceNameChanged);
-
-        internal Task ExecuteDeletePreset(CameraProtocol p, string number) => Run(p, HandleDeletePreset);
-
-        internal Task ExecutePresetRegist(CameraProtocol p, string number) => Run(p, HandleCreatePresetSetting);
-
-        internal Task ExecutePresetNameChange(CameraProtocol p, string number, string name) => Run(p, HandlePresetNameChanged);
-        #endregion
-
-        #region 画質(ImageDetail)・カスタムピクチャー
-        internal Task ExecuteSharpnessLevelChange(CameraProtocol p, int value) => Run(p, HandleImageDetailSharpnessLevelChanged);
-
-        internal Task ExecuteSharpnessLimitChange(CameraProtocol p, int value) => Run(p, HandleImageDetailSharpnessLimitChanged);
-
-        internal Task ExecuteImageDetailBlackMasterPedestalChange(CameraProtocol p, int value) => Run(p, HandleImageDetailBlackMasterPedestalChanged);
-
-        internal Task ExecuteImageDetailBlackMasterBlackRedChange(CameraProtocol p, int value) => Run(p, HandleImageDetailBlackMasterBlackRedChanged);
-
-        internal Task ExecuteImageDetailBlackMasterBlackBlueChange(CameraProtocol p, int value) => Run(p, HandleImageDetailBlackMasterBlackBlueChanged);
-
-        internal Task ExecuteImageDetailBlackGammaLebelChange(CameraProtocol p, int value) => Run(p, HandleImageDetailBlackGammaLebelChanged);
-
-        internal Task ExecuteImageDetailBlackGammaRangeChange(CameraProtocol p, int value) => Run(p, HandleImageDetailBlackGammaRangeChanged);
-
-        internal Task ExecuteImageDetailBlackGammaPointChange(CameraProtocol p, int value) => Run(p, HandleImageDetailBlackGammaPointChanged);
-
-        internal Task ExecuteImageDetailKneeSlopeChange(CameraProtocol p, int value) => Run(p, HandleImageDetailKneeSlopeChanged);
-
-        internal Task ExecuteImageDetailKneePointChange(CameraProtocol p, int value) => Run(p, HandleImageDetailKneePointChanged);
-
-        internal Task ExecuteImageDetailKneeSaturationChange(CameraProtocol p, int value) => Run(p, HandleImageDetailKneeSaturationChanged);
-
-        internal Task ExecuteImageDetailKneeActiveChange(CameraProtocol p, ImageDetail.KneeActive value) => Run(p, HandleImageDetailKneeActiveChanged);
-
-        internal Task ExecuteImageDetailKneeAutomaticChange(CameraProtocol p, ImageDetail.KneeAutomatic value) => Run(p, HandleImageDetailKneeAutomaticChanged);
-
-        internal Task ExecuteChangeCustomPicture(CameraProtocol p, int value) => Run(p, HandleCustomPictureChange);
-
-        internal Task ExecuteChangeCustomPictureProtect(CameraProtocol p, int value) => Run(p, HandleCustomPictureProtectChange);
-        #endregion
-
-        #region OSD・アサイン・クロップ
-        internal Task ExecuteWriteOSDText(CameraProtocol p) => Run(p, HandleOSDButtonClicked);
-
-        internal Task ExecuteOSDTypeChange(CameraProtocol p, OSD.MenuType type) => Run(p, HandleOSDTypeChange);
-
-        internal Task ExecuteOSDVisibilityChange(CameraProtocol p, OSD.OnScreen mode) => Run(p, HandleOnOSDVisibilityChanged);
-
-        internal Task ExecuteAssign(CameraProtocol p, AssignButtonClickedAction action) => Run(p, HandleAssignButtonClicked);
-
-        /// <summary>
-        /// 出力先のクロップ変更のクエリ送信をカメラに送ります。
-        /// </summary>
-        internal Task ExecuteOutputSourceCrop(CameraProtocol p) => Run(p, pr =>
-            cqe.ExecuteCommand(pr, pr.CreateChangeOutputSorceCropQuery(outputSourceCropButtonClickedAction.OutputNumber, outputSourceCropButtonClickedAction.SelectedOutputSourceCrop)));
-        #endregion
-
-        #region アドオン(オートトラッキング・オートループ)
-        internal Task ExecuteAutoTrackingDisplaySizeToggle(CameraProtocol p, bool value) => Run(p, pr => ExecuteAddonTrackingCommand(pr, pr.CreateChangeAutoTrackDisplaySizeOnOffQuery(value)));
-
-        /// <summary>
-        /// 被写体表示サイズ変更のクエリ送信をカメラに送ります。制限値のないカメラにはroundTypeも送ります。
-        /// </summary>
-        internal Task ExecuteAutoTrackingDisplaySizeChange(CameraProtocol p, int value) => Run(p, pr =>
-        {
-            var isLimit = store.GetState().AutoTrackConfigState.AutoTrackConfigTable.TryGetValue(pr.MacAddress, out var config) && config.IsLimitTargetSizeLevel.Entity;
-            ExecuteAddonTrackingCommand(pr, pr.CreateChangeAutoTrackDisplaySizeQuery(value, !isLimit));
-        });
-
-        internal Task ExecuteAutoTrackingZoomToggle(CameraProtocol p, bool value) => Run(p, pr => ExecuteAddonTrackingCommand(pr, pr.CreateChangeAutoTrackAutoZoomQuery(value)));
-
-        /// <summary>
-        /// 追尾感度変更のクエリ送信をカメラに送ります。制限値のあるカメラにはroundTypeを送りません。
-        /// </summary>
-        internal Task ExecuteAutoTrackingSensitivityChange(CameraProtocol p, int value) => Run(p, pr =>
-        {
-            var isLimit = store.GetState().AutoTrackConfigState.AutoTrackConfigTable.TryGetValue(pr.MacAddress, out var config) && config.IsLimitSensitivity.Entity;
-            ExecuteAddonTrackingCommand(pr, pr.CreateChangeAutoTrackSensitivityQuery(value, isLimit));
-        });
-
-        internal Task ExecuteAutoTrackingToggle(CameraProtocol p, bool value) => Run(p, pr => ExecuteAddonTrackingCommand(pr, pr.CreateChangeAutoTrackingQuery(value)));
-
-        internal Task ExecuteAutoTrackSettingRecall(CameraProtocol p, int number) => Run(p, pr => ExecuteAddonTrackingCommand(pr, pr.CreateAutoTrackSettingSetNumberChangeQuery(number)));
-
-        internal Task ExecuteAutoTrackSettingRegist(CameraProtocol p) => Run(p, pr => ExecuteAddonTrackingCommand(pr, pr.CreateAutoTrackSaveSettingSetQuery()));
-
-        internal Task ExecuteAutoTrackStartPosition(CameraProtocol p) => Run(p, pr => ExecuteAddonTrackingCommand(pr, pr.CreateAutoTrackStartPositionQuery()));
-
-        internal Task ExecuteStartLoopExecute(CameraProtocol p) => Run(p, pr => ExecuteAddonLoopCommand(pr, pr.CreateAutoLoopStartQuery(startLoopButtonClickedAction.Number)));
-
-        internal Task ExecuteStopLoopExecute(CameraProtocol p) => Run(p, pr => ExecuteAddonLoopCommand(pr, pr.CreateAutoLoopStopQuery()));
-
-        internal Task ExecuteLoopSelect(CameraProtocol p, int number) => Run(p, pr => ExecuteAddonLoopCommand(pr, pr.CreateAutoLoopLastUsedLoopNoChangeQuery(number)));
-        #endregion
-
-        /// <summary>
-        /// カメラ1台分の送信処理を実行する
-        /// </summary>
-        private static Task Run(CameraProtocol p, Action<CameraProtocol> handler)
-        {
-            handler(p);
-            return Task.CompletedTask;
-        }
-
-        /// <summary>
-        /// カメラの情報がある場合に、その情報を使う送信処理を実行する
-        /// </summary>
-        private Task RunWithInformation(CameraProtocol p, Action<CameraProtocol, CameraInformation> handler)
-        {
-            if (store.GetState().InformationState.CameraInformationTable.TryGetValue(p.MacAddress, out var info))
+            if (info.CanUseClearScanShift.Entity)
             {
-                handler(p, info);
+                var query = p.CreateChangeExposureClearScanShiftQuery(-1);
+                ExecuteCommand(p, query);
             }
-            return Task.CompletedTask;
+            else
+            {
+                var query = p.CreateChangeExposureClearScanQuery(info.Exposure.Entity.ClearScanValue - 0.01);
+                ExecuteCommand(p, query);
+            }
         }
+
+        private void ExecuteIrisIncrementCommand(CameraProtocol p, CameraInformation info)
+        {
+            int n = 1;
+            if (info.Exposure.Entity.CurrentIrisFTMode == Exposure.IrisFTMode.FValue)
+            {
+                n = info.Exposure.Entity.CanUseIrisShift ? -1 : 1;
+            }
+            else
+            {
+                n = info.Exposure.Entity.CanUseIrisTShift ? -1 : 1;
+            }
+
+            ExecuteIrisCommand(p, info, n);
+        }
+
+        private void ExecuteIrisDecrementCommand(CameraProtocol p, CameraInformation info)
+        {
+            int n = -1;
+            if (info.Exposure.Entity.CurrentIrisFTMode == Exposure.IrisFTMode.FValue)
+            {
+                n = info.Exposure.Entity.CanUseIrisShift ? 1 : -1;
+            }
+            else
+            {
+                n = info.Exposure.Entity.CanUseIrisTShift ? 1 : -1;
+            }
+
+            ExecuteIrisCommand(p, info, n);
+        }
+
+        private void ExecuteIrisCommand(CameraProtocol p, CameraInformation info, int n)
+        {
+            if (info.Exposure.Entity.CurrentIrisFTMode == Exposure.IrisFTMode.FValue)
+            {
+                if (info.Exposure.Entity.CanUseIrisShift)
+                {
+                    var query = p.CreateChangeExposureIrisShiftQuery(n);
+                    ExecuteCommand(p, query);
+                }
+                else
+                {
+                    var index = info.Exposure.Entity.IrisList.Select((item, index) => new { Index = index, Item = item })
+                        .FirstOrDefault(item => item.Item == info.Exposure.Entity.IrisValue).Index;
+                    var query = p.CreateChangeExposureIrisQuery(info.Exposure.Entity.IrisList[index + n], info.Exposure.Entity.CurrentIrisFTMode);
+                    ExecuteCommand(p, query);
+                }
+            }
+            else
+            {
+                if (info.Exposure.Entity.CanUseIrisTShift)
+                {
+                    var query = p.CreateChangeExposureIrisTShiftQuery(n);
+                    ExecuteCommand(p, query);
+                }
+                else
+                {
+                    var index = info.Exposure.Entity.IrisTValueList.Select((item, index) => new { Index = index, Item = item })
+                        .FirstOrDefault(item => item.Item == info.Exposure.Entity.IrisTValue).Index;
+                    var query = p.CreateChangeExposureIrisQuery(info.Exposure.Entity.IrisTValueList[index + n], info.Exposure.Entity.CurrentIrisFTMode);
+                    ExecuteCommand(p, query);
+                }
+            }
+        }
+
+        private async void CloseSession(CameraProtocol p)
+        {
+            await p.CloseSession();
+        }
+
+        private async void ExecuteCommand(CameraProtocol p, CameraProtocol.Query query)
+        {
+            Logger.Info($"{p.Host}, {query}");
+            await p.ExecuteCommand(query);
+        }
+        private async void ExecuteAddonTrackingCommand(CameraProtocol p, CameraProtocol.Query query)
+        {
+            Logger.Info($"{p.Host}, {query}");
+            await p.ExecuteAddonTrackingCommand(query);
+        }
+        private async void ExecuteAddonLoopCommand(CameraProtocol p, CameraProtocol.Query query)
+        {
+            Logger.Info($"{p.Host}, {query}");
+            await p.ExecuteAddonLoopCommand(query);
+        }
+
+        private async void ExecuteClickCentering(CameraProtocol p, Point position, Size imageSize, Size imageAreaSize, string panBase, string tiltBase, string zoomBase)
+        {
+            try
+            {
+                var query = await p.CreateClickCenteringQuery(position, imageSize, imageAreaSize, panBase, tiltBase, zoomBase);
+                ExecuteCommand(p, query);
+            }
+            catch (Exception e)
+            {
+                Logger.Error(e, $"{p.CreateClickCenteringQuery(position, imageSize, imageAreaSize, panBase, tiltBase, zoomBase)}");
+            }
+        }
+
+        private async void ExecuteTouchFocus(CameraProtocol p, int xPosigion, int yPosition)
+        {
+            var query = await p.CreateTouchFocusQuery(xPosigion, yPosition);
+            ExecuteCommand(p, query);
+        }
+
+        private async void ExecuteTouchFocusWithStopTracking(CameraProtocol p, int xPosigion, int yPosition)
+        {
+            var query = await p.CreateTouchFocusQueryWithStopTracking(xPosigion, yPosition);
+            ExecuteCommand(p, query);
+        }
+
+        private PanParameter ApplyPanDirectionConfig(PanParameter panParameter, bool isForward)
+        {
+            switch (panParameter)
+            {
+                case PanParameter.Right: return isForward ? panParameter : PanParameter.Left;
+                case PanParameter.Left: return isForward ? panParameter : PanParameter.Right;
+                case PanParameter.Stop: return PanParameter.Stop;
+                default: return PanParameter.None;
+            }
+        }
+
+        private TiltParameter ApplyTiltDirectionConfig(TiltParameter tiltParameter, bool isForward)
+        {
+            switch (tiltParameter)
+            {
+                case TiltParameter.Up: return isForward ? tiltParameter : TiltParameter.Down;
+                case TiltParameter.Down: return isForward ? tiltParameter : TiltParameter.Up;
+                case TiltParameter.Stop: return TiltParameter.Stop;
+                default: return TiltParameter.None;
+            }
+        }
+
+        private ZoomParameter ApplyZoomDirectionConfig(ZoomParameter zoomParameter, bool isForward)
+        {
+            switch (zoomParameter)
+            {
+                case ZoomParameter.Tele: return isForward ? zoomParameter : ZoomParameter.Wide;
+                case ZoomParameter.Wide: return isForward ? zoomParameter : ZoomParameter.Tele;
+                case ZoomParameter.Stop: return ZoomParameter.Stop;
+                default: return ZoomParameter.None;
+            }
+        }
+
+        private ControlCameraSelectionChangedAction CreateControlCameraSelectionChangedAction(int selectedNumber, IStore<State> store)
+        {
+            var selectedCamera = store.GetState().ApplicationState.GroupList.Entity.Single(g => g.IsSelected).GroupCameraList.SingleOrDefault(l => l.Order == selectedNumber);
+
+            return new ControlCameraSelectionChangedAction
+            {
+                ChangeControlNumber = selectedNumber,
+                IsSingleSelectionChanged = true
+            };
+        }
+
+        private int FindMaximumOrder(List<GroupCamera> groupCameraList, IEnumerable<Camera> outOfControlList)
+        {
+            int maxOrder = 0;
+            groupCameraList.ForEach(cl =>
+            {
+                if (!outOfControlList.Any(a => a.MacAddress == cl.MacAddress))
+                {
+                    if (maxOrder < cl.Order) maxOrder = cl.Order;
+                }
+            });
+            return maxOrder;
+        }
+        private int FindMinimumOrder(List<GroupCamera> groupCameraList, IEnumerable<Camera> outOfControlList)
+        {
+            int minOrder = 10;
+            groupCameraList.ForEach(cl =>
+            {
+                if (!outOfControlList.Any(a => a.MacAddress == cl.MacAddress))
+                {
+                    if (minOrder > cl.Order) minOrder = cl.Order;
+                }
+            });
+            return minOrder;
+        }
+
     }
 }
