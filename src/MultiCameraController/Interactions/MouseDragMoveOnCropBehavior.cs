@@ -120,10 +120,10 @@ public class MouseDragMoveOnCropBehavior : Behavior<UserControl>
     protected override void OnAttached()
     {
         base.OnAttached();
-        ((UIElement)this.AssociatedObject).MouseLeftButtonDown += OnMouseDown;
-        ((UIElement)this.AssociatedObject).MouseLeftButtonUp += OnMouseUp;
-        ((UIElement)this.AssociatedObject).MouseMove += OnMouseMove;
-        ((UIElement)this.AssociatedObject).IsMouseCapturedChanged += OnMouseCapturedChanged;
+        this.AssociatedObject.MouseLeftButtonDown += OnMouseDown;
+        this.AssociatedObject.MouseLeftButtonUp += OnMouseUp;
+        this.AssociatedObject.MouseMove += OnMouseMove;
+        this.AssociatedObject.IsMouseCapturedChanged += OnMouseCapturedChanged;
     }
 
     /// <summary>

@@ -1551,7 +1551,7 @@ namespace MultiCameraController.ViewModels
 
         private int ConvertAudioLevelToAudioLevelMeterValue(int level)
         {
-            var result = (float)level / (_audioLevelMaxValue - _audioLevelMinValue) * _audioLevelStep;
+            var result = level / (_audioLevelMaxValue - _audioLevelMinValue) * _audioLevelStep;
 
             if (result > 0)
             {
@@ -2468,7 +2468,7 @@ namespace MultiCameraController.ViewModels
             if (cameraInformationTable.TryGetValue(clickedInfo.MacAddress, out var camera))
             {
                 var bitmap = ImageAreas.SingleOrDefault(i => i.MacAddress == clickedInfo.MacAddress).CameraImage;
-                var bitmapSize = new Size(((ImageSource)bitmap).Width, ((ImageSource)bitmap).Height);
+                var bitmapSize = new Size(bitmap.Width, bitmap.Height);
 
 
                 _store.Dispatch(new CameraImageClickedAction

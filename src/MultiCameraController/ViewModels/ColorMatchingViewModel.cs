@@ -146,7 +146,7 @@ namespace MultiCameraController.ViewModels
                     previousSize = ReferenceImageSize.PreviousSize;
                     newSize = ReferenceImageSize.NewSize;
                 }
-                ReferenceImageSize = new ColorMatchingImageSize { ImageSize = new System.Drawing.Size((int)((BitmapSource)value.Image).PixelWidth, (int)((BitmapSource)value.Image).PixelHeight), PreviousSize = previousSize, NewSize = newSize };
+                ReferenceImageSize = new ColorMatchingImageSize { ImageSize = new System.Drawing.Size(((BitmapSource)value.Image).PixelWidth, ((BitmapSource)value.Image).PixelHeight), PreviousSize = previousSize, NewSize = newSize };
             }
         }
 
@@ -188,7 +188,7 @@ namespace MultiCameraController.ViewModels
                     previousSize = TargetImageSize.PreviousSize;
                     newSize = TargetImageSize.NewSize;
                 }
-                TargetImageSize = new ColorMatchingImageSize { ImageSize = new System.Drawing.Size((int)((BitmapSource)value.Image).PixelWidth, (int)((BitmapSource)value.Image).PixelHeight), PreviousSize = previousSize, NewSize = newSize };
+                TargetImageSize = new ColorMatchingImageSize { ImageSize = new System.Drawing.Size(((BitmapSource)value.Image).PixelWidth, ((BitmapSource)value.Image).PixelHeight), PreviousSize = previousSize, NewSize = newSize };
             }
         }
 
@@ -379,8 +379,8 @@ namespace MultiCameraController.ViewModels
                 if (ReferenceImageSize?.NewSize != null && ReferenceImageSize?.ImageSize != null)
                 {
                     // 이미지가 줄었나 늘었나 판단하기 위해
-                    var scaleX = (double)ReferenceImageSize.NewSize.Width / (double)ReferenceImageSize.ImageSize.Width;
-                    var scaleY = (double)ReferenceImageSize.NewSize.Height / (double)ReferenceImageSize.ImageSize.Height;
+                    var scaleX = (double)ReferenceImageSize.NewSize.Width / ReferenceImageSize.ImageSize.Width;
+                    var scaleY = (double)ReferenceImageSize.NewSize.Height / ReferenceImageSize.ImageSize.Height;
 
                     var scale = Math.Min(scaleX, scaleY);
 
@@ -402,8 +402,8 @@ namespace MultiCameraController.ViewModels
                 if (TargetImageSize?.NewSize != null && TargetImageSize?.ImageSize != null)
                 {
                     // 이미지가 줄었나 늘었나 판단하기 위해
-                    var scaleX = (double)TargetImageSize.NewSize.Width / (double)TargetImageSize.ImageSize.Width;
-                    var scaleY = (double)TargetImageSize.NewSize.Height / (double)TargetImageSize.ImageSize.Height;
+                    var scaleX = (double)TargetImageSize.NewSize.Width / TargetImageSize.ImageSize.Width;
+                    var scaleY = (double)TargetImageSize.NewSize.Height / TargetImageSize.ImageSize.Height;
 
                     var scale = Math.Min(scaleX, scaleY);
 

@@ -836,10 +836,10 @@ namespace MultiCameraController.ViewModels
             }
 
             CanExecute = false;
-            _dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, (Action)(() =>
+            _dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, () =>
             {
                 CanExecute = true;
-            }));
+            });
             using (new ScopedIsActive(new IActiveAware[] { AutoChartTakingCommand }))
             {
                 int count = SelectedPointsCount - _selectedPointsCountMin;

@@ -1235,12 +1235,12 @@ public class MonitoredCamera : BindableBase
             {
                 if (_oldImageDisplayWidth > 0)
                 {
-                    var widthScale = (double)ImageDisplayWidth / (double)_oldImageDisplayWidth;
+                    var widthScale = (double)ImageDisplayWidth / _oldImageDisplayWidth;
                     SilhouetteFigure.Left = SilhouetteFigure.Left * widthScale;
                 }
                 if (_oldImageDisplayHeight > 0)
                 {
-                    var heightScale = (double)ImageDisplayHeight / (double)_oldImageDisplayHeight;
+                    var heightScale = (double)ImageDisplayHeight / _oldImageDisplayHeight;
                     SilhouetteFigure.Top = SilhouetteFigure.Top * heightScale;
                 }
             }

@@ -364,14 +364,14 @@ public class UserAreaViewModel : BindableBase
     {
         if (IsFullScreenMode)
         {
-            MenuHeight = (Application.Current.MainWindow as Window).ActualHeight;
+            MenuHeight = Application.Current.MainWindow.ActualHeight;
         }
         else
         {
             // 40pixel分小さいと、マウスダウン出来る箇所が出来、ウインドウが動かせる、ウインドウサイズ変更が出来る
             // 場所と、共用領域が無くなるので利用している、サイズの計算に無駄な計算をするとき不都合が複数起きるため、
             // ここに高さを計算した引き算を入れるのがベスト
-            MenuHeight = (Application.Current.MainWindow as Window).ActualHeight - 39;
+            MenuHeight = Application.Current.MainWindow.ActualHeight - 39;
         }
     }
     

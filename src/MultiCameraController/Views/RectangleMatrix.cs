@@ -1213,13 +1213,13 @@ namespace MultiCameraController.Views
             float widthSteps = 0;
             if (divisor != 0)
             {
-                widthSteps = (float)(RectangleOutlinePoints.TopRight.X - RectangleOutlinePoints.TopLeft.X) / (float)divisor;
+                widthSteps = (RectangleOutlinePoints.TopRight.X - RectangleOutlinePoints.TopLeft.X) / (float)divisor;
             }
             divisor = RectangleColumn - 1;
             float heightSteps = 0;
             if (divisor != 0)
             {
-                heightSteps = (float)(RectangleOutlinePoints.BottomRight.Y - RectangleOutlinePoints.TopRight.Y) / (float)divisor;
+                heightSteps = (RectangleOutlinePoints.BottomRight.Y - RectangleOutlinePoints.TopRight.Y) / (float)divisor;
             }
             foreach (var rectangle in RectanglesInfoToDraw)
             {
@@ -1754,13 +1754,13 @@ namespace MultiCameraController.Views
             float widthSteps = 0;
             if (divisor != 0)
             {
-                widthSteps = (float)(_referenceRectanglePoints.TopRight.X - _referenceRectanglePoints.TopLeft.X) / (float)divisor;
+                widthSteps = (_referenceRectanglePoints.TopRight.X - _referenceRectanglePoints.TopLeft.X) / (float)divisor;
             }
             divisor = RectangleColumn - 1;
             float heightSteps = 0;
             if (divisor != 0)
             {
-                heightSteps = (float)(_referenceRectanglePoints.BottomRight.Y - _referenceRectanglePoints.TopRight.Y) / (float)divisor;
+                heightSteps = (_referenceRectanglePoints.BottomRight.Y - _referenceRectanglePoints.TopRight.Y) / (float)divisor;
             }
             foreach (var ctrl in RectanglesInfoToDraw)
             {

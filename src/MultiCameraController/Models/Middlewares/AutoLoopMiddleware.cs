@@ -190,7 +190,7 @@ namespace MultiCameraController.Models.Middlewares
 
                             _context.Post(_ =>
                             {
-                                ExtractConfigValues(p as CameraProtocol, configResult.Values, next);
+                                ExtractConfigValues(p, configResult.Values, next);
                             }, null);
                         }
                         else if (configResult.StatusCode == HttpStatusCode.NotFound)
@@ -226,7 +226,7 @@ namespace MultiCameraController.Models.Middlewares
                         {
                             _context.Post(_ =>
                             {
-                                ExtractInfoValues(p as CameraProtocol, infoResult.Values, next);
+                                ExtractInfoValues(p, infoResult.Values, next);
                             }, null);
                         }
                         else if (infoResult.StatusCode == HttpStatusCode.NotFound)

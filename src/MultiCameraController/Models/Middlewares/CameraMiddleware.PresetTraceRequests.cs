@@ -229,7 +229,7 @@ namespace MultiCameraController.Models.Middlewares
                                 p, p.CreateCallPresetQueryWithSpeed(
                                     prc.Number.ToString(),
                                     prc.ShotExecuteList.FirstOrDefault(s => s.Key == p.MacAddress).Value.ShotValue.ToString(),
-                                    (PresetFreezeStatus)freezeState
+                                    freezeState
                                 )
                             );
                         });
@@ -246,7 +246,7 @@ namespace MultiCameraController.Models.Middlewares
                             ExecuteCommand(p, p.CreateCallPresetQueryWithTime(
                                     prc.Number.ToString(),
                                     prc.ShotExecuteList.FirstOrDefault(s => s.Key == p.MacAddress).Value.ShotValue.ToString(),
-                                    (PresetFreezeStatus)freezeState
+                                    freezeState
                                 )
                             );
                         });
@@ -266,7 +266,7 @@ namespace MultiCameraController.Models.Middlewares
                                 ExecuteCommand(p,
                                    p.CreateCallPresetQueryWithSpeedSaved(
                                        prc.Number.ToString(),
-                                       (PresetFreezeStatus)freezeState
+                                       freezeState
                                    )
                                 );
                             }
@@ -277,7 +277,7 @@ namespace MultiCameraController.Models.Middlewares
                                     p.CreateCallPresetQueryWithSpeed(
                                         prc.Number.ToString(),
                                         cameraInformation.ShotMinMax.Entity.MaximumSpeed.ToString(),
-                                        (PresetFreezeStatus)freezeState
+                                        freezeState
                                     )
                                 );
                             }
@@ -289,7 +289,7 @@ namespace MultiCameraController.Models.Middlewares
                                     p.CreateCallPresetQueryWithTime(
                                         prc.Number.ToString(),
                                         cameraInformation.ShotMinMax.Entity.MinimumTime.ToString(),
-                                        (PresetFreezeStatus)freezeState
+                                        freezeState
                                     )
                                 );
                             }

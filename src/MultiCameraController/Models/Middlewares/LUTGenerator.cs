@@ -1860,7 +1860,7 @@ namespace MultiCameraController.Models.Middlewares
             {
                 for (int rgbIndex = 0; rgbIndex < lut1dRegister.Length; rgbIndex++)
                 {
-                    lut1dRegister[rgbIndex] = (double)rgbIndex / (double)(4096 - 1);
+                    lut1dRegister[rgbIndex] = (double)rgbIndex / (4096 - 1);
                 }
             }
 

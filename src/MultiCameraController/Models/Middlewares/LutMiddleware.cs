@@ -852,7 +852,7 @@ namespace MultiCameraController.Models.Middlewares
 
                     // Y系
                     // 人間の目への反応を理論的に算出して画素値の実数を求める
-                    double yLevel = 0.2126 * (double)pixel[2] + 0.7152 * (double)pixel[1] + 0.0722 * (double)pixel[0];
+                    double yLevel = 0.2126 * pixel[2] + 0.7152 * pixel[1] + 0.0722 * pixel[0];
 
 
 
@@ -864,9 +864,9 @@ namespace MultiCameraController.Models.Middlewares
 
                     if (waveMonitorMode == WaveMonitorMode.RGB)
                     {
-                        DrawSignalLevelCore(imageBackGround, x, (int)pixel[2], additionLevelR, WaveMonitorDrawColor.Red);
-                        DrawSignalLevelCore(imageBackGround, x, (int)pixel[1], additionLevelG, WaveMonitorDrawColor.Green);
-                        DrawSignalLevelCore(imageBackGround, x, (int)pixel[0], additionLevelB, WaveMonitorDrawColor.Blue);
+                        DrawSignalLevelCore(imageBackGround, x, pixel[2], additionLevelR, WaveMonitorDrawColor.Red);
+                        DrawSignalLevelCore(imageBackGround, x, pixel[1], additionLevelG, WaveMonitorDrawColor.Green);
+                        DrawSignalLevelCore(imageBackGround, x, pixel[0], additionLevelB, WaveMonitorDrawColor.Blue);
                     }
                 });
             });
@@ -2099,22 +2099,22 @@ namespace MultiCameraController.Models.Middlewares
                     // a*の-側と+側で使うオフセットを切り替える
                     if (x <= 10)
                     {
-                        aOffset = (double)(10 - x) * aMinusOffset;
+                        aOffset = (10 - x) * aMinusOffset;
                     }
                     else
                     {
-                        aOffset = (double)(x - 10) * aPlusOffset;
+                        aOffset = (x - 10) * aPlusOffset;
                     }
 
 
                     // b*の+側と-側で使うオフセットを切り替える
                     if (y <= 10)
                     {
-                        bOffset = (double)(10 - y) * bPlusOffset;
+                        bOffset = (10 - y) * bPlusOffset;
                     }
                     else
                     {
-                        bOffset = (double)(y - 10) * bMinusOffset;
+                        bOffset = (y - 10) * bMinusOffset;
                     }
 
 
@@ -2185,13 +2185,13 @@ namespace MultiCameraController.Models.Middlewares
             for (int i = 0; i < beforeGridData.Length; i++)
             {
                 // 移動したグリッドポイントから、3次元空間距離として何個分離れてるかを算出する
-                double Rmag = (double)movedGridRGBIndex.RedIndex;
-                double Gmag = (double)movedGridRGBIndex.GreenIndex;
-                double Bmag = (double)movedGridRGBIndex.BlueIndex;
+                double Rmag = movedGridRGBIndex.RedIndex;
+                double Gmag = movedGridRGBIndex.GreenIndex;
+                double Bmag = movedGridRGBIndex.BlueIndex;
 
-                double Ridx = (double)(i % gridNum);
-                double Gidx = (double)(i % (gridNum * gridNum) / gridNum);
-                double Bidx = (double)(i / (gridNum * gridNum));
+                double Ridx = i % gridNum;
+                double Gidx = i % (gridNum * gridNum) / gridNum;
+                double Bidx = i / (gridNum * gridNum);
 
                 double euclidDistance = CalcEuclideanDistance(Rmag, Gmag, Bmag, Ridx, Gidx, Bidx);
 
@@ -2250,13 +2250,13 @@ namespace MultiCameraController.Models.Middlewares
 
             // ユークリッド距離の計算
             return CalcEuclideanDistance(
-                (double)startGridIndex.RedIndex,
-                (double)startGridIndex.GreenIndex,
-                (double)startGridIndex.BlueIndex,
+                startGridIndex.RedIndex,
+                startGridIndex.GreenIndex,
+                startGridIndex.BlueIndex,
 
-                (double)endGridIndex.RedIndex,
-                (double)endGridIndex.GreenIndex,
-                (double)endGridIndex.BlueIndex
+                endGridIndex.RedIndex,
+                endGridIndex.GreenIndex,
+                endGridIndex.BlueIndex
             );
         }
 
