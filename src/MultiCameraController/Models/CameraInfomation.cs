@@ -16,7 +16,7 @@ namespace MultiCameraController.Models
 
         public string IpV6 { get; set; }
 
-        public uint Port { get; set; } = 80;
+        public uint Port { get; set; } = Camera.HttpPort;
 
         public bool IsSsl { get; set; } = false;
 

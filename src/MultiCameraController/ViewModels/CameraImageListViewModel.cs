@@ -2569,8 +2569,8 @@ namespace MultiCameraController.ViewModels
                             {
                                 XPosition = panel.FocusFrame.Entity.XPosition,
                                 YPosition = panel.FocusFrame.Entity.YPosition,
-                                Width = 50,
-                                Height = 50
+                                Width = TouchFocusFrameWidth,
+                                Height = TouchFocusFrameHeight
                             });
                         }
                     }
