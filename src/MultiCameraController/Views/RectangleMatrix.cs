@@ -1802,8 +1802,7 @@ namespace MultiCameraController.Views
         {
             var srcPoints2f = src.Select(a => new Point2f(a.X, a.Y));
             var dstPoints2f = dst.Select(a => new Point2f(a.X, a.Y));
-            var homographyMatrix = Cv2.GetPerspectiveTransform(srcPoints2f, dstPoints2f);
-            return homographyMatrix;
+            return Cv2.GetPerspectiveTransform(srcPoints2f, dstPoints2f);
         }
 
         private Point[] CalcHomographyPoints(Mat homography, IEnumerable<Point> point)

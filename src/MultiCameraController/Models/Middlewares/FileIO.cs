@@ -172,8 +172,7 @@ namespace MultiCameraController.Models.Middlewares
             {
                 try
                 {
-                    var fileInfo = JsonSerializer.Deserialize<ApplicationConfig>(inputJsonString, jsonOptions);
-                    return fileInfo;
+                    return JsonSerializer.Deserialize<ApplicationConfig>(inputJsonString, jsonOptions);
                 }
                 catch (Exception ex)
                 {
@@ -196,8 +195,7 @@ namespace MultiCameraController.Models.Middlewares
             {
                 try
                 {
-                    var fileInfo = JsonSerializer.Deserialize<UserConfig>(inputJsonString, jsonOptions);
-                    return fileInfo;
+                    return JsonSerializer.Deserialize<UserConfig>(inputJsonString, jsonOptions);
                 }
                 catch (Exception ex)
                 {
