@@ -26,14 +26,14 @@ namespace MultiCameraController.Models.Middlewares
                 switch (action)
                 {
                     case PtSliderValueChangedAction ptSliderValueChangedAction:
-                        PtzControlStatus controlStatus5 = store.GetState().ApplicationState.PtzControlStatus.Entity;
-                        bool isPanControl = controlStatus5.IsPanControl || controlStatus5.IsTiltControl;
+                        PtzControlStatus ptControlStatus = store.GetState().ApplicationState.PtzControlStatus.Entity;
+                        bool isPanControl = ptControlStatus.IsPanControl || ptControlStatus.IsTiltControl;
                         if (isPanControl)
                         {
                             PtParameters ptParameters = new PtParameters
                             {
-                                PanParameter = controlStatus5.PtParameters.PanParameter,
-                                TiltParameter = controlStatus5.PtParameters.TiltParameter
+                                PanParameter = ptControlStatus.PtParameters.PanParameter,
+                                TiltParameter = ptControlStatus.PtParameters.TiltParameter
                             };
 
                             _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(protocol =>
@@ -45,11 +45,11 @@ namespace MultiCameraController.Models.Middlewares
                         return next(action);
 
                     case ZSliderValueChangedAction zoomSliderValueChangedAction:
-                        PtzControlStatus controlStatus6 = store.GetState().ApplicationState.PtzControlStatus.Entity;
-                        bool isZoomControl = controlStatus6.IsZoomControl;
+                        PtzControlStatus zoomControlStatus = store.GetState().ApplicationState.PtzControlStatus.Entity;
+                        bool isZoomControl = zoomControlStatus.IsZoomControl;
                         if (isZoomControl)
                         {
-                            ZoomParameter zoomParameters = controlStatus6.ZoomParameter;
+                            ZoomParameter zoomParameters = zoomControlStatus.ZoomParameter;
                             _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(protocol =>
                             {
                                 _cameraControlMiddlewareService.ExecuteZoomControl(protocol, zoomParameters);
@@ -102,8 +102,8 @@ namespace MultiCameraController.Models.Middlewares
                         ZoomParameter param = _cameraControlMiddlewareService.AssetsActionButton(
                             zoomButtonUpDownAction,
                             true);
-                        List<CameraProtocol> protocols1 = _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store));
-                        protocols1.ForEach(protocol =>
+                        List<CameraProtocol> zoomProtocols = _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store));
+                        zoomProtocols.ForEach(protocol =>
                         {
                             _cameraControlMiddlewareService.ExecuteZoomControl(protocol, param);
                         });
@@ -179,44 +179,36 @@ namespace MultiCameraController.Models.Middlewares
                         }
                         return action;
                     case AllPowerOnClickedAction allPowerOnClickedAction:
-                        State state4 = store.GetState();
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractSelectedMacAddresses(store)).ForEach(protocol =>
                         {
                             _cameraControlMiddlewareService.ExecutePowerOn(protocol);
                         });
                         return action;
                     case AllStandbyClickedAction allStandbyClickedAction:
-                        State state5 = store.GetState();
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractSelectedMacAddresses(store)).ForEach(protocol =>
                         {
                             _cameraControlMiddlewareService.ExecuteStandByAndThreadExecuteCancel(protocol);
                         });
                         return action;
                     case StartRecordAllAction startRecordAllAction:
-                        State state6 = store.GetState();
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractSelectedMacAddresses(store)).ForEach(async protocol =>
                         {
                             await _cameraControlMiddlewareService.ExecuteRecStart(protocol).ConfigureAwait(false);
                         });
                         return action;
                     case StopRecordAllAction stopRecordAllAction:
-                        State state7 = store.GetState();
-
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractSelectedMacAddresses(store)).ForEach(async protocol =>
                         {
                             await _cameraControlMiddlewareService.ExecuteRecStop(protocol).ConfigureAwait(false);
                         });
                         return action;
                     case StartRecordAction startRecordAction:
-                        State state8 = store.GetState();
-
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
                             await _cameraControlMiddlewareService.ExecuteRecStart(protocol).ConfigureAwait(false);
                         });
                         return action;
                     case StopRecordAction stopRecordAction:
-                        State state9 = store.GetState();
                         _cameraControlMiddlewareService.MacAddressesToProtocol(_cameraControlMiddlewareService.ExtractControlledMacAddresses(store)).ForEach(async protocol =>
                         {
                             await _cameraControlMiddlewareService.ExecuteRecStop(protocol).ConfigureAwait(false);
@@ -609,31 +601,31 @@ namespace MultiCameraController.Models.Middlewares
                     case StopFocusTrackingClickedAction stopFocusTrackingClickedAction:
                         if (_cameraControlMiddlewareService.ExtractControlledMacAddresses(store).Contains(stopFocusTrackingClickedAction.MacAddress))
                         {
-                            CameraProtocol protocol0 = _cameraControlMiddlewareService._cameraProtocolFactory.GetCameraProtocol(stopFocusTrackingClickedAction.MacAddress);
-                            _cameraControlMiddlewareService.ExecuteCommand(protocol0, protocol0.CreateStopFocusTrackingQuery());
+                            CameraProtocol focusTrackingProtocol = _cameraControlMiddlewareService._cameraProtocolFactory.GetCameraProtocol(stopFocusTrackingClickedAction.MacAddress);
+                            _cameraControlMiddlewareService.ExecuteCommand(focusTrackingProtocol, focusTrackingProtocol.CreateStopFocusTrackingQuery());
                         }
                         return action;
                     case StartFocusTrackingClickedAction startFocusTrackingClickedAction:
                         if (_cameraControlMiddlewareService.ExtractControlledMacAddresses(store).Contains(startFocusTrackingClickedAction.MacAddress))
                         {
-                            CameraProtocol protocol0 = _cameraControlMiddlewareService._cameraProtocolFactory.GetCameraProtocol(startFocusTrackingClickedAction.MacAddress);
-                            _cameraControlMiddlewareService.ExecuteCommand(protocol0, protocol0.CreateStartFocusTrackingQuery(startFocusTrackingClickedAction.XPosition, startFocusTrackingClickedAction.YPosition, startFocusTrackingClickedAction.FocusDetectMode));
+                            CameraProtocol focusTrackingProtocol = _cameraControlMiddlewareService._cameraProtocolFactory.GetCameraProtocol(startFocusTrackingClickedAction.MacAddress);
+                            _cameraControlMiddlewareService.ExecuteCommand(focusTrackingProtocol, focusTrackingProtocol.CreateStartFocusTrackingQuery(startFocusTrackingClickedAction.XPosition, startFocusTrackingClickedAction.YPosition, startFocusTrackingClickedAction.FocusDetectMode));
                         }
                         return action;
                     case TouchFocusStartedAction touchFocusStartedAction:
-                        CameraProtocol protocol1 = _cameraControlMiddlewareService._cameraProtocolFactory.GetCameraProtocol(touchFocusStartedAction.MacAddress);
-                        if (protocol1 != null)
+                        CameraProtocol touchFocusStartedProtocol = _cameraControlMiddlewareService._cameraProtocolFactory.GetCameraProtocol(touchFocusStartedAction.MacAddress);
+                        if (touchFocusStartedProtocol != null)
                         {
-                            _cameraControlMiddlewareService.ExecuteCommand(protocol1, protocol1.CreateChangeFocusTrackingModeQuery());
+                            _cameraControlMiddlewareService.ExecuteCommand(touchFocusStartedProtocol, touchFocusStartedProtocol.CreateChangeFocusTrackingModeQuery());
 
                         }
                         return next(action);
 
                     case FocusGuideStartedAction focusGuideStartedAction:
-                        CameraProtocol protocol2 = _cameraControlMiddlewareService._cameraProtocolFactory.GetCameraProtocol(focusGuideStartedAction.MacAddress);
-                        if (protocol2 != null)
+                        CameraProtocol focusGuideStartedProtocol = _cameraControlMiddlewareService._cameraProtocolFactory.GetCameraProtocol(focusGuideStartedAction.MacAddress);
+                        if (focusGuideStartedProtocol != null)
                         {
-                            _cameraControlMiddlewareService.ExecuteCommand(protocol2, protocol2.CreateChangeFocusOffModeQuery());
+                            _cameraControlMiddlewareService.ExecuteCommand(focusGuideStartedProtocol, focusGuideStartedProtocol.CreateChangeFocusOffModeQuery());
 
                         }
                         return next(action);
@@ -665,19 +657,19 @@ namespace MultiCameraController.Models.Middlewares
                         return action;
 
                     case FocusSubPeopleCatchStartedAction focusSubPeopleCatchStartedAction:
-                        CameraProtocol protocol3 = _cameraControlMiddlewareService._cameraProtocolFactory.GetCameraProtocol(focusSubPeopleCatchStartedAction.MacAddress);
-                        if (protocol3 != null)
+                        CameraProtocol peopleCatchStartedProtocol = _cameraControlMiddlewareService._cameraProtocolFactory.GetCameraProtocol(focusSubPeopleCatchStartedAction.MacAddress);
+                        if (peopleCatchStartedProtocol != null)
                         {
-                            _cameraControlMiddlewareService.ExecuteCommand(protocol3, protocol3.CreateChangePeopleCatchModeQuery());
+                            _cameraControlMiddlewareService.ExecuteCommand(peopleCatchStartedProtocol, peopleCatchStartedProtocol.CreateChangePeopleCatchModeQuery());
 
                         }
                         return next(action);
 
                     case FocusSubAnimalsCatchStartedAction focusSubAnimalsCatchStartedAction:
-                        CameraProtocol protocol4 = _cameraControlMiddlewareService._cameraProtocolFactory.GetCameraProtocol(focusSubAnimalsCatchStartedAction.MacAddress);
-                        if (protocol4 != null)
+                        CameraProtocol animalsCatchStartedProtocol = _cameraControlMiddlewareService._cameraProtocolFactory.GetCameraProtocol(focusSubAnimalsCatchStartedAction.MacAddress);
+                        if (animalsCatchStartedProtocol != null)
                         {
-                            _cameraControlMiddlewareService.ExecuteCommand(protocol4, protocol4.CreateChangeAnimalsCatchModeQuery());
+                            _cameraControlMiddlewareService.ExecuteCommand(animalsCatchStartedProtocol, animalsCatchStartedProtocol.CreateChangeAnimalsCatchModeQuery());
 
                         }
                         return next(action);
@@ -859,15 +851,15 @@ namespace MultiCameraController.Models.Middlewares
                     case CropChangeAction cropChangeAction:
                         if (_cameraControlMiddlewareService.ExtractControlledMacAddresses(store).Contains(cropChangeAction.MacAddress))
                         {
-                            CameraProtocol protocol5 = _cameraControlMiddlewareService._cameraProtocolFactory.GetCameraProtocol(cropChangeAction.MacAddress);
-                            _cameraControlMiddlewareService.ExecuteCommand(protocol5, protocol5.CreateChangeCropQuery(cropChangeAction.SelectedTargetCrop, cropChangeAction.CenterX, cropChangeAction.CenterY, cropChangeAction.Width));
+                            CameraProtocol cropProtocol = _cameraControlMiddlewareService._cameraProtocolFactory.GetCameraProtocol(cropChangeAction.MacAddress);
+                            _cameraControlMiddlewareService.ExecuteCommand(cropProtocol, cropProtocol.CreateChangeCropQuery(cropChangeAction.SelectedTargetCrop, cropChangeAction.CenterX, cropChangeAction.CenterY, cropChangeAction.Width));
                         }
                         return action;
                     case CropPositionChangeAction cropPositionChangeAction:
                         if (_cameraControlMiddlewareService.ExtractControlledMacAddresses(store).Contains(cropPositionChangeAction.MacAddress))
                         {
-                            CameraProtocol protocol5 = _cameraControlMiddlewareService._cameraProtocolFactory.GetCameraProtocol(cropPositionChangeAction.MacAddress);
-                            _cameraControlMiddlewareService.ExecuteCommand(protocol5, protocol5.CreateChangeCropPositionQuery(cropPositionChangeAction.SelectedTargetCrop, cropPositionChangeAction.CenterX, cropPositionChangeAction.CenterY));
+                            CameraProtocol cropProtocol = _cameraControlMiddlewareService._cameraProtocolFactory.GetCameraProtocol(cropPositionChangeAction.MacAddress);
+                            _cameraControlMiddlewareService.ExecuteCommand(cropProtocol, cropProtocol.CreateChangeCropPositionQuery(cropPositionChangeAction.SelectedTargetCrop, cropPositionChangeAction.CenterX, cropPositionChangeAction.CenterY));
                         }
                         return action;
                     case OutputSourceCropButtonClickedAction outputSourceCropButtonClickedAction:
@@ -877,8 +869,8 @@ namespace MultiCameraController.Models.Middlewares
                         });
                         return action;
                     case SaveSettingSaveButtonClickedAction saveSettingSaveButtonClickedAction:
-                        List<CameraProtocol> protocols2 = _cameraControlMiddlewareService.MacAddressesToProtocol(saveSettingSaveButtonClickedAction.MacAddressList);
-                        IAction resultAction = _cameraControlMiddlewareService.ExecuteSaveSetting(protocols2);
+                        List<CameraProtocol> saveSettingProtocols = _cameraControlMiddlewareService.MacAddressesToProtocol(saveSettingSaveButtonClickedAction.MacAddressList);
+                        IAction resultAction = _cameraControlMiddlewareService.ExecuteSaveSetting(saveSettingProtocols);
                         _cameraControlMiddlewareService._context.Post(_ => store.Dispatch(resultAction), null);
 
                         return action;
@@ -913,24 +905,24 @@ namespace MultiCameraController.Models.Middlewares
                         });
                         return action;
                     case InsideAutoTrackingDetectClickedAction autoTrackingDetectClickedAction:
-                        CameraProtocol protocol6 = _cameraControlMiddlewareService.MacAddressToProtocol(autoTrackingDetectClickedAction.MacAddress);
-                        if (protocol6 != null)
+                        CameraProtocol insideDetectProtocol = _cameraControlMiddlewareService.MacAddressToProtocol(autoTrackingDetectClickedAction.MacAddress);
+                        if (insideDetectProtocol != null)
                         {
-                            _cameraControlMiddlewareService.ExecuteAddonTrackingCommand(protocol6, protocol6.CreateAutoTrackTargetChangeIDQuery(autoTrackingDetectClickedAction.Id));
+                            _cameraControlMiddlewareService.ExecuteAddonTrackingCommand(insideDetectProtocol, insideDetectProtocol.CreateAutoTrackTargetChangeIDQuery(autoTrackingDetectClickedAction.Id));
                         }
                         return action;
                     case OutSideAutoTrackingDetectClickedAction autoTrackingDetectClickedAction:
-                        CameraProtocol protocol7 = _cameraControlMiddlewareService.MacAddressToProtocol(autoTrackingDetectClickedAction.MacAddress);
-                        if (protocol7 != null)
+                        CameraProtocol outsideDetectProtocol = _cameraControlMiddlewareService.MacAddressToProtocol(autoTrackingDetectClickedAction.MacAddress);
+                        if (outsideDetectProtocol != null)
                         {
-                            _cameraControlMiddlewareService.ExecuteAddonTrackingCommand(protocol7, protocol7.CreateAutoTrackTargetChangePositionQuery(autoTrackingDetectClickedAction.XPosition, autoTrackingDetectClickedAction.YPosition));
+                            _cameraControlMiddlewareService.ExecuteAddonTrackingCommand(outsideDetectProtocol, outsideDetectProtocol.CreateAutoTrackTargetChangePositionQuery(autoTrackingDetectClickedAction.XPosition, autoTrackingDetectClickedAction.YPosition));
                         }
                         return action;
                     case AutoTrackingSilhouetteMovedAction autoTrackingSilhouetteMovedAction:
-                        CameraProtocol protocol8 = _cameraControlMiddlewareService.MacAddressToProtocol(autoTrackingSilhouetteMovedAction.MacAddress);
-                        if (protocol8 != null)
+                        CameraProtocol silhouetteProtocol = _cameraControlMiddlewareService.MacAddressToProtocol(autoTrackingSilhouetteMovedAction.MacAddress);
+                        if (silhouetteProtocol != null)
                         {
-                            _cameraControlMiddlewareService.ExecuteAddonTrackingCommand(protocol8, protocol8.CreateAutoTrackSilhouettetChangePositionQuery(autoTrackingSilhouetteMovedAction.XPosition, autoTrackingSilhouetteMovedAction.YPosition));
+                            _cameraControlMiddlewareService.ExecuteAddonTrackingCommand(silhouetteProtocol, silhouetteProtocol.CreateAutoTrackSilhouettetChangePositionQuery(autoTrackingSilhouetteMovedAction.XPosition, autoTrackingSilhouetteMovedAction.YPosition));
                         }
                         return action;
                     case StartLoopButtonClickedAction startLoopButtonClickedAction:
@@ -952,10 +944,10 @@ namespace MultiCameraController.Models.Middlewares
                         });
                         return next(action);
                     case AudioLevelInfoChangeAction audioLevelInfoChangeAction:
-                        CameraProtocol protocol9 = _cameraControlMiddlewareService.MacAddressToProtocol(audioLevelInfoChangeAction.MacAddress);
-                        if (protocol9 != null)
+                        CameraProtocol audioLevelProtocol = _cameraControlMiddlewareService.MacAddressToProtocol(audioLevelInfoChangeAction.MacAddress);
+                        if (audioLevelProtocol != null)
                         {
-                            _cameraControlMiddlewareService.ExecuteCommand(protocol9, protocol9.CreateAudioLevelInfoChangeQuery(audioLevelInfoChangeAction.Info));
+                            _cameraControlMiddlewareService.ExecuteCommand(audioLevelProtocol, audioLevelProtocol.CreateAudioLevelInfoChangeQuery(audioLevelInfoChangeAction.Info));
                         }
                         return action;
                     case AutoTrackSettingSetNumberChangedAction autoTrackSettingSetNumberChangedAction:
