@@ -204,7 +204,7 @@ namespace MultiCameraController.Tests
 
             // 読み込むカメラ一覧の前に全カメラが閉じられ、制限情報の取得(3 秒おき)も終わる
             store.Dispatch(new ImportButtonClickedAction { DoesImportCameraList = true });
-            await Task.Delay(3500);
+            await Task.Delay(4000);
 
             await RegisterAsync(store, camera);
             var before = Count(camera, Tracking + "get_config.cgi");
