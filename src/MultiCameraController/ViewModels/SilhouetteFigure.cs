@@ -1,4 +1,3 @@
-using System;
 using Prism.Mvvm;
 
 namespace MultiCameraController.ViewModels

@@ -143,7 +143,9 @@ namespace MultiCameraController.Models.Middlewares
                             lock (_tokenLock)
                             {
                                 if (_tokenTable.TryGetValue(macAddress, out var owner) && owner == source)
+                                {
                                     _tokenTable.Remove(macAddress);
+                                }
                             }
 
                             _context.Post(_ =>
@@ -161,7 +163,9 @@ namespace MultiCameraController.Models.Middlewares
                             lock (_tokenLock)
                             {
                                 if (_tokenTable.TryGetValue(macAddress, out var owner) && owner == source)
+                                {
                                     _tokenTable.Remove(macAddress);
+                                }
                             }
 
                             _context.Post(_ =>
@@ -199,7 +203,9 @@ namespace MultiCameraController.Models.Middlewares
                             lock (_tokenLock)
                             {
                                 if (_tokenTable.TryGetValue(macAddress, out var owner) && owner == source)
+                                {
                                     _tokenTable.Remove(macAddress);
+                                }
                             }
 
                             _context.Post(_ =>
@@ -235,7 +241,9 @@ namespace MultiCameraController.Models.Middlewares
                             lock (_tokenLock)
                             {
                                 if (_tokenTable.TryGetValue(macAddress, out var owner) && owner == source)
+                                {
                                     _tokenTable.Remove(macAddress);
+                                }
                             }
 
                             _context.Post(_ =>

@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Windows.Controls;
 
 namespace MultiCameraController.Models.States
