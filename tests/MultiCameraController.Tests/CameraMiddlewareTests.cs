@@ -113,6 +113,16 @@ namespace MultiCameraController.Tests
             Assert.Equal("CR-N500", camera.ModelName);
             Assert.Equal(CameraState.Connectable, camera.State);
             Assert.True(CameraProtocolFactory.Instance.ExistsCameraProtocol(rig.Mac));
+
+            // 登録済みのカメラをもう一度登録するとエラーになり、使っているプロトコルとセッションはそのまま残る
+            var protocol = CameraProtocolFactory.Instance.GetCameraProtocol(rig.Mac)!;
+            protocol.OpenSession().Wait();
+            var session = protocol.GetSessionId();
+            rig.Store.Dispatch(rig.Connect());
+            Assert.Equal(Resources.err_registeredCamera, FailureMessage(rig.Store));
+            Assert.Same(protocol, CameraProtocolFactory.Instance.GetCameraProtocol(rig.Mac));
+            Assert.NotNull(session);
+            Assert.Equal(session, protocol.GetSessionId());
         }
 
         [Fact]

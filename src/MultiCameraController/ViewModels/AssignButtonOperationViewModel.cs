@@ -29,8 +29,8 @@ namespace MultiCameraController.ViewModels
         {
             _store = store;
 
-            OnAssignButtonClicked = new DelegateCommand<int>(
-                number => _store.Dispatch(new AssignButtonClickedAction { Number = number }),
+            OnAssignButtonClicked = new DelegateCommand<int?>(
+                number => _store.Dispatch(new AssignButtonClickedAction { Number = number.Value }),
                 _ => CanUseAssignButton).ObservesProperty(() => CanUseAssignButton);
 
             store.Select(s => new { s.ApplicationState, s.InformationState }).DistinctUntilChanged()
@@ -67,7 +67,7 @@ namespace MultiCameraController.ViewModels
         /// <summary>
         /// アサインボタンを押した時(ボタンの番号)
         /// </summary>
-        public DelegateCommand<int> OnAssignButtonClicked { get; }
+        public DelegateCommand<int?> OnAssignButtonClicked { get; }
 
         private void StateChanged()
         {

@@ -47,9 +47,9 @@ namespace MultiCameraController.ViewModels
             OnScaleValueChanged = new DelegateCommand(
                 () => _store.Dispatch(new CropSliderValueChangedAction { SelectedTargetCrop = SelectedTargetCrop, Scale = Scale }),
                 () => CanChangeScale).ObservesProperty(() => CanChangeScale);
-            OnOutputOverviewClicked = new DelegateCommand<int>(output => DispatchOutputSourceCrop(output, OutputSourceCrop.Overview));
-            OnOutputCrop1Clicked = new DelegateCommand<int>(output => DispatchOutputSourceCrop(output, OutputSourceCrop.Crop1));
-            OnOutputCrop2Clicked = new DelegateCommand<int>(output => DispatchOutputSourceCrop(output, OutputSourceCrop.Crop2));
+            OnOutputOverviewClicked = new DelegateCommand<int?>(output => DispatchOutputSourceCrop(output.Value, OutputSourceCrop.Overview));
+            OnOutputCrop1Clicked = new DelegateCommand<int?>(output => DispatchOutputSourceCrop(output.Value, OutputSourceCrop.Crop1));
+            OnOutputCrop2Clicked = new DelegateCommand<int?>(output => DispatchOutputSourceCrop(output.Value, OutputSourceCrop.Crop2));
 
             store.Select(s => new { s.ApplicationState, s.InformationState }).DistinctUntilChanged()
                  .Subscribe(_ => StateChanged());
@@ -171,17 +171,17 @@ namespace MultiCameraController.ViewModels
         /// <summary>
         /// 出力の映像に全体を選んだ時(出力番号)
         /// </summary>
-        public DelegateCommand<int> OnOutputOverviewClicked { get; }
+        public DelegateCommand<int?> OnOutputOverviewClicked { get; }
 
         /// <summary>
         /// 出力の映像に切り出し枠1を選んだ時(出力番号)
         /// </summary>
-        public DelegateCommand<int> OnOutputCrop1Clicked { get; }
+        public DelegateCommand<int?> OnOutputCrop1Clicked { get; }
 
         /// <summary>
         /// 出力の映像に切り出し枠2を選んだ時(出力番号)
         /// </summary>
-        public DelegateCommand<int> OnOutputCrop2Clicked { get; }
+        public DelegateCommand<int?> OnOutputCrop2Clicked { get; }
 
         private void DispatchOutputSourceCrop(int output, OutputSourceCrop crop)
         {

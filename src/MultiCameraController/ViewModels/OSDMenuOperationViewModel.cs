@@ -33,9 +33,9 @@ namespace MultiCameraController.ViewModels
             OnOSDButtonClicked = new DelegateCommand<OSDCommand>(
                 value => _store.Dispatch(new OSDButtonClickedAction { Value = value }),
                 _ => CanUseOSDMenu).ObservesProperty(() => CanUseOSDMenu);
-            OnOnScreenClicked = new DelegateCommand<int>(number => _store.Dispatch(new OnOSDVisibilityChangedAction
+            OnOnScreenClicked = new DelegateCommand<int?>(number => _store.Dispatch(new OnOSDVisibilityChangedAction
             {
-                OutputNumber = number,
+                OutputNumber = number.Value,
                 Mode = OnScreenList.FirstOrDefault(o => o.Key == number).Value == OnScreen.On ? OnScreen.Off : OnScreen.On,
             }));
 
@@ -87,7 +87,7 @@ namespace MultiCameraController.ViewModels
         /// <summary>
         /// 出力のオンスクリーン表示を切り替えた時(出力番号)
         /// </summary>
-        public DelegateCommand<int> OnOnScreenClicked { get; }
+        public DelegateCommand<int?> OnOnScreenClicked { get; }
 
         private void StateChanged()
         {

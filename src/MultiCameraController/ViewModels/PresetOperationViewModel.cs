@@ -50,7 +50,7 @@ namespace MultiCameraController.ViewModels
         {
             _store = store;
 
-            OnPresetPageClicked = new DelegateCommand<int>(number => _store.Dispatch(new PresetPagerButtonClickedAction { Number = number }));
+            OnPresetPageClicked = new DelegateCommand<int?>(number => _store.Dispatch(new PresetPagerButtonClickedAction { Number = number.Value }));
             OnPresetClicked = new DelegateCommand<ObservablePreset>(CallPreset, _ => CanUsePreset).ObservesProperty(() => CanUsePreset);
             OnPresetStopClicked = new DelegateCommand(
                 () => _store.Dispatch(new PresetStopClickedAction { TargetList = ControlledMacAddresses() }),
@@ -108,7 +108,7 @@ namespace MultiCameraController.ViewModels
         /// <summary>
         /// ページの番号のボタンを押した時
         /// </summary>
-        public DelegateCommand<int> OnPresetPageClicked { get; }
+        public DelegateCommand<int?> OnPresetPageClicked { get; }
 
         /// <summary>
         /// 表示しているページのプリセット

@@ -34,9 +34,9 @@ namespace MultiCameraController.Models.Middlewares
                     {
                         if (ExistsCameraProtocol(result.Protocol.MacAddress))
                         {
-                            existingProtocol = GetCameraProtocol(result.Protocol.MacAddress);
                             if (isEditedCamera)
                             {
+                                existingProtocol = GetCameraProtocol(result.Protocol.MacAddress);
                                 _cameraList[result.Protocol.MacAddress] = result.Protocol;
                             }
                         }
